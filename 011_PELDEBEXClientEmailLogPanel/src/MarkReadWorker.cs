@@ -1,0 +1,24 @@
+using PELDEBEX.ServerCluster.Common;
+using PELDEBEX.ServerCluster.Email;
+using PELDEBEX.Library.ClientLibrary;
+using PELDEBEX.Library.BaseWorker;
+using PELDEBEX.Library.BaseTreeList;
+using PELDEBEX.Client.Framework.Actions.EventArgs;
+using PELDEBEX.Client.Framework.Email.Action.EventArgs;
+using PELDEBEX.Client.Access.Proxy;
+
+namespace PELDEBEX.Client.Email.LogPanel
+{
+    /// <summary>
+    /// Binds the shared mark-read logic to e-mail items in the given tree list.
+    /// </summary>
+    public class MarkReadWorker : PELDEBEX.Library.BaseWorker.MarkReadWorker<NewEmailEventArgs>
+    {
+        public MarkReadWorker(ctrlBaseTreeList<NewEmailEventArgs> treeList)
+        {
+            this.m_treeList = treeList;
+            // Item type tells the base worker which kind of item to mark.
+            this.m_itemType = ItemType.EMAIL;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace PELDEBEX.Library.FormLibrary
+{
+    /// <summary>
+    /// The alert panel modes, single or multiple, for email or scan.
+    /// </summary>
+    public enum AlerterUsage
+    {
+	Email,
+	Scan,
+	MultiEmail,
+	MultiScan,
+    }
+}

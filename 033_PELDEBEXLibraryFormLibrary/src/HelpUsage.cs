@@ -1,0 +1,10 @@
+namespace PELDEBEX.Library.FormLibrary
+{
+    /// <summary>
+    /// The kinds of help panel the application offers.
+    /// </summary>
+    public enum HelpUsage
+    {
+	SkypeHelp,
+    }
+}
