@@ -29,7 +29,7 @@ namespace PELDEBEX.ServerCluster.Sync.Offline
                 parameters.Add("@timestamp", from);
                 // Extension tables cannot go through DataBroker, so their headers come from a
                 // direct query that allows up to 120 seconds.
-                return EntityDao.LoadAll<ObjectSyncHeader>(access, queryString, parameters, commandTimeoutSeconds: 120);
+                return EntityDao.LoadAll<ObjectSyncHeader>(access, queryString, parameters, commandTimeout: 120);
             }
 
             return DataBroker.LoadAllSync(access, tablename, from);
@@ -47,7 +47,7 @@ namespace PELDEBEX.ServerCluster.Sync.Offline
             parameters.Add("@userId", userId);
             parameters.Add("@timestamp", from);
 
-            return EntityDao.LoadAll<ObjectSyncHeader>(access, queryString, parameters, commandTimeoutSeconds: 120);
+            return EntityDao.LoadAll<ObjectSyncHeader>(access, queryString, parameters, commandTimeout: 120);
         }
 
         public static string GetQueryString(string tablename)

@@ -158,7 +158,7 @@ namespace PELDEBEX.ServerCluster.Database
         {
             string query = QueryBuilder.BuildLoadAllObjectBaseQuery<T>();
             Parameters param = new Parameters();
-            param.Add("", timestamp);
+            param.Add("@timestamp", timestamp);
             return LoadAll<ObjectBase>(access, query, param, commandTimeout);
         }
 

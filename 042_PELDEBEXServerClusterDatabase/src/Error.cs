@@ -45,20 +45,20 @@ namespace PELDEBEX.ServerCluster.Database
 
             var exceptionType = exception.GetType().ToString();
 
-            Dictionary<string, int> dict = new Dictionary<string,int>() { { "", 0 }, { "", 1 }, { "", 2 } ,
+            Dictionary<string, int> dict = new Dictionary<string,int>() { { typeof(SqlException).ToString(), 0 }, { typeof(System.Data.DBConcurrencyException).ToString(), 1 }, { typeof(System.Data.DataException).ToString(), 2 } ,
                 { Utilities.DecodeBase64("UwB5AHMAdABlAG0ALgBEAGEAdABhAC4ARABlAGwAZQB0AGUAZABSAG8AdwBJAG4AYQBjAGMAZQBzAHMAaQBiAGwAZQBFAHgAYwBlAHAAdABpAG8AbgA="),3},
                 { Utilities.DecodeBase64("UwB5AHMAdABlAG0ALgBEAGEAdABhAC4ARAB1AHAAbABpAGMAYQB0AGUATgBhAG0AZQBFAHgAYwBlAHAAdABpAG8AbgA="),4 },
                 {Utilities.DecodeBase64("UwB5AHMAdABlAG0ALgBEAGEAdABhAC4ASQBuAFIAbwB3AEMAaABhAG4AZwBpAG4AZwBFAHYAZQBuAHQARQB4AGMAZQBwAHQAaQBvAG4A"),5},
                 {Utilities.DecodeBase64("UwB5AHMAdABlAG0ALgBEAGEAdABhAC4ASQBuAHYAYQBsAGkAZABDAG8AbgBzAHQAcgBhAGkAbgB0AEUAeABjAGUAcAB0AGkAbwBuAA=="),6},
                 {Utilities.DecodeBase64("UwB5AHMAdABlAG0ALgBEAGEAdABhAC4ASQBuAHYAYQBsAGkAZABFAHgAcAByAGUAcwBzAGkAbwBuAEUAeABjAGUAcAB0AGkAbwBuAA=="),7},
                 {Utilities.DecodeBase64("UwB5AHMAdABlAG0ALgBEAGEAdABhAC4ATQBpAHMAcwBpAG4AZwBQAHIAaQBtAGEAcgB5AEsAZQB5AEUAeABjAGUAcAB0AGkAbwBuAA=="),8},
-                {"",9 },
+                {typeof(ArgumentNullException).ToString(),9 },
                 {Utilities.DecodeBase64("UwB5AHMAdABlAG0ALgBEAGEAdABhAC4AUgBlAGEAZABPAG4AbAB5AEUAeABjAGUAcAB0AGkAbwBuAA=="),10 },
-                {"",11 },
+                {typeof(System.Data.RowNotInTableException).ToString(),11 },
                 {Utilities.DecodeBase64("UwB5AHMAdABlAG0ALgBEAGEAdABhAC4AUwB0AHIAbwBuAGcAVAB5AHAAaQBuAGcARQB4AGMAZQBwAHQAaQBvAG4A"),12 },
                 {Utilities.DecodeBase64("UwB5AHMAdABlAG0ALgBEAGEAdABhAC4AVAB5AHAAZQBkAEQAYQB0AGEAUwBlAHQARwBlAG4AZQByAGEAdABvAHIARQB4AGMAZQBwAHQAaQBvAG4A"),13 },
                 {Utilities.DecodeBase64("UwB5AHMAdABlAG0ALgBEAGEAdABhAC4AVgBlAHIAcwBpAG8AbgBOAG8AdABGAG8AdQBuAGQARQB4AGMAZQBwAHQAaQBvAG4A"),14 },
-                {"",15 }};
+                {typeof(SystemException).ToString(),15 }};
                 int value = 10000;
             if (dict.TryGetValue(exceptionType, out value))
                 switch (value)

@@ -12,7 +12,7 @@ namespace PELDEBEX.ServerCluster.Phone
         {
             Parameters parameters = new Parameters();
 
-            parameters.Add(StringDecoder.DecodeBase64Unicode("CABFAG4AdABpAHQAeQBUAHkAcABlAA=="), entity.EntityType.ToString());
+            parameters.Add(StringDecoder.DecodeBase64Unicode("QABlAG4AdABpAHQAeQBUAHkAcABlAA=="), entity.EntityType.ToString());
             parameters.Add(StringDecoder.DecodeBase64Unicode("QABlAG4AdABpAHQAeQBJAGQA"), entity.Id);
             parameters.Add(StringDecoder.DecodeBase64Unicode("QABzAHQAYQByAHQAVABpAG0AZQA="), startTime);
             parameters.Add(StringDecoder.DecodeBase64Unicode("QABlAG4AZABUAGkAbQBlAA=="), endTime);
@@ -154,7 +154,7 @@ namespace PELDEBEX.ServerCluster.Phone
             string sql = Queries.Phone.GetAllRequireIndexPhoneIdsQuery;
             Parameters parameters = new Parameters();
             parameters.Add(StringDecoder.DecodeBase64Unicode("QABpAG4AZABlAHgAVQBwAGQAYQB0AGUAMQA="), DBIndexUpdateMethod.UpdatedInDB.ToString());
-            parameters.Add("", DBIndexUpdateMethod.RequireFullIndexUpdate.ToString());
+            parameters.Add("@indexUpdate2", DBIndexUpdateMethod.RequireFullIndexUpdate.ToString());
 
             return EntityDao.LoadAll<Guid>(access, sql, parameters, 120);
         }
