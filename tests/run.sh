@@ -8,6 +8,12 @@ fi
 dotnet build PELDEBEX.sln -c Debug -v q -nologo | grep -E "error|Error" || true
 export MONO_IOMAP=all DISPLAY=:99
 if ! xdpyinfo -display :99 >/dev/null 2>&1; then (Xvfb :99 -screen 0 1280x1024x24 >/dev/null 2>&1 &); sleep 1; fi
+# the SQL Server stand-in, on a new database made from the schema (port as tests/App.config names it)
+db=$(mktemp -d)/peldebex.db
+mono stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe 14330 "$db" PELDEBEX/ServerCluster/Database/Schema.sql > tests/sqlserver.log 2>&1 &
+sqlpid=$!
+trap 'kill $sqlpid 2>/dev/null || true' EXIT
+for i in $(seq 1 50); do grep -q listening tests/sqlserver.log && break; sleep 0.2; done
 out=tests/bin/Debug/net48
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 set +e

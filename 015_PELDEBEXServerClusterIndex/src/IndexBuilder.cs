@@ -20,6 +20,7 @@ using Document = Lucene.Net.Documents.Document;
 using Field = Lucene.Net.Documents.Field;
 
 namespace PELDEBEX.ServerCluster.Index {
+    using Document = Lucene.Net.Documents.Document;
     /// <summary>
     /// Runs the index loop: for each result type it loads changed records, removes their old
     /// documents and writes new ones into Index\&lt;type&gt; under the working directory.
@@ -42,7 +43,7 @@ namespace PELDEBEX.ServerCluster.Index {
         }
 
         private static IndexWriter OpenIndex(string entityType, bool create) {
-            FSDirectory directory = FSDirectory.Open(new DirectoryInfo(string.Format("Index\\{0}", entityType)));
+            FSDirectory directory = FSDirectory.Open(new DirectoryInfo(string.Format("Index/{0}", entityType)));
             // The analyzer used at write time; searches must analyze queries the same way or
             // analyzed terms will not match.
             var analyzer = new StandardAnalyzer(Lucene.Net.Util.Version.LUCENE_29);
@@ -57,7 +58,7 @@ namespace PELDEBEX.ServerCluster.Index {
                 IIndexDao indexDao = m_indexDaoFactory.GetIndexDao(resultType);
                 // A missing segments.gen means no index exists yet, so the writer is opened in
                 // create mode.
-                Index(resultType.ToString(), indexDao, !File.Exists(string.Format("Index\\{0}\\segments.gen", resultType)));
+                Index(resultType.ToString(), indexDao, !File.Exists(string.Format("Index/{0}/segments.gen", resultType)));
             }
             catch ( Exception e ) {
                 m_logger.Error(string.Format("Error on index {0}", resultType), e);
@@ -134,10 +135,10 @@ namespace PELDEBEX.ServerCluster.Index {
         private static void DeleteIfExists(string entityType, IEnumerable<IndexInfo> indexInfos) {
             // With no index on disk there is nothing to delete. Deletions are committed when the
             // reader closes.
-            if ( !File.Exists(string.Format("Index\\{0}\\segments.gen", entityType)) ) return;
+            if ( !File.Exists(string.Format("Index/{0}/segments.gen", entityType)) ) return;
             IndexReader reader = null;
             try {
-                FSDirectory directory = FSDirectory.Open(new DirectoryInfo(string.Format("Index\\{0}", entityType)));
+                FSDirectory directory = FSDirectory.Open(new DirectoryInfo(string.Format("Index/{0}", entityType)));
                 reader = IndexReader.Open(directory, false);
                 foreach ( IndexInfo indexInfo in indexInfos ) {
                     // Matches on the exact stored id string; this works only because "Id" is
@@ -152,10 +153,10 @@ namespace PELDEBEX.ServerCluster.Index {
         }
 
         private static void DeleteIfExists(string entityType, IEnumerable<Guid> ids) {
-            if ( !File.Exists(string.Format("Index\\{0}\\segments.gen", entityType)) ) return;
+            if ( !File.Exists(string.Format("Index/{0}/segments.gen", entityType)) ) return;
             IndexReader reader = null;
             try {
-                FSDirectory directory = FSDirectory.Open(new DirectoryInfo(string.Format("Index\\{0}", entityType)));
+                FSDirectory directory = FSDirectory.Open(new DirectoryInfo(string.Format("Index/{0}", entityType)));
                 reader = IndexReader.Open(directory, false);
                 foreach ( Guid id in ids ) {
                     reader.DeleteDocuments(new Term("Id", id.ToString()));
@@ -277,14 +278,14 @@ namespace PELDEBEX.ServerCluster.Index {
                     Index(ResultType.Project);
                     Index(ResultType.Calendar);
                     Index(ResultType.Opportunity);
-                    Index(ResultType.Quote);
-                    Index(ResultType.Order);
-                    Index(ResultType.Invoice);
-                    Index(ResultType.ProductOrService);
-                    Index(ResultType.Discount);
-                    Index(ResultType.ContractPackage);
-                    Index(ResultType.Contract);
-                    Index(ResultType.Employee);
+                    Index(ResultType.Email);
+                    Index(ResultType.Note);
+                    Index(ResultType.Recording);
+                    Index(ResultType.Document);
+                    Index(ResultType.Scan);
+                    Index(ResultType.Phone);
+                    Index(ResultType.Fax);
+                    Index(ResultType.BulkEmail);
                     m_logger.Debug("Index end");
                 }
                 catch (Exception ex) {

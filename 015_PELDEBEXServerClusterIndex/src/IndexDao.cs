@@ -14,6 +14,7 @@ using Directory = Lucene.Net.Store.Directory;
 
 namespace PELDEBEX.ServerCluster.Index
 {
+    using Document = Lucene.Net.Documents.Document;
     public abstract class IndexDao : IIndexDao
     {
         protected abstract ResultType Type { get; }

@@ -57,6 +57,7 @@ namespace PELDEBEX.ServerCluster.Index
                     return m_companyIndexDao;
                 case ResultType.Contact:
                     return m_contactIndexDao;
+                case ResultType.Project:
                 case ResultType.Job:
                     return m_jobIndexDao;
                 case ResultType.Calendar:

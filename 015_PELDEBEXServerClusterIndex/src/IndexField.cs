@@ -9,7 +9,7 @@ namespace PELDEBEX.ServerCluster.Index
     /// One field of an index entry: its name and value, how the value is typed, whether it is
     /// analyzed, and whether it is stored.
     /// </summary>
-    public class IndexField
+    public partial class IndexField
     {
         #region Property
 

@@ -4,7 +4,6 @@ using System.Text;
 using PELDEBEX.ServerCluster.Common;
 using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Entity;
-using PELDEBEX.ServerCluster.Index.Common;
 using PELDEBEX.ServerCluster.MetaData;
 using PELDEBEX.ServerCluster.Property;
 using PELDEBEX.ServerCluster.Search;

@@ -267,8 +267,8 @@ namespace PELDEBEX.ServerCluster.Index
         /// </summary>
         private string GetDepotPath(Guid depotId)
         {
-            IList<Depot.Depot> depots = m_depotService.listDepots();
-            foreach (Depot.Depot depotX in depots)
+            IList<Depot> depots = m_depotService.listDepots();
+            foreach (Depot depotX in depots)
             {
                 if (depotX.Id == depotId)
                 {

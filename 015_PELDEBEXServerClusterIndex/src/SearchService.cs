@@ -26,6 +26,7 @@ using PELDEBEX.ServerCluster.Search;
 
 namespace PELDEBEX.ServerCluster.Index
 {
+  using Document = Lucene.Net.Documents.Document;
   /// <summary>
   /// Answers search requests over the per-kind full-text indexes. It builds one query per simple
   /// search or per advanced condition, runs it against each selected kind, and returns one paged,
@@ -984,7 +985,7 @@ namespace PELDEBEX.ServerCluster.Index
       // Drops the final two characters, the "\r\n" that AppendLine adds after the last number on
       // Windows. For example, "A\r\nB\r\n" becomes "A\r\nB". When no numbers were parsed, the
       // builder is empty and the result is an empty string rather than a negative-length call.
-      string result1 = (sb.Length > 0) ? sb.ToString(0, sb.Length - 2) : string.Empty;
+      string result1 = (sb.Length > 0) ? sb.ToString(0, sb.Length - Environment.NewLine.Length) : string.Empty;
       return result1;
     }
 

@@ -48,8 +48,7 @@ namespace PELDEBEX.Deploy.EnterpriseSetup.CustomAction.Registry
             if (officeVersion > 0)
                 DeleteRegistry(string.Format("{0}.0", officeVersion));
 
-            // Delete removes a Place0 subkey under this path, not the UseInternalMIMEConversion
-            // value written at install.
+            // Delete removes this key with the UseInternalMIMEConversion value written at install.
             RegistryProxy proxy = new RegistryProxy(RegistryRoot.CurrentUser, @"Software\Redemption");
             proxy.Delete();
         }

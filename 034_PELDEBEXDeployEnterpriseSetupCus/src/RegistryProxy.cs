@@ -97,9 +97,10 @@ namespace PELDEBEX.Deploy.EnterpriseSetup.CustomAction.Registry
         /// </summary>
         public void Delete()
         {
-            // Removes only the child key named Place0 under this key, and does nothing if it is
-            // absent. Values written directly on this key stay in place.
-            m_key.DeleteSubKey("Place0", false);
+            // Deletes the key this proxy opened, with its values (mended: it deleted a child named "Place0").
+            string name = m_key.Name;
+            RegistryKey root = Array.Find(new[] { Microsoft.Win32.Registry.ClassesRoot, Microsoft.Win32.Registry.CurrentUser, Microsoft.Win32.Registry.LocalMachine, Microsoft.Win32.Registry.Users, Microsoft.Win32.Registry.CurrentConfig }, r => name.StartsWith(r.Name + @"\"));
+            root.DeleteSubKey(name.Substring(root.Name.Length + 1), false);
         }
     }
 }

@@ -61,7 +61,7 @@ namespace DatabaseUpdate
                     try
                     {
                         //更新数据库
-                        using (PELDEBEX.ServerCluster.Database.Access access = PELDEBEX.ServerCluster.Database.Access.NewAccess(StringHelper.DecodeBase64Text("UABlAHIAcwBvAG4AYQBsACAAUwBlAHIAdgBlAHIAIABTAGUAdAB1AHAA"), StringHelper.DecodeBase64Text("RABhAHQAYQAgAFMAbwB1AHIAYwBlAD0AKABMAG8AYwBhAGwARABCACkAXAB2ADEAMQAuADAAOwBJAG4AaQB0AGkAYQBsACAAQwBhAHQAYQBsAG8AZwA9AEkAbgBmAG8ARgBsAG8AOwBBAHQAdABhAGMAaABEAGIARgBpAGwAZQBuAGEAbQBlAD0AfABEAGEAdABhAEQAaQByAGUAYwB0AG8AcgB5AHwAXABJAG4AZgBvAEYAbABvAC4AbQBkAGYAOwBJAG4AdABlAGcAcgBhAHQAZQBkACAAUwBlAGMAdQByAGkAdAB5AD0AVAByAHUAZQA=")))
+                        using (PELDEBEX.ServerCluster.Database.Access access = PELDEBEX.ServerCluster.Database.Access.NewAccess(StringHelper.DecodeBase64Text("UABlAHIAcwBvAG4AYQBsACAAUwBlAHIAdgBlAHIAIABTAGUAdAB1AHAA"), StringHelper.DecodeBase64Text("")))
                         {
                             Parameters ps = new Parameters();
                             {

@@ -12,5 +12,35 @@ namespace PELDEBEX.Library.CommonLibrary
             Directory.CreateDirectory(folder);
             return folder;
         }
+
+        /// <summary>Moves every file below sourceDir to the same relative place below targetDir.</summary>
+        public static void MoveResources(string sourceDir, string targetDir, bool overwrite)
+        {
+            foreach (string file in Directory.GetFiles(sourceDir, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(targetDir, file.Substring(sourceDir.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                if (File.Exists(target))
+                {
+                    if (!overwrite)
+                        continue;
+                    File.Delete(target);
+                }
+                File.Move(file, target);
+            }
+        }
+
+        /// <summary>Deletes the file if it is there; a failure is ignored.</summary>
+        public static void SafeDelete(string path)
+        {
+            try
+            {
+                if (File.Exists(path))
+                    File.Delete(path);
+            }
+            catch (Exception)
+            {
+            }
+        }
     }
 }

@@ -26,6 +26,29 @@ namespace PELDEBEX.ServerCluster.Common
         Staff
     }
 
+    /// <summary>How two entities are related; stored by name.</summary>
+    public enum EntityRelationType
+    {
+        Empty,
+        All,
+        Associate,
+        Primary,
+        Secondary,
+        Reference,
+        Referrer,
+        Admin,
+        Bussiness,
+        Link,
+        Member,
+        Sender,
+        CommonUsing,
+        Parent,
+        Project,
+        ProjectDetail,
+        ProjectHistory,
+        COMPANY_CONTACT
+    }
+
     /// <summary>The kinds of item; stored by name.</summary>
     public enum ItemType
     {

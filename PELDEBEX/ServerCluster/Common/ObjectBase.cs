@@ -57,6 +57,12 @@ namespace PELDEBEX.ServerCluster.Common
     {
     }
 
+    /// <summary>An item (fax, e-mail, call...) named by its id.</summary>
+    public interface IGenericItem
+    {
+        Guid ItemId { get; }
+    }
+
     /// <summary>The header of a row as offline sync compares it.</summary>
     [Serializable]
     [Item("ObjectSyncHeader")]

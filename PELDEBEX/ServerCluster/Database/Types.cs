@@ -24,8 +24,8 @@ namespace PELDEBEX.ServerCluster.Database
 
     public static class CommonParams
     {
-        /// <summary>Part of the provider name of a SQL Server connection string.</summary>
-        public const string SqlServerProviderKey = "SqlClient";
+        /// <summary>Part of every provider name of a SQL Server connection string (the config's System.Data.SqlClient, the installer's own).</summary>
+        public const string SqlServerProviderKey = "Sql";
 
         /// <summary>Part of the data source of a SQL Server LocalDB instance.</summary>
         public const string SqlServerLocalDB = "(localdb)";

@@ -27,7 +27,7 @@ namespace PELDEBEX.ServerCluster.Phone
         {
             Parameters parameters = new Parameters();
             parameters.Add(StringDecoder.DecodeBase64Unicode("QAB1AHMAZQByAEkAZAA="), userId);
-            parameters.Add(StringDecoder.DecodeBase64Unicode("QABpAHIAZQBjAHQAaQBvAG4A"), direction.ToString());
+            parameters.Add(StringDecoder.DecodeBase64Unicode("QABkAGkAcgBlAGMAdABpAG8AbgA="), direction.ToString());
             parameters.Add(StringDecoder.DecodeBase64Unicode("QABzAHQAYQByAHQAVABpAG0AZQA="), startTime);
             parameters.Add(StringDecoder.DecodeBase64Unicode("QABlAG4AZABUAGkAbQBlAA=="), endTime);
 
@@ -44,11 +44,11 @@ namespace PELDEBEX.ServerCluster.Phone
 
                 parameters.Add(StringDecoder.DecodeBase64Unicode("QABwAGEAcgBlAG4AdABUAHkAcABlAA=="), parentEntity.EntityType);
                 parameters.Add(StringDecoder.DecodeBase64Unicode("QABwAGEAcgBlAG4AdABJAGQA"), parentEntity.Id);
-                parameters.Add(StringDecoder.DecodeBase64Unicode("QABpAHIAZQBjAHQAaQBvAG4A"), direction.ToString());
+                parameters.Add(StringDecoder.DecodeBase64Unicode("QABkAGkAcgBlAGMAdABpAG8AbgAxAA=="), direction.ToString());
 
                 parameters.Add(StringDecoder.DecodeBase64Unicode("QABlAG4AdABpAHQAeQBUAHkAcABlAA=="), entity.EntityType.ToString());
                 parameters.Add(StringDecoder.DecodeBase64Unicode("QABlAG4AdABpAHQAeQBJAGQA"), entity.Id);
-                parameters.Add(StringDecoder.DecodeBase64Unicode("QABpAHIAZQBjAHQAaQBvAG4A"), direction.ToString());
+                parameters.Add(StringDecoder.DecodeBase64Unicode("QABkAGkAcgBlAGMAdABpAG8AbgAyAA=="), direction.ToString());
                 parameters.Add(StringDecoder.DecodeBase64Unicode("QABzAHQAYQByAHQAVABpAG0AZQA="), startTime);
                 parameters.Add(StringDecoder.DecodeBase64Unicode("QABlAG4AZABUAGkAbQBlAA=="), endTime);
 
@@ -72,7 +72,7 @@ namespace PELDEBEX.ServerCluster.Phone
         {
             Parameters parameters = new Parameters();
             parameters.Add(StringDecoder.DecodeBase64Unicode("QAB1AHMAZQByAEkAZAA="), userId);
-            parameters.Add(StringDecoder.DecodeBase64Unicode("QABzAHQAYQByAHQAVABpAG0AZQA="), timestamp);
+            parameters.Add(StringDecoder.DecodeBase64Unicode("QAB0AGkAbQBlAHMAdABhAG0AcAA="), timestamp);
 
             return EntityDao.LoadAll<PhoneUser>(access,
                 StringDecoder.DecodeBase64Unicode("DQAKACAAIAAgACAAIAAgACAAIAAgACAAIAAgACAAIAAgACAAUwBFAEwARQBDAFQAIAAgAFAALgAqACwAIABJAC4AQwBWAGQAaQByAGUAYwB0AGkAbwBuACAAQwBWAGkAdABlAG0ATgBlAHcARABpAHIAZQBjAHQAaQBvAG4ALAAgAEkALgBDAFYAaQBzAEsAbgBvAHcAbgAgAEMAVgBpAHQAZQBtAE4AZQB3AEkAcwBLAG4AbwB3AG4ALAANAAoAIAAgACAAIAAgACAAIAAgACAAIAAgACAAIAAgACAAIAAgACAAIAAgACAAIAAgACAASQAuAEMAVgBpAHMAUgBlAGEAZAAgAEMAVgBpAHQAZQBtAE4AZQB3AEkAcwBSAGUAYQBkACwAIABJAC4AQwBWAHQAaQBtAGUAcwB0AGEAbQBwACAAQwBWAGkAdABlAG0ATgBlAHcAVABpAG0AZQBzAHQAYQBtAHAADQAKACAAIAAgACAAIAAgACAAIAAgACAAIAAgACAAIAAgACAARgBSAE8ATQAgACAAIAAgAFAAaABvAG4AZQAgAFAALAAgAEkAdABlAG0ATgBlAHcAIABJAA0ACgAgACAAIAAgACAAIAAgACAAIAAgACAAIAAgACAAIAAgAFcASABFAFIARQAgACAAIABDAFYAdQBzAGUAcgBJAGQAPQBAAHUAcwBlAHIASQBkACAAQQBOAEQAIABDAFYAaQB0AGUAbQBUAHkAcABlAD0AJwBQAGgAbwBuAGUAJwAgAEEATgBEACAADQAKACAAIAAgACAAIAAgACAAIAAgACAAIAAgACAAIAAgACAAIAAgACAAIAAgACAAIAAgAFAALgBDAFYAcwB0AGEAcgB0AFQAaQBtAGUAPgBAAHQAaQBtAGUAcwB0AGEAbQBwACAAQQBOAEQAIABJAC4AQwBWAGkAdABlAG0ASQBkAD0AUAAuAEMAVgBpAGQAIABBAE4ARAAgAEkALgBDAFYAaQBzAFIAZQBtAG8AdgBlAGQAPQAwAA0ACgAgACAAIAAgACAAIAAgACAAIAAgACAAIAA="), parameters, 120);
