@@ -12,8 +12,11 @@ if ! xdpyinfo -display :99 >/dev/null 2>&1; then (Xvfb :99 -screen 0 1280x1024x2
 db=$(mktemp -d)/peldebex.db
 mono stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe 14330 "$db" PELDEBEX/ServerCluster/Database/Schema.sql > tests/sqlserver.log 2>&1 &
 sqlpid=$!
-trap 'kill $sqlpid 2>/dev/null || true' EXIT
-for i in $(seq 1 50); do grep -q listening tests/sqlserver.log && break; sleep 0.2; done
+# a second one for the other server of the offline sync test (connection string Offline)
+mono stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe 14332 "$(dirname "$db")/offline.db" PELDEBEX/ServerCluster/Database/Schema.sql > tests/sqlserver-offline.log 2>&1 &
+sqlpid2=$!
+trap 'kill $sqlpid $sqlpid2 2>/dev/null || true' EXIT
+for i in $(seq 1 50); do grep -q listening tests/sqlserver.log && grep -q listening tests/sqlserver-offline.log && break; sleep 0.2; done
 out=tests/bin/Debug/net48
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 set +e

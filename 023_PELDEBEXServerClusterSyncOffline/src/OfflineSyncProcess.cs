@@ -1,11 +1,9 @@
-extern alias Interface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using Common.Item;
 using PELDEBEX.ServerCluster.Sync.Engine.Shell;
-using CommonICommon = Interface::PELDEBEX.ServerCluster.Common;
 using System.Reflection;
 using System.Net;
 using PELDEBEX.ServerCluster.BinaryFile.Delegate.Impl.Main;

@@ -532,7 +532,7 @@ namespace PELDEBEX.ServerCluster.Sync.Offline
             if (Constants.ExtensionTables.Contains(tableName))
                 this.UpdateExtension(tableName, (ObjectExtension) obj, oldHeader);
             else
-                DataBroker.InsertSync(access, tableName, obj);
+                DataBroker.UpdateSync(access, tableName, obj, oldHeader);
         }
 
         private void UpdateSync(Access access, string tableName, IList<Tuple<IObjectBase, ObjectSyncHeader>> list)

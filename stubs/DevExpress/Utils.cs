@@ -7,6 +7,14 @@ using System.Windows.Forms;
 
 namespace DevExpress.Utils
 {
+    public static class Guard
+    {
+        public static void ArgumentNotNull(object value, string name)
+        {
+            if (value == null) throw new System.ArgumentNullException(name);
+        }
+    }
+
     public enum HorzAlignment { Default, Near, Center, Far }
     public enum VertAlignment { Default, Top, Center, Bottom }
     public enum WordWrap { Default, Wrap, NoWrap }

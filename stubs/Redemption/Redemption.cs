@@ -62,6 +62,7 @@ namespace Redemption
             DefaultItemType = defaultItemType;
             EntryID = Guid.NewGuid().ToString("N");
             Folders = new RDOFolders(this);
+            Items = new RDOItems(this);
         }
 
         public string Name { get; set; }
@@ -72,6 +73,7 @@ namespace Redemption
         public RDOStore Store { get; }
         public string StoreID => Store.StoreID;
         public RDOFolders Folders { get; }
+        public RDOItems Items { get; }
         public string FolderPath => Parent == null ? "" : Parent.FolderPath + "\\" + Name;
     }
 
@@ -94,5 +96,44 @@ namespace Redemption
         }
 
         public IEnumerator GetEnumerator() => m_list.GetEnumerator();
+    }
+
+    /// <summary>The items of a folder; Add makes one of the folder's kind (a contact in a contacts folder).</summary>
+    public class RDOItems : IEnumerable
+    {
+        private readonly RDOFolder m_folder;
+        internal readonly List<RDOMail> List = new List<RDOMail>();
+        internal RDOItems(RDOFolder folder) { m_folder = folder; }
+
+        public int Count => List.Count;
+        public RDOMail Item(int index) => List[index - 1];
+
+        public RDOMail Add(object type = null)
+        {
+            RDOMail item = m_folder.DefaultItemType == 2 ? new RDOContactItem() : new RDOMail();
+            item.Parent = m_folder;
+            List.Add(item);
+            return item;
+        }
+
+        public IEnumerator GetEnumerator() => List.ToArray().GetEnumerator();
+    }
+
+    public class RDOMail
+    {
+        public string EntryID { get; } = Guid.NewGuid().ToString("N");
+        public string Subject { get; set; }
+        public string Body { get; set; }
+        public DateTime LastModificationTime { get; private set; } = DateTime.Now;
+        public RDOFolder Parent { get; internal set; }
+        public void Save() { LastModificationTime = DateTime.Now; }
+        public void Delete() { Parent.Items.List.Remove(this); }
+    }
+
+    public class RDOContactItem : RDOMail
+    {
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string FullName => (FirstName + " " + LastName).Trim();
     }
 }

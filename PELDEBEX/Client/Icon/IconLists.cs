@@ -35,6 +35,28 @@ namespace PELDEBEX.Client.Icon
         }
     }
 
+    /// <summary>The large (32x32) images of the controls, by the same indexes (blank placeholders).</summary>
+    public static class Control32IconList
+    {
+        public const int Email = ControlIconList.Email;
+
+        private static ImageList imageList;
+
+        public static ImageList ImageList
+        {
+            get
+            {
+                if (imageList == null)
+                {
+                    imageList = new ImageList { ImageSize = new Size(32, 32) };
+                    for (int i = 0; i <= ControlIconList.Unknown; i++)
+                        imageList.Images.Add(new Bitmap(32, 32));
+                }
+                return imageList;
+            }
+        }
+    }
+
     /// <summary>One image per file type, added as files are shown (blank placeholders here).</summary>
     public class ShellIconList
     {

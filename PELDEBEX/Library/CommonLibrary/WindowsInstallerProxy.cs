@@ -12,7 +12,7 @@ namespace PELDEBEX.Library.CommonLibrary
         /// </summary>
         public string GetWindowsServiceFileName(string serviceName)
         {
-            using (RegistryKey services = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services"))
+            using (RegistryKey services = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services"))
             {
                 foreach (string name in services == null ? new string[0] : services.GetSubKeyNames())
                     using (RegistryKey service = services.OpenSubKey(name))

@@ -11,5 +11,11 @@ namespace PELDEBEX.Library.XML
             using (FileStream stream = File.OpenRead(path))
                 return (T)new XmlSerializer(typeof(T)).Deserialize(stream);
         }
+
+        public void ToXmlFile(string path)
+        {
+            using (FileStream stream = File.Create(path))
+                new XmlSerializer(GetType()).Serialize(stream, this);
+        }
     }
 }

@@ -66,13 +66,19 @@ namespace PELDEBEX.ServerCluster.Common
     /// <summary>The header of a row as offline sync compares it.</summary>
     [Serializable]
     [Item("ObjectSyncHeader")]
-    public class ObjectSyncHeader : ObjectBase
+    public class ObjectSyncHeader : ObjectBase, Sync.ISyncHeader
     {
+        // Header lists hold only rows changed since the last sync; a row on both sides pairs by its id.
+        object Sync.ISyncHeader.SyncKey { get { return Id; } }
+        bool Sync.ISyncHeader.IsSyncLinked { get { return false; } }
+        bool Sync.ISyncHeader.IsSyncChanged { get { return true; } }
+        bool Sync.ISyncHeader.IsSyncDeleted { get { return IsRemoved; } }
+        DateTime Sync.ISyncHeader.SyncTime { get { return Timestamp; } }
     }
 
     /// <summary>The source and destination headers of one row.</summary>
     [Serializable]
-    public class ObjectSyncHeaderPair
+    public class ObjectSyncHeaderPair : Sync.ISyncHeaderPair<ObjectSyncHeader, ObjectSyncHeader>
     {
         public ObjectSyncHeaderPair(ObjectSyncHeader headerSrc, ObjectSyncHeader headerDest)
         {

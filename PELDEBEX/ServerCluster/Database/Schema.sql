@@ -19,7 +19,8 @@ CREATE TABLE Fax (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
     CVjobId nvarchar(255), CVdirection nvarchar(50), CVsubject nvarchar(1024), CVfrom nvarchar(255), CVto nvarchar(255),
     CVpages int, CVtempLoc nvarchar(1024), CVdetailedStatus nvarchar(255), CVcommentId uniqueidentifier,
-    CVfaxDate datetime, CVstatus nvarchar(50), CVisComplete bit, CVindexUpdate nvarchar(50)
+    CVfaxDate datetime, CVstatus nvarchar(50), CVisComplete bit, CVindexUpdate nvarchar(50),
+    CVbinaryFileId uniqueidentifier -- offline sync (023)
 );
 
 CREATE TABLE Phone (
@@ -51,14 +52,16 @@ CREATE TABLE Depot (
 
 CREATE TABLE BinaryFile (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
-    CVobjectPath nvarchar(1024), CVdepotId uniqueidentifier
+    CVobjectPath nvarchar(1024), CVdepotId uniqueidentifier,
+    CVtype nvarchar(50) -- offline sync (023)
 );
 
 CREATE TABLE Email (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
     CVsubject nvarchar(1024), CVfrom nvarchar(255), CVfromName nvarchar(255), CVto ntext, CVtoName ntext, CVsentOn datetime,
     CVimportance nvarchar(50), CVsize int, CVhasAttachment bit, CVbinaryFileId uniqueidentifier, CVcommentId uniqueidentifier,
-    CVindexUpdate nvarchar(50)
+    CVindexUpdate nvarchar(50),
+    CVpreviewFileId uniqueidentifier -- offline sync (023)
 );
 
 CREATE TABLE BulkEmailSent (
@@ -78,7 +81,8 @@ CREATE TABLE Calendar (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
     CVcalendarType nvarchar(50), CVsubject nvarchar(1024), CVlocation nvarchar(255), CVstartTime datetime, CVendTime datetime,
     CVcreatedOn datetime, CVmodifiedOn datetime, CVorganizer nvarchar(255), CVmeetingStatus nvarchar(50),
-    CVownerId uniqueidentifier, CVbinaryFileId uniqueidentifier, CVcommentId uniqueidentifier, CVindexUpdate nvarchar(50)
+    CVownerId uniqueidentifier, CVbinaryFileId uniqueidentifier, CVcommentId uniqueidentifier, CVindexUpdate nvarchar(50),
+    CVbodyBinaryFileId uniqueidentifier -- offline sync (023)
 );
 
 CREATE TABLE Participant (
@@ -89,13 +93,21 @@ CREATE TABLE Participant (
 CREATE TABLE Recording (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
     CVtype nvarchar(50), CVname nvarchar(255), CVstartTime datetime, CVendTime datetime, CVduration int,
-    CVcommentId uniqueidentifier, CVindexUpdate nvarchar(50)
+    CVcommentId uniqueidentifier, CVindexUpdate nvarchar(50),
+    CVbinaryFileId uniqueidentifier, CVinBinaryFileId uniqueidentifier, CVoutBinaryFileId uniqueidentifier -- offline sync (023)
+);
+
+-- Audio/visual (028): the last recording and voicemail ids fetched from the phone system.
+CREATE TABLE GPIIClientLog (
+    CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
+    CVlastRecId nvarchar(50), CVlastVmId nvarchar(50)
 );
 
 CREATE TABLE Scan (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
     CVscanFileType nvarchar(50), CVfileName nvarchar(1024), CVfileSize int, CVtransferTime datetime,
-    CVcommentId uniqueidentifier, CVindexUpdate nvarchar(50)
+    CVcommentId uniqueidentifier, CVindexUpdate nvarchar(50),
+    CVbinaryFileId uniqueidentifier -- offline sync (023)
 );
 
 CREATE TABLE Document (
@@ -106,7 +118,8 @@ CREATE TABLE Document (
 
 CREATE TABLE [Version] (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
-    CVdocumentId uniqueidentifier, CVcheckInUserId uniqueidentifier, CVcheckInTime datetime
+    CVdocumentId uniqueidentifier, CVcheckInUserId uniqueidentifier, CVcheckInTime datetime,
+    CVbinaryFileId uniqueidentifier -- offline sync (023)
 );
 
 CREATE TABLE Task (
@@ -162,7 +175,8 @@ CREATE TABLE Users (
 CREATE TABLE EntityRelation (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
     CVleftType nvarchar(50), CVleftId uniqueidentifier, CVrightType nvarchar(50), CVrightId uniqueidentifier,
-    CVrelationType nvarchar(50)
+    CVrelationType nvarchar(50),
+    CVtype nvarchar(50) -- offline sync (023)
 );
 
 CREATE TABLE EntitySharing (
@@ -173,18 +187,18 @@ CREATE TABLE EntitySharing (
 CREATE TABLE PostAddress (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
     CVentityId uniqueidentifier, CVstreet nvarchar(255), CVcity nvarchar(255), CVprovince nvarchar(255),
-    CVpostalCode nvarchar(50), CVcountry nvarchar(255)
+    CVpostalCode nvarchar(50), CVcountry nvarchar(255), CVadditional nvarchar(255), CVlabel nvarchar(255), CVisDefault bit
 );
 
 CREATE TABLE PhoneNumber (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
     CVentityId uniqueidentifier, CVcountryCode nvarchar(20), CVareaCode nvarchar(20), CVnumber nvarchar(50),
-    CVextension nvarchar(20), CVfullNumber nvarchar(255)
+    CVextension nvarchar(20), CVfullNumber nvarchar(255), CVlabel nvarchar(255)
 );
 
 CREATE TABLE EmailAddress (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
-    CVentityId uniqueidentifier, CVaddress nvarchar(255)
+    CVentityId uniqueidentifier, CVaddress nvarchar(255), CVisDefault bit
 );
 
 CREATE TABLE IMAccount (
@@ -212,3 +226,23 @@ CREATE TABLE ProjectMeta (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
     CVname nvarchar(255), CVdataType nvarchar(50)
 );
+
+-- Offline sync (023): the tables that its per-user header queries read.
+CREATE TABLE SharedEntity (
+    CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
+    CVentityType nvarchar(50), CVentityId uniqueidentifier, CVuserId uniqueidentifier
+);
+
+CREATE TABLE PropertyRelation (
+    CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
+    CVleftType nvarchar(50), CVleftId uniqueidentifier, CVrightType nvarchar(50), CVrightId uniqueidentifier
+);
+
+CREATE TABLE BusinessCard (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit, CVbinaryFileId uniqueidentifier);
+CREATE TABLE Photo (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit, CVbinaryFileId uniqueidentifier);
+CREATE TABLE MSWordTemplate (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit, CVbinaryFileId uniqueidentifier);
+CREATE TABLE DocumentTemplate (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit, CVbinaryFileId uniqueidentifier);
+CREATE TABLE UserSignature (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit, CVuserId uniqueidentifier, CVbinaryFileId uniqueidentifier);
+CREATE TABLE TaskAttachment (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit, CVtaskId uniqueidentifier, CVbinaryFileId uniqueidentifier);
+CREATE TABLE EmailAttachment (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit, CVemailId uniqueidentifier, CVbinaryFileId uniqueidentifier);
+CREATE TABLE DocumentVersion (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit, CVdocumentId uniqueidentifier, CVversionId uniqueidentifier);

@@ -14,6 +14,9 @@ namespace PELDEBEX.ServerCluster.Property
         [Field("CVprovince")] public string Province { get; set; }
         [Field("CVpostalCode")] public string PostalCode { get; set; }
         [Field("CVcountry")] public string Country { get; set; }
+        [Field("CVadditional")] public string Additional { get; set; }
+        [Field("CVlabel")] public string Label { get; set; }
+        [Field("CVisDefault")] public bool IsDefault { get; set; }
 
         public override string ToString()
         {
@@ -32,6 +35,7 @@ namespace PELDEBEX.ServerCluster.Property
         [Field("CVnumber")] public string Number { get; set; }
         [Field("CVextension")] public string Extension { get; set; }
         [Field("CVfullNumber")] public string FullNumber { get; set; }
+        [Field("CVlabel")] public string Label { get; set; }
     }
 
     [Serializable]
@@ -40,6 +44,7 @@ namespace PELDEBEX.ServerCluster.Property
     {
         [Field("CVentityId")] public Guid EntityId { get; set; }
         [Field("CVaddress")] public string Address { get; set; }
+        [Field("CVisDefault")] public bool IsDefault { get; set; }
     }
 
     /// <summary>The instant-messaging and social accounts of a contact or company.</summary>

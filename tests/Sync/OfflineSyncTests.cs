@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Threading;
+using Common.Item;
+using PELDEBEX.Library.ChannelLibrary;
+using PELDEBEX.ServerCluster.BinaryFile;
+using PELDEBEX.ServerCluster.BinaryFile.Delegate.Impl.Main;
+using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Entity;
+using PELDEBEX.ServerCluster.Sync.Offline;
+using PELDEBEX.Tests.Database;
+using Stubs.Sntp;
+using Xunit;
+using DepotItem = PELDEBEX.ServerCluster.Depot.Depot;
+
+namespace PELDEBEX.Tests.Sync
+{
+    public class OfflineSyncTests
+    {
+        /// <summary>A server of the cluster in an AppDomain of its own: its database and its remoted sync and file services.</summary>
+        public class Server : MarshalByRefObject
+        {
+            public void Start(string connectionName, int port)
+            {
+                ConnectionStringSettings cs = ConfigurationManager.ConnectionStrings[connectionName];
+                Connect.InstanceOf().Config(typeof(Server).Assembly.Location,
+                    new ConnectionStringSettingsCollection { new ConnectionStringSettings("Default", cs.ConnectionString, cs.ProviderName) });
+                ChannelServices.RegisterChannel(new GsyncChannel("127.0.0.1", port), false);
+                RemotingServices.Marshal(new OfflineSyncService(), "offlineSyncService.rem");
+                RemotingServices.Marshal(new FileTransferServer(), "fileServerProxy.rem");
+                RemotingServices.Marshal(new FileTransferServer(), "largequery.rem");
+            }
+        }
+
+        private static IOfflineSyncService StartServer(string connectionName, int port)
+        {
+            AppDomain domain = AppDomain.CreateDomain(connectionName, null, AppDomain.CurrentDomain.SetupInformation);
+            ((Server)domain.CreateInstanceAndUnwrap(typeof(Server).Assembly.FullName, typeof(Server).FullName)).Start(connectionName, port);
+            return (IOfflineSyncService)Activator.GetObject(typeof(IOfflineSyncService), "gsync://127.0.0.1:" + port + "/offlineSyncService.rem");
+        }
+
+        /// <summary>A contact of the user and a file in the depot, on one server.</summary>
+        private static Guid[] Seed(IOfflineSyncService server, Guid userId, Guid depotId, string depot, string name)
+        {
+            Contact contact = new Contact { Id = Guid.NewGuid(), OwnerId = userId, FirstName = name, Timestamp = DateTime.UtcNow, DateAdded = DateTime.Now, LastModifiedDate = DateTime.Now };
+            server.Insert("Contact", contact);
+            File.WriteAllText(Path.Combine(depot, name + ".txt"), "from " + name);
+            BinaryFileItem file = new BinaryFileItem { Id = Guid.NewGuid(), DepotId = depotId, ObjectPath = name + ".txt", Timestamp = DateTime.UtcNow };
+            server.Insert("BinaryFile", file);
+            return new[] { contact.Id, file.Id };
+        }
+
+        private static List<string> Run(OfflineSyncProcess process, bool stop)
+        {
+            List<string> messages = new List<string>();
+            DateTime start = DateTime.UtcNow;
+            process.StartSync();
+            if (stop)
+                process.StopSync();
+            for (int i = 0; i < 600; i++)
+            {
+                OfflineSyncProgress progress = process.SyncProgress;
+                messages.AddRange(progress.Message);
+                if (progress.Done && progress.StartTime >= start)
+                    break;
+                Thread.Sleep(100);
+            }
+            return messages;
+        }
+
+        [Fact]
+        public void RowsAndFilesGoBothWaysAndStopEndsARun()
+        {
+            string oldFolder = Environment.CurrentDirectory;
+            string work = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            string offlineDepot = Directory.CreateDirectory(Path.Combine(work, "offline")).FullName;
+            string centralDepot = Directory.CreateDirectory(Path.Combine(work, "central")).FullName;
+            Environment.CurrentDirectory = work;
+            try
+            {
+                using (new SntpServer(12323))
+                {
+                    if (ChannelServices.GetChannel("gsync") == null)
+                        ChannelServices.RegisterChannel(new GsyncChannel(), false);
+                    IOfflineSyncService offline = StartServer("Offline", 17110);
+                    IOfflineSyncService central = StartServer("Default", 17120);
+                    Guid userId = Guid.NewGuid(), depotId = Guid.NewGuid();
+                    offline.Insert("Depot", new DepotItem { Id = depotId, PrimaryPath = offlineDepot, Timestamp = DateTime.UtcNow });
+                    central.Insert("Depot", new DepotItem { Id = depotId, PrimaryPath = centralDepot, Timestamp = DateTime.UtcNow });
+                    Guid[] ann = Seed(offline, userId, depotId, offlineDepot, "ann");
+                    Guid[] bob = Seed(central, userId, depotId, centralDepot, "bob");
+                    // the central server gives the offline one only what the user may see: here, bob's file as the user's signature
+                    using (Access access = Db.Open())
+                    {
+                        Parameters ps = new Parameters();
+                        ps.Add("@id", Guid.NewGuid()); ps.Add("@user", userId); ps.Add("@file", bob[1]); ps.Add("@now", DateTime.UtcNow);
+                        access.ExecuteCommand("INSERT INTO UserSignature (CVid, CVversion, CVtimestamp, CVisRemoved, CVuserId, CVbinaryFileId) VALUES (@id, 1, @now, 0, @user, @file)", ps);
+                    }
+
+                    OfflineSyncProcess process = new OfflineSyncProcess(false, false);
+                    process.OfflineSyncConfig = new OfflineSyncConfig
+                    {
+                        IsOfflineServer = true, UserId = userId,
+                        SrcServerIP = "127.0.0.1", SrcServerTcpPort = 17110, SrcServerHttpPort = 17111,
+                        DestServerIP = "127.0.0.1", DestServerTcpPort = 17120, DestServerHttpPort = 17121,
+                        SrcLastSync = new DateTime(2000, 1, 1), DestLastSync = new DateTime(2000, 1, 1),
+                        EntityTables = { "BinaryFile", "Contact" }
+                    };
+                    List<string> messages = Run(process, false);
+
+                    Assert.Contains("InfoFlo Offline Sync is finished.", messages);
+                    Assert.Contains("Preparing to synchronize 6 items in total...", messages);
+                    Assert.NotNull(central.Load("Contact", ann[0]));
+                    Assert.NotNull(offline.Load("Contact", bob[0]));
+                    Assert.Equal("from ann", File.ReadAllText(Path.Combine(centralDepot, "ann.txt")));
+                    Assert.Equal("from bob", File.ReadAllText(Path.Combine(offlineDepot, "bob.txt")));
+                    Assert.True(process.OfflineSyncConfig.SrcLastSync > new DateTime(2000, 1, 1));
+
+                    // a stop asked for at once ends the next run before it copies anything
+                    Guid[] cid = Seed(offline, userId, depotId, offlineDepot, "cid");
+                    messages = Run(process, true);
+                    Assert.Contains("Offline Sync is cancelled by user.", messages);
+                    Assert.Null(central.Load("Contact", cid[0]));
+                }
+            }
+            finally
+            {
+                Environment.CurrentDirectory = oldFolder;
+                Directory.Delete(work, true);
+            }
+        }
+    }
+}
