@@ -74,9 +74,8 @@ namespace PELDEBEX.Client.Framework
             //Get Module;
             var module = GetOrCreateModule("Entity.CompanyDetail.Modules.frmCompany");
 
-            // The company id is wrapped with EntityType.Contact here, not a company type; the load
-            // action receives it as written.
-            PELDEBEX.Client.Framework.Entity.EntityDetail.EventArgs.LoadFormArgs e = new Entity.EntityDetail.EventArgs.LoadFormArgs(new EntityBase(EntityType.Contact, companyId));
+            // The company id is wrapped as a Company entity for the load action.
+            PELDEBEX.Client.Framework.Entity.EntityDetail.EventArgs.LoadFormArgs e = new Entity.EntityDetail.EventArgs.LoadFormArgs(new EntityBase(EntityType.Company, companyId));
             module.PerformAction("Entity.CompanyDetail.SupportedKeys.LoadCompany", null, e);
             
             //DoShow

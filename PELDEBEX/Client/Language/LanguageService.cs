@@ -16,8 +16,8 @@ namespace PELDEBEX.Client.Language
         private static readonly Dictionary<string, string> strings = new Dictionary<string, string>();
         private static string language;
 
-        /// <summary>The space put between a label's text and its colon or value.</summary>
-        public static string LabelSpace = " ";
+        /// <summary>The gap, in pixels, that screens leave between a label and the value placed after it.</summary>
+        public static int LabelSpace = 4;
 
         public static event LanguageChangedDlg OnLanguageChanged;
 
