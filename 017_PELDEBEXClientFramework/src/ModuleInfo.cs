@@ -340,6 +340,7 @@ namespace PELDEBEX.Client.Framework
                 module.ParentModule = parent;
                 module.IsPrimary = isPrimary;
                 module.ModuleInfo = this;
+                module.RegisterHandlers();
 
                 // Add the module to both the module list and the parent child module list.
                 using (TimedLock.Lock(m_moduleListLock))

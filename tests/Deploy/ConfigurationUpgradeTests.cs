@@ -27,8 +27,8 @@ namespace PELDEBEX.Tests.Deploy
             InstallerDomain.Run(() =>
             {
                 using (RegistryKey service = Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services\InfoFlo Server"))
-                    service.SetValue("ImagePath", @"""C:\Program Files\InfoFlo\InfoFlo.Server.exe"" -service");
-                string config = Path.Combine(InstallerDomain.Root, "InfoFlo.Server.exe.config");
+                    service.SetValue("ImagePath", @"""C:\Program Files\App\PELDEBEX.Server.exe"" -service");
+                string config = Path.Combine(InstallerDomain.Root, "PELDEBEX.Server.exe.config");
                 WriteConfig(config, "Data Source=customer");
                 var installer = new ConfigurationUpgradeInstaller { Context = InstallerDomain.Context("DIR=" + InstallerDomain.Root) };
 

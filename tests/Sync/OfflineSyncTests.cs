@@ -112,7 +112,7 @@ namespace PELDEBEX.Tests.Sync
                     };
                     List<string> messages = Run(process, false);
 
-                    Assert.Contains("InfoFlo Offline Sync is finished.", messages);
+                    Assert.Contains(messages, m => m.EndsWith("Offline Sync is finished."));
                     Assert.Contains("Preparing to synchronize 6 items in total...", messages);
                     Assert.NotNull(central.Load("Contact", ann[0]));
                     Assert.NotNull(offline.Load("Contact", bob[0]));

@@ -20,7 +20,7 @@ namespace PELDEBEX.Tests.Sync
             public string DisplayTitle { get { return First + " " + Last; } }
         }
 
-        /// <summary>Contacts: an Outlook contacts folder against InfoFlo's Contact table, the headers kept in lists.</summary>
+        /// <summary>Contacts: an Outlook contacts folder against the program's Contact table, the headers kept in lists.</summary>
         private class ContactSync : OutlookSync<OutlookSyncHeader, InfoFloSyncHeader, Person, Person>
         {
             public RDOFolder Folder;
@@ -84,7 +84,7 @@ namespace PELDEBEX.Tests.Sync
             RDOFolder folder = session.Stores.DefaultStore.IPMRootFolder.Folders.Item("Contacts");
             RDOContactItem ann = (RDOContactItem)folder.Items.Add();
             ann.FirstName = "Ann"; ann.LastName = "Outlook"; ann.Save();
-            Contact bob = new Contact { Id = Guid.NewGuid(), FirstName = "Bob", LastName = "InfoFlo", DateAdded = DateTime.Now, LastModifiedDate = DateTime.Now };
+            Contact bob = new Contact { Id = Guid.NewGuid(), FirstName = "Bob", LastName = "Local", DateAdded = DateTime.Now, LastModifiedDate = DateTime.Now };
             using (Access a = Db.Open()) EntityDao<Contact>.Insert(a, bob);
 
             ContactSync sync = new ContactSync
@@ -99,13 +99,13 @@ namespace PELDEBEX.Tests.Sync
             sync.StartSync(true);
 
             Assert.Equal(2, messages.Count);
-            Assert.Contains(folder.Items.Cast<RDOContactItem>(), c => c.FullName == "Bob InfoFlo");
+            Assert.Contains(folder.Items.Cast<RDOContactItem>(), c => c.FullName == "Bob Local");
             Guid annId = sync.Outlook.Single(h => h.Id == ann.EntryID).InfoFloId;
             using (Access a = Db.Open())
                 Assert.Equal("Ann", EntityDao<Contact>.Read(a, annId).FirstName);
             Assert.Equal(0, sync.FindChangeList().Count);
 
-            // a change in Outlook goes to InfoFlo
+            // a change in Outlook comes back
             ann.LastName = "Changed"; ann.Save();
             sync.Outlook.Single(h => h.Id == ann.EntryID).LastModified = DateTime.Now.AddSeconds(1);
             sync.StartSync(true);

@@ -8,7 +8,7 @@ namespace PELDEBEX.ServerCluster.Sync.Engine
         string DisplayTitle { get; }
     }
 
-    /// <summary>The sync state of an Outlook item (by its Outlook entry id), linked to its InfoFlo item by InfoFloId.</summary>
+    /// <summary>The sync state of an Outlook item (by its Outlook entry id), linked to its own item by InfoFloId.</summary>
     public class OutlookSyncHeader : ISyncHeader
     {
         public string Id { get; set; }
@@ -24,7 +24,7 @@ namespace PELDEBEX.ServerCluster.Sync.Engine
         DateTime ISyncHeader.SyncTime { get { return LastModified; } }
     }
 
-    /// <summary>The sync state of an InfoFlo item, linked to its Outlook item by OutlookId.</summary>
+    /// <summary>The sync state of an item of this program, linked to its Outlook item by OutlookId.</summary>
     public class InfoFloSyncHeader : ISyncHeader
     {
         public Guid Id { get; set; }
