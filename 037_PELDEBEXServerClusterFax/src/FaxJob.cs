@@ -132,7 +132,10 @@ namespace PELDEBEX.ServerCluster.Fax
         /// 未知失败
         /// </summary>
         [System.ComponentModel.Description("Enum.FaxStatus.UnknownFailed")]
-        UnknownFailed = 19
+        UnknownFailed = 19,
+        // names of the client folders for the same states, and the preview states
+        Done = Uploaded, FAXSTAT_SUCCESS = Uploaded, Going = Submitted, Pending = InMSMQ, Incoming = Receiving,
+        PreviewSuccess = 20, PreviewError = 21, WriteFaxRecordTableError = 22, ConvertPDFToTiffFileError = 23, SourceFilesNotFound = 24
     }
 
     /// <summary>
@@ -219,7 +222,8 @@ namespace PELDEBEX.ServerCluster.Fax
         /// <summary>
         /// Job is being routed to its destination.
         /// </summary>
-        fjsROUTING = 2048
+        fjsROUTING = 2048,
+        FAX_COM_ABORTED = fjsFAILED
     }
 
     /// <summary>

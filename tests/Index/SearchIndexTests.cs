@@ -31,12 +31,6 @@ namespace PELDEBEX.Tests.Index
                 EntityDao<ItemRelation>.Insert(access, new ItemRelation(EntityType.User, user, ItemType.Fax, faxId, ItemDirection.Incoming));
                 var call = new Phone { CallerName = word + " Smith", CallerNumber = "5550199", StartTime = DateTime.UtcNow, EndTime = DateTime.UtcNow, Duration = 60 };
                 phoneId = PhoneOps.Insert(access, new PhoneLong { Phone = call, Direction = ItemDirection.Incoming, ItemEntities = new List<EntityBase> { new EntityBase(EntityType.User, user) } }, null);
-                // new rows wait for the indexer as 'Normal' (set on the database side in the product)
-                var ids = new Parameters();
-                ids.Add("@fax", faxId);
-                ids.Add("@phone", phoneId);
-                foreach (string table in new[] { "Fax", "Phone" })
-                    access.ExecuteCommand("UPDATE " + table + " SET CVindexUpdate='Normal' WHERE CVid IN (@fax, @phone)", ids);
             }
 
             string cwd = Environment.CurrentDirectory, dir = Path.Combine(Path.GetTempPath(), word);

@@ -23,7 +23,10 @@ namespace PELDEBEX.ServerCluster.Common
         Person,
         PlanOfCare,
         Service,
-        Staff
+        Staff,
+        COMPANY = Company,
+        CONTACT = Contact,
+        USER = User
     }
 
     /// <summary>How two entities are related; stored by name.</summary>
@@ -63,7 +66,10 @@ namespace PELDEBEX.ServerCluster.Common
         Calendar,
         Task,
         Opportunity,
-        Sms
+        Sms,
+        BusinessMethods,
+        FAX = Fax,
+        FaxLog
     }
 
     /// <summary>The direction of an item as seen from the entity; stored by name.</summary>
@@ -72,7 +78,9 @@ namespace PELDEBEX.ServerCluster.Common
         Incoming,
         Outgoing,
         Right,
-        LeftRight
+        LeftRight,
+        In = Incoming,
+        Out = Outgoing
     }
 
     /// <summary>An entity named by its type and id.</summary>

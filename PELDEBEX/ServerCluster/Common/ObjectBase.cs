@@ -90,18 +90,22 @@ namespace PELDEBEX.ServerCluster.Common
         public ObjectSyncHeader HeaderDest { get; set; }
     }
 
-    /// <summary>How a row's search index entry must change; stored by name in CVindexUpdate.</summary>
+    /// <summary>
+    /// How a row's search index entry must change; stored by name in CVindexUpdate. A row written
+    /// new waits as Normal (its document is added), a row changed as MergeWriter (its old document
+    /// is replaced); the names that the writers use stand for the same values.
+    /// </summary>
     public enum DBIndexUpdateMethod
     {
-        None,
         Normal,
-        Insert,
-        Update,
-        UpdateOrInsert,
+        None = Normal,
+        Insert = Normal,
+        MergeWriter,
+        UpdateOrInsert = MergeWriter,
+        Update = MergeWriter,
         Delete,
         Deleted,
         Deleting,
-        MergeWriter,
         ModifiedTime,
         RequireFullIndexUpdate,
         UpdatedInDB

@@ -47,7 +47,8 @@ namespace PELDEBEX.ServerCluster.Fax
         public FaxStatus Status
         {
             get { return (FaxStatus)Enum.Parse(typeof(FaxStatus), status); }
-            set { status = value.ToString(); }
+            // stored by the first name declared for the value (FaxStatus also holds the client folders' names as aliases)
+            set { status = Array.Find(typeof(FaxStatus).GetFields(), f => f.IsStatic && value.Equals(f.GetValue(null))).Name; }
         }
 
         public bool IsComplete { get { return isComplete; } set { isComplete = value; } }
