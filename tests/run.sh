@@ -20,12 +20,15 @@ for i in $(seq 1 50); do grep -q listening tests/sqlserver.log && grep -q listen
 out=tests/bin/Debug/net48
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 set +e
-mono "$runner" "$out/PELDEBEX.Tests.dll" -noshadow -parallel none > tests/last-run.txt 2>&1
+mono "$runner" "$out/PELDEBEX.Tests.dll" -noshadow -parallel none -teamcity > tests/last-run.txt 2>&1
 rc=$?
 set -e
-tail -30 tests/last-run.txt
-summary=$(grep -E "Total: [0-9]+" tests/last-run.txt | tail -1)
-passed=$(( $(echo "$summary" | sed -E 's/.*Total: ([0-9]+).*/\1/') - $(echo "$summary" | sed -E 's/.*Failed: ([0-9]+).*/\1/') - $(echo "$summary" | sed -E 's/.*Skipped: ([0-9]+).*/\1/') ))
-failed=$(echo "$summary" | sed -E 's/.*Failed: ([0-9]+).*/\1/')
-echo "$passed passed, $failed failed"
-[ -n "$summary" ] && [ "$failed" = "0" ] && [ $rc -eq 0 ]
+grep -E "testFailed|\[FAIL\]" tests/last-run.txt | sed -E "s/.*name='([^']*)'.*/\1 [FAIL]/" | head -40 || true
+# counted from the runner's per-test (TeamCity) messages: Mono's WinForms may crash the runner while it
+# unloads the test domain after the last test, before it prints its summary
+started=$(grep -c "##teamcity\[testStarted" tests/last-run.txt || true)
+finished=$(grep -c "##teamcity\[testFinished" tests/last-run.txt || true)
+failed=$(grep -c "##teamcity\[testFailed" tests/last-run.txt || true)
+failed=$(( failed + started - finished ))
+echo "$(( started - failed )) passed, $failed failed"
+[ "$started" -gt 0 ] && [ "$failed" -eq 0 ] && { [ $rc -eq 0 ] || grep -q "##teamcity\[testSuiteFinished.*PELDEBEX.Tests.dll" tests/last-run.txt; }

@@ -26,7 +26,6 @@ using PELDEBEX.Library.FormLibrary;
 using PELDEBEX.Library.CommonLibrary;
 using PELDEBEX.Library.Editor;
 
-using PELDEBEX.ServerCluster.Access;
 using PELDEBEX.ServerCluster.Common;
 using PELDEBEX.ServerCluster.License;
 using PELDEBEX.ServerCluster.Phone;
@@ -164,11 +163,11 @@ namespace PELDEBEX.Client.Phone
             // Register actions
             base.RegisterHandlers();
             base.AddSupportedAction("Phone.Viewer.SupportedKeys.Load", onLoad);
-            base.AddSupportedAction("Phone.Viewer.SupportedKeys.Rset", OnReset);
+            base.AddSupportedAction("Phone.Viewer.SupportedKeys.Reset", OnReset);
 
             // Register events
-            Events.AddSupportedEvent("Phone.LineManager.Modules.LineManager", "Phone.Action.EventKeys.CallUpdated", OnCallUpdated);
-            Events.AddSupportedEvent("Phone.LineManager.Modules.LineManager", "Phone.LineManager.EventKeys.LineStatusChanged", OnLineStatus);
+            Framework.Events.AddSupportedEvent("Phone.LineManager.Modules.LineManager", "Phone.Action.EventKeys.CallUpdated", OnCallUpdated);
+            Framework.Events.AddSupportedEvent("Phone.LineManager.Modules.LineManager", "Phone.LineManager.EventKeys.LineStatusChanged", OnLineStatus);
         }
 
         /// <summary>
@@ -336,8 +335,8 @@ namespace PELDEBEX.Client.Phone
             // country and area codes through the ref arguments. The test runs again afterwards
             // because the formatted result may itself be empty.
             if ((m_txtNumber.Text != null) && (m_txtNumber.Text.Trim().Length > 0))
-                m_txtNumber.Text = Format.ParsePhoneNumber(m_txtNumber.Text, ref number, ref countryCode,
-                                                            ref areaCode, ref extension, ref ifNumber);
+                m_txtNumber.Text = Format.ParsePhoneNumber(m_txtNumber.Text, out number, out countryCode,
+                                                            out areaCode, out extension, out ifNumber);
 
             if ((m_txtNumber.Text != null) && (m_txtNumber.Text.Trim().Length > 0))
             {
@@ -544,8 +543,8 @@ namespace PELDEBEX.Client.Phone
             if (disposing)
             {
                 LanguageService.OnLanguageChanged -= LanguageService_OnLanguageChanged;
-                Events.RemoveSupportedEvent("Phone.LineManager.Modules.LineManager", "Phone.Action.EventKeys.CallUpdated", OnCallUpdated);
-                Events.RemoveSupportedEvent("Phone.LineManager.Modules.LineManager", "Phone.LineManager.EventKeys.LineStatusChanged", OnLineStatus);
+                Framework.Events.RemoveSupportedEvent("Phone.LineManager.Modules.LineManager", "Phone.Action.EventKeys.CallUpdated", OnCallUpdated);
+                Framework.Events.RemoveSupportedEvent("Phone.LineManager.Modules.LineManager", "Phone.LineManager.EventKeys.LineStatusChanged", OnLineStatus);
                 if (components != null)
                 {
                     components.Dispose();

@@ -12,7 +12,6 @@ using System.Xml.Serialization;
 
 using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Attributes;
-using PELDEBEX.Client.Framework.Global;
 using PELDEBEX.Client.Framework.Import;
 using PELDEBEX.Client.Framework.Phone.Action.EventArgs;
 

@@ -30,6 +30,7 @@ using PELDEBEX.ServerCluster.License;
 
 namespace PELDEBEX.Client.Workstation.FaxStation
 {
+    using Fax = PELDEBEX.ServerCluster.Fax.Fax;
     public partial class ctrlFaxList : UserControlEx, ITreeListHost<NewFaxEventArgs>
     {
         /// <summary>

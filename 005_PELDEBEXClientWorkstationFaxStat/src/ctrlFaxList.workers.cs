@@ -20,10 +20,6 @@ using PELDEBEX.Client.Framework.Fax.Action.Workers;
 
 namespace PELDEBEX.Client.Workstation.FaxStation
 {
-    public delegate EventArgs PreviewItemDelegate(object sender, NewFaxEventArgs e);
-
-    public delegate EventArgs PreviewProgressDelegate(object sender, IEventArgs e);
-
     public partial class ctrlFaxList
     {
         private CompleteDelegate m_completeDlg = null;

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Text;
 
 using PELDEBEX.Client.Access.Proxy;
-using PELDEBEX.Client.Entity.Item;
 
 using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Attributes;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using PELDEBEX.Client.Access.Proxy;
-using PELDEBEX.Client.Entity.Item;
 using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Attributes;
 using PELDEBEX.Client.Framework.Note.Action.EventArgs;

@@ -46,7 +46,7 @@ namespace PELDEBEX.Client.Email.LogPanel
 		/// Run the worker
 		/// </summary>
 		/// <param name="commentArgs">the argement for the worker to do some jobs. Usually it's a selected items(ItemViewPanel) from the ctrl module</param>
-		protected override IList<CommentReturnArgs> _Run(IList<NewEmailEventArgs> commentArgs)
+		protected override IList<NewEmailEventArgs> _Run(IList<NewEmailEventArgs> commentArgs)
 		{
 			// Block until the email preview has been idle for at least 500 ms, polling every 250
 			// ms. There is no timeout, so if the preview keeps updating its timestamp this loop

@@ -6,7 +6,7 @@ using PELDEBEX.ServerCluster.Common;
 
 namespace PELDEBEX.Client.Email.LogPanel
 {
-    public class DownloadWorker : Library.BaseWorker.DownloadWorker<NewEmailEventArgs>
+    public class DownloadWorker : PELDEBEX.Library.BaseWorker.DownloadWorker<NewEmailEventArgs>
     {
         private static readonly log4net.ILog m_logger = log4net.LogManager.GetLogger( System.Reflection.MethodBase.GetCurrentMethod().DeclaringType );
 
@@ -38,11 +38,11 @@ namespace PELDEBEX.Client.Email.LogPanel
 				// their earlier path.
 				if (!String.IsNullOrWhiteSpace(serverEmail.BinaryFilePath) && System.IO.File.Exists(serverEmail.BinaryFilePath))
 				{
-					args.BinaryFilePath = Library.ClientLibrary.Disk.MovePath(ItemType.Email, serverEmail.BinaryFilePath, args.ItemId);
+					args.BinaryFilePath = PELDEBEX.Library.ClientLibrary.Disk.MovePath(ItemType.Email, serverEmail.BinaryFilePath, args.ItemId);
 				}
 				if ( !String.IsNullOrWhiteSpace( serverEmail.PreviewFilePath ) && System.IO.File.Exists( serverEmail.PreviewFilePath ) )
 				{
-					args.PreviewFilePath = Library.ClientLibrary.Disk.MovePath( Client.Global.Global.EmailPreviewPath, serverEmail.PreviewFilePath, args.ItemId );
+					args.PreviewFilePath = PELDEBEX.Library.ClientLibrary.Disk.MovePath( Client.Global.Global.EmailPreviewPath, serverEmail.PreviewFilePath, args.ItemId );
 				}
 				// Attachments are copied even when no preview file was moved.
 				args.PreviewAttachments = serverEmail.Attachments;

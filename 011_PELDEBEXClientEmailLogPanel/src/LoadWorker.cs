@@ -11,7 +11,7 @@ namespace PELDEBEX.Client.Email.LogPanel
     /// Loads email log rows for the signed-in user from the given timestamp onward, using the email
     /// item type.
     /// </summary>
-    public class LoadWorker : Library.BaseWorker.LoadWorker<NewEmailEventArgs>
+    public class LoadWorker : PELDEBEX.Library.BaseWorker.LoadWorker<NewEmailEventArgs>
     {
         private readonly IEmailDB m_db;
 

@@ -5,7 +5,7 @@ using PELDEBEX.ServerCluster.Email;
 using PELDEBEX.Library.ClientLibrary;
 using PELDEBEX.Library.BaseWorker;
 using PELDEBEX.Library.BaseTreeList;
-using PELDEBEX.Client.Framework.Actions.EventArgs;
+using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Email.Action.EventArgs;
 using PELDEBEX.Client.Access.Proxy;
 

@@ -287,7 +287,7 @@ namespace PELDEBEX.Client.Email.LogPanel
 		{
 			base.RegisterHandlers();
 
-			Events.AddSupportedEvent( "Main.PreviewPanel.Modules.ctrlPreview",
+			Framework.Events.AddSupportedEvent( "Main.PreviewPanel.Modules.ctrlPreview",
 				"Main.PreviewPanel.EventKeys.PreviewPanelCreated", new EventModuleHandler( OnPanelCreated ) );
 			ModuleInfoCollection.DefaultModule.AddSupportedEvent( "Email.Action.EventKeys.NewEmail",
 				new EventModuleHandler( OnNewEmail ) );
@@ -589,7 +589,7 @@ namespace PELDEBEX.Client.Email.LogPanel
 				}
 
 				// Add view item
-				if ( !Library.CommonLibrary.Disk.IsValidFile( arg.BinaryFilePath ) )
+				if ( !PELDEBEX.Library.CommonLibrary.Disk.IsValidFile( arg.BinaryFilePath ) )
 					reqList.Add( new RequestInfo( m_lvwList, RequestType.Item,
 						ItemType.Email, arg.Email.Id, null, arg ) );
 				addList.Add( arg );
@@ -656,7 +656,7 @@ namespace PELDEBEX.Client.Email.LogPanel
 		
 		private EventArgs OnPanelCreated( string key, object sender, EventArgs e )
 		{
-			ShowTabPageEventArgs args = ( ShowTabPageEventArgs )e;
+			Framework.Main.NewItemPanel.ShowTabPageEventArgs args = ( Framework.Main.NewItemPanel.ShowTabPageEventArgs )e;
 			// Only the preview tab being created refreshes the buttons. Other tab pages are
 			// ignored.
 			if ( args.Type != PELDEBEX.Client.Framework.Main.NewItemPanel.TabPage.Previews )
@@ -1140,7 +1140,7 @@ namespace PELDEBEX.Client.Email.LogPanel
 			// preview file already exists. In that case any pending download is cancelled so that
 			// a late result cannot overwrite the current preview. Otherwise the message is
 			// downloaded first and previewed on completion.
-			if ( ( args == null ) || Library.CommonLibrary.Disk.IsValidFile( args.BinaryFilePath ) || Library.CommonLibrary.Disk.IsValidFile( args.PreviewFilePath ) )
+			if ( ( args == null ) || PELDEBEX.Library.CommonLibrary.Disk.IsValidFile( args.BinaryFilePath ) || PELDEBEX.Library.CommonLibrary.Disk.IsValidFile( args.PreviewFilePath ) )
 			{
 				if ((m_downloadWorker != null) && m_downloadWorker.InProgress)
 					m_downloadWorker.Cancel();
@@ -1336,8 +1336,8 @@ namespace PELDEBEX.Client.Email.LogPanel
 				// The body text is best effort. Any failure while reading or converting the EML
 				// leaves the body empty, and the task is still composed.
 				EmailLong longEmail = ServerProvider.Server.EmailDB.Read(m_lvwList.SelectionArgs[0].Email.Id, true, true);
-				Chilkat.Email locaEmail = Library.Chilkat.EmailLib.LoadEmlFromPath(longEmail.BinaryFilePath);
-				body = Library.Chilkat.HtmlLib.HtmlToText(locaEmail.Body, false);
+				Chilkat.Email locaEmail = PELDEBEX.Library.Chilkat.EmailLib.LoadEmlFromPath(longEmail.BinaryFilePath);
+				body = PELDEBEX.Library.Chilkat.HtmlLib.HtmlToText(locaEmail.Body, false);
 				// The plain-text body is cut to at most 4000 characters before trimming. For
 				// example, a 6500-character body keeps its first 4000 characters, and a
 				// 300-character body is kept whole.
@@ -1557,7 +1557,7 @@ namespace PELDEBEX.Client.Email.LogPanel
 
 		protected override void DisposeModule()
 		{
-			Events.RemoveSupportedEvent( "Main.PreviewPanel.Modules.ctrlPreview",
+			Framework.Events.RemoveSupportedEvent( "Main.PreviewPanel.Modules.ctrlPreview",
 				"Main.PreviewPanel.EventKeys.PreviewPanelCreated", new EventModuleHandler( OnPanelCreated ) );
 			ModuleInfoCollection.DefaultModule.RemoveSupportedEvent( "Email.Action.EventKeys.NewEmail",
 				new EventModuleHandler( OnNewEmail ) );

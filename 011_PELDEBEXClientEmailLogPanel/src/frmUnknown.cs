@@ -123,8 +123,8 @@ namespace PELDEBEX.Client.Email.LogPanel
         /// </summary>
         EventArgs onEntityNameChanged(string key, object sender, EventArgs e)
         {
-            this.m_lblInfo.Text = string.Format(LanguageService.GetString("Form.frmUnknow.m_lblInfo"), Entity.GetCurrentEntityName(EntityType.Contact, true, false));
-            this.m_lblCompanyName.Text = string.Format(LanguageService.GetString("Form.frmUnknow.m_lblCompanyName"), Entity.GetCurrentEntityName(EntityType.Company, true, true));
+            this.m_lblInfo.Text = string.Format(LanguageService.GetString("Form.frmUnknow.m_lblInfo"), PELDEBEX.Library.ClientLibrary.Entity.GetCurrentEntityName(EntityType.Contact, true, false));
+            this.m_lblCompanyName.Text = string.Format(LanguageService.GetString("Form.frmUnknow.m_lblCompanyName"), PELDEBEX.Library.ClientLibrary.Entity.GetCurrentEntityName(EntityType.Company, true, true));
 
             return null;
         }

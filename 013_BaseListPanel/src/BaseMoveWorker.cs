@@ -28,7 +28,7 @@ namespace Base.ListPanel
     /// </summary>
     public abstract class BaseMoveWorker<TDragItem, TEventArgs> : AsyncWorker<MoveEventArgs<TDragItem, TEventArgs>, IList<TEventArgs>>
         where TDragItem : IBaseCopyItem
-        where TEventArgs:IBaseWorkerArgs
+        where TEventArgs:IBaseWorkerArgs, PELDEBEX.Client.Framework.BaseTreeList.IBaseTreeListArgs
     {
         protected readonly ctrlBaseTreeList<TEventArgs> m_treeList;
         protected TreeListHandler<TEventArgs> m_treeListHandler;
@@ -164,7 +164,7 @@ namespace Base.ListPanel
                     string content = GetConfitmMoveString(args);
                    
                     this.m_multipleResult = frmMessageBox.Show(content, title, MessageBoxButtons.YesNo, MessageBoxIcon.Question,
-                        this.m_remainingItems - 1, ref this.m_ifApplyAll);
+                        this.m_remainingItems - 1, out this.m_ifApplyAll);
 
                     if (this.m_multipleResult != DialogResult.Yes) return false;
                 }

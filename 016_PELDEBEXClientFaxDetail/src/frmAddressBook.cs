@@ -16,7 +16,7 @@ namespace PELDEBEX.Client.Fax.Detail
     using Framework.Main.BusinessPanel.EventArgs;
     using Framework;
     using Language;
-    using Library.FormLibrary;
+    using PELDEBEX.Library.FormLibrary;
     using ServerCluster.Property;
     using ServerCluster.Common;
     using ServerCluster.Fax;

@@ -555,7 +555,7 @@ namespace PELDEBEX.Client.Fax.Detail
 
 		private void m_lvwAttachments_DoubleClick(object sender, System.EventArgs e)
 		{
-			ListViewItem item = Common.findListViewItem(m_lvwAttachments, Cursor.Position.X, Cursor.Position.Y, true);
+			ListViewItem item = PELDEBEX.Library.FormLibrary.Common.findListViewItem(m_lvwAttachments, Cursor.Position.X, Cursor.Position.Y, true);
 			if(item == null)
 				return;
 
@@ -623,7 +623,7 @@ namespace PELDEBEX.Client.Fax.Detail
 			// The next selection is computed from the count before removal. A result of -1 means
 			// nothing is left to select, and the buttons are then refreshed by hand.
 			int removeStart = m_lvwAttachments.SelectedItems[0].Index;
-			int nextIndex = Common.getNextIndexAfterDelete(removeStart, m_lvwAttachments.Items.Count);
+			int nextIndex = PELDEBEX.Library.FormLibrary.Common.getNextIndexAfterDelete(removeStart, m_lvwAttachments.Items.Count);
 
 			m_lvwAttachments.Items.Remove(m_lvwAttachments.SelectedItems[0]);
 			

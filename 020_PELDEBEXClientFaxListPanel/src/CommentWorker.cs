@@ -9,6 +9,7 @@ using PELDEBEX.Client.Library.ObjectItem;
 
 namespace PELDEBEX.Client.Fax.ListPanel
 {
+    using Fax = PELDEBEX.ServerCluster.Fax.Fax;
     /// <summary>
     /// Saves a new comment for one fax through the fax store.
     /// </summary>

@@ -18,6 +18,7 @@ using PELDEBEX.ServerCluster.Fax;
 
 namespace PELDEBEX.Client.Fax.ListPanel
 {
+    using Fax = PELDEBEX.ServerCluster.Fax.Fax;
     public class QueryWorker : QueryWorker<NewFaxEventArgs>
     {
         public QueryWorker(ctrlBaseTreeList<NewFaxEventArgs> treeList)

@@ -225,7 +225,7 @@ namespace PELDEBEX.Client.Fax.ListPanel
 
         private void DropFax(object obj, IBaseParam param)
         {
-            var args = (NewFaxEventArgs[]) obj;
+            var args = obj as NewFaxEventArgs[] ?? ((FaxDragItem) obj).Faxes;
             // A drop needs a target entity. With no entity shown, the dropped faxes are ignored
             // and nothing is linked.
             if (m_lastRequest == null || m_lastRequest.Entities.Length == 0) return;

@@ -198,7 +198,7 @@ namespace PELDEBEX.Client.Fax.Viewer
 			// receiving machine's clock.
 			DateTime faxDate = args.Fax.FaxDate.ToLocalTime();
 			m_txtDate.Text          = string.Format("{0} {1}", faxDate.ToShortDateString() , faxDate.ToShortTimeString());
-			m_txtTotalPages.Text	= String.IsNullOrEmpty(args.Fax.Pages) ? "<unknown pages>" : args.Fax.Pages;
+			m_txtTotalPages.Text	= args.Fax.Pages <= 0 ? "<unknown pages>" : args.Fax.Pages.ToString();
 			// body field
 			bool ifLoaded = Disk.IsValidFile(args.BinaryFilePath);
 			if(ifLoaded)m_ctrlImageViewer.load(args.BinaryFilePath);

@@ -9,5 +9,7 @@ namespace PELDEBEX.Library.FormLibrary
 	Scan,
 	MultiEmail,
 	MultiScan,
+	NewEmail = Email,
+	MultipleEmail = MultiEmail,
     }
 }

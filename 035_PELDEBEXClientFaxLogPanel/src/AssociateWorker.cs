@@ -128,7 +128,7 @@ namespace PELDEBEX.Client.Fax.LogPanel
 
             if (ifExisted)
             {
-                string message = string.Format(LanguageService.GetString("Dialog.Fax.2"), args.Fax.Subject, Library.ClientLibrary.Entity.GetCurrentEntityName(entity.EntityType, true, false), entity.Name);
+                string message = string.Format(LanguageService.GetString("Dialog.Fax.2"), args.Fax.Subject, PELDEBEX.Library.ClientLibrary.Entity.GetCurrentEntityName(entity.EntityType, true, false), entity.Name);
                 string caption = LanguageService.GetString("Common.Message.14");
                 PELDEBEXMessageBox.Show(message, caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
@@ -138,9 +138,9 @@ namespace PELDEBEX.Client.Fax.LogPanel
             // With more than one fax selected, the question shows the count, not the subject, but
             // it is still asked once for each fax.
             if (m_associateArgs.Faxes.Length > 1)
-                msg = string.Format(LanguageService.GetString("Dialog.Fax.4"), m_associateArgs.Faxes.Length, Library.ClientLibrary.Entity.GetCurrentEntityName(entity.EntityType, true, false), entity.Name);
+                msg = string.Format(LanguageService.GetString("Dialog.Fax.4"), m_associateArgs.Faxes.Length, PELDEBEX.Library.ClientLibrary.Entity.GetCurrentEntityName(entity.EntityType, true, false), entity.Name);
             else
-                msg = string.Format(LanguageService.GetString("Dialog.Fax.3"), args.Fax.Subject, Library.ClientLibrary.Entity.GetCurrentEntityName(entity.EntityType, true, false), entity.Name);
+                msg = string.Format(LanguageService.GetString("Dialog.Fax.3"), args.Fax.Subject, PELDEBEX.Library.ClientLibrary.Entity.GetCurrentEntityName(entity.EntityType, true, false), entity.Name);
 
             string cap = LanguageService.GetString("Common.Message.15");
             if (PELDEBEXMessageBox.Show(msg, cap, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)

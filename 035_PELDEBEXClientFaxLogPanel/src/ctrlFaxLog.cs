@@ -456,7 +456,7 @@ namespace PELDEBEX.Client.Fax.LogPanel
                 if (newArgs.Fax.Status == FaxStatus.FAXSTAT_SUCCESS)
                 {
                     var requestInfo = new RequestInfo(m_lvwList, RequestType.New, ItemType.Fax,
-                                                      fax.Id, null, args);
+                                                      fax.Id, null, newArgs);
                     Actions.PerformAction("Background.Modules.BackgroundManager",
                                           "Background.SupportedKeys.AddRequests",
                                           "FaxLoader",
@@ -525,7 +525,7 @@ namespace PELDEBEX.Client.Fax.LogPanel
 
             // The connection event may arrive off the UI thread. BeginInvoke queues the reload
             // onto the UI thread and returns immediately, so the relogin progress is not blocked.
-            BeginInvoke(new Action(RefreshData));
+            BeginInvoke(new MethodInvoker(RefreshData));
 
             return null;
         }
@@ -761,7 +761,7 @@ namespace PELDEBEX.Client.Fax.LogPanel
                         // Restart is offered only when every selected fax is outgoing, has status
                         // Incoming, and has a detailed status of FAX_COM_ABORTED.
                         if (!(args.Fax.Direction == ItemDirection.Outgoing &&
-                              args.Fax.Status == FaxStatus.Incoming &&
+                              args.Fax.Status == FaxStatus.Going &&
                               (args.Fax.DetailedStatus == FaxJobComStatus.FAX_COM_ABORTED.ToString())))
                             ifRestart = false;
                     }
@@ -1033,7 +1033,7 @@ namespace PELDEBEX.Client.Fax.LogPanel
             // Confirmation is asked only when the selection size reaches
             // ClientPrompt.Prompt.LogItemsConfirmDelete. Smaller selections are deleted without
             // asking.
-            if (args.Count >= ClientPrompt.Prompt.LogItemsConfirmDelete)
+            if (args.Count >= Config.ClientPrompt.Prompt.LogItemsConfirmDelete)
             {
                 if (
                         PELDEBEXMessageBox.Show(this,

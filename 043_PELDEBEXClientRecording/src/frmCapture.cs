@@ -247,12 +247,12 @@ namespace PELDEBEX.Client.Recording
         /// </summary>
         private void m_device_OnStatusChanged(object sender, AudioCaptureStatus status)
         {
-            if (AudioCaptureStatus.Capturing == status)
+            if (AudioCaptureStatus.Started == status)
             {
                 m_timerDuration.Start();
                 m_timeStarted = DateTime.UtcNow;
             }
-            else if (AudioCaptureStatus.NotCapturing == status)
+            else if (AudioCaptureStatus.Stopped == status)
             {
                 m_timerDuration.Stop();
                 m_timeStopped = DateTime.UtcNow;

@@ -402,6 +402,8 @@ namespace DevExpress.XtraEditors
             set { int i = value == null ? -1 : Items.IndexOf(value); if (i >= 0) SelectedIndex = i; else Text = value?.ToString() ?? ""; }
         }
         public BorderStyles BorderStyle { get => Properties.BorderStyle; set => Properties.BorderStyle = value; }
+        // an index outside the items is ignored, as DevExpress does
+        public override int SelectedIndex { get => base.SelectedIndex; set { if (value >= -1 && value < Items.Count) base.SelectedIndex = value; } }
         void ApplyProperties()
         {
             DropDownStyle = Properties.TextEditStyle == TextEditStyles.Standard ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList;
@@ -629,8 +631,10 @@ namespace DevExpress.XtraEditors.DXErrorProvider
     public enum ErrorType { None, Default, Information, Warning, Critical, User1, User2, User3 }
 
     /// <summary>Shows validation errors through a Windows Forms ErrorProvider.</summary>
-    public class DXErrorProvider : Component
+    public class DXErrorProvider : Component, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         readonly ErrorProvider provider = new ErrorProvider { BlinkStyle = ErrorBlinkStyle.NeverBlink };
         public DXErrorProvider() { }
         public DXErrorProvider(IContainer container) { container?.Add(this); }

@@ -95,6 +95,7 @@ namespace DevExpress.XtraTreeList.Nodes
         public TreeListNode this[int index] => List[index];
         public int IndexOf(TreeListNode node) => node == null ? -1 : List.IndexOf(node);
         public void Remove(TreeListNode node) { if (node != null && node.Owner == this) TreeList.DeleteNode(node); }
+        public void Clear() { foreach (TreeListNode node in List.ToArray()) Remove(node); }
         internal void Add(TreeListNode node) { node.Owner = this; List.Add(node); }
         public IEnumerator<TreeListNode> GetEnumerator() => List.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => List.GetEnumerator();

@@ -67,7 +67,8 @@ namespace DevExpress.Utils
         public Color BackColor2 { get => back2; set => Set(ref back2, value); }
         public Color ForeColor { get => fore; set => Set(ref fore, value); }
         public Color BorderColor { get => border; set => Set(ref border, value); }
-        public Font Font { get => font; set => Set(ref font, value); }
+        // unset, it reads as the default font, as DevExpress's appearances do
+        public Font Font { get => font ?? Control.DefaultFont; set => Set(ref font, value); }
         public Image Image { get => image; set => Set(ref image, value); }
         public ContentAlignment ImageAlign { get => imageAlign; set => Set(ref imageAlign, value); }
         public AppearanceOptions Options { get; } = new AppearanceOptions();
@@ -93,7 +94,10 @@ namespace DevExpress.Utils
         {
             if (font != null) c.Font = font;
             if (!fore.IsEmpty) c.ForeColor = fore;
-            if (!back.IsEmpty) c.BackColor = back;
+            // a text box cannot show through to its parent: a transparent back colour keeps its own
+            // nor can controls without transparent-colour support (buttons): they keep theirs too
+            if (!back.IsEmpty && (back.A == 255 || !(c is TextBoxBase)))
+                try { c.BackColor = back; } catch (ArgumentException) { }
         }
         internal void Bind(Control c) { Changed += (s, e) => ApplyTo(c); }
         internal static ContentAlignment ToContent(HorzAlignment h, VertAlignment v)

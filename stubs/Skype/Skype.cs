@@ -32,6 +32,8 @@ namespace SKYPE4COMLib
     {
         internal readonly List<User> Items = new List<User>();
         public int Count => Items.Count;
+        /// <summary>Adds a contact to the stand-in client's list, as its user would.</summary>
+        public void Add(string handle) { Items.Add(new User(handle)); }
         public IEnumerator GetEnumerator() => Items.GetEnumerator();
     }
 
@@ -142,6 +144,9 @@ namespace AxSKYPE4COMLib
         public string CurrentUserHandle => m_skype.CurrentUserHandle;
         public TUserStatus CurrentUserStatus { get { return m_skype.CurrentUserStatus; } set { m_skype.CurrentUserStatus = value; } }
         public UserCollection Friends => m_skype.Friends;
+        /// <summary>The calls placed and chat messages sent through the stand-in client.</summary>
+        public IList<Call> Calls => m_skype.Calls;
+        public IList<ChatMessage> Messages => m_skype.Messages;
         public Call PlaceCall(string target) => m_skype.PlaceCall(target);
         public ChatMessage SendMessage(string username, string text) => m_skype.SendMessage(username, text);
 

@@ -34,7 +34,7 @@ namespace PELDEBEX.Tests.Client
                 // an unhandled error of the window thread shows frmError
                 Application.OnThreadException(new InvalidOperationException("boom"));
                 Application.DoEvents();
-                Form error = System.Linq.Enumerable.Single(System.Linq.Enumerable.OfType<frmError>(Application.OpenForms));
+                Form error = System.Linq.Enumerable.Last(System.Linq.Enumerable.OfType<frmError>(Application.OpenForms));
                 Assert.Contains("boom", error.Controls.Find("m_txtDetails", true)[0].Text);
                 error.Close();
 

@@ -33,9 +33,10 @@ namespace PELDEBEX.Tests.Index
                 phoneId = PhoneOps.Insert(access, new PhoneLong { Phone = call, Direction = ItemDirection.Incoming, ItemEntities = new List<EntityBase> { new EntityBase(EntityType.User, user) } }, null);
             }
 
-            string cwd = Environment.CurrentDirectory, dir = Path.Combine(Path.GetTempPath(), word);
-            Directory.CreateDirectory(dir);
-            Environment.CurrentDirectory = dir; // the index lives in Index/<type> under the working directory
+            // the index lives in Index/<type> under the working directory: the program's folder, which the
+            // client's start also keeps (it puts it back after a failed assembly look-up)
+            string cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             try
             {
                 var depots = new DepotService();
@@ -80,7 +81,6 @@ namespace PELDEBEX.Tests.Index
             finally
             {
                 Environment.CurrentDirectory = cwd;
-                Directory.Delete(dir, true);
             }
         }
     }

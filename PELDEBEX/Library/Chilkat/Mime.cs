@@ -13,7 +13,7 @@ namespace PELDEBEX.Library.Chilkat
     {
         public readonly Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public readonly List<MimePart> Parts = new List<MimePart>();
-        public string Text;
+        public string Text, Raw;
 
         public MimePart(string raw)
         {
@@ -33,6 +33,7 @@ namespace PELDEBEX.Library.Chilkat
                     if (!part.StartsWith("--")) Parts.Add(new MimePart(part.TrimStart('\n')));
                 return;
             }
+            Raw = body;
             Text = Decode(body, Header("Content-Transfer-Encoding").ToLowerInvariant(), Param("Content-Type", "charset"));
         }
 
@@ -86,6 +87,35 @@ namespace PELDEBEX.Library.Chilkat
             MimePart html = parts.FirstOrDefault(p => p.ContentType == "text/html");
             return html == null ? string.Empty : HtmlLib.GetInnerText(html.Text);
         }
+
+        /// <summary>
+        /// Unpacks an MHT document into a new folder below tempFolder: its HTML part as an HTML file,
+        /// and each other part that it names by Content-Location or Content-ID as a file that the
+        /// HTML points at. Returns the HTML file.
+        /// </summary>
+        public static string ConvertMhtToHtml(string path, string tempFolder)
+        {
+            List<MimePart> parts = MimePart.Load(path).All().Where(p => p.Text != null).ToList();
+            MimePart main = parts.FirstOrDefault(p => p.ContentType == "text/html") ?? parts.FirstOrDefault();
+            string folder = Directory.CreateDirectory(Path.Combine(tempFolder, Guid.NewGuid().ToString("N"))).FullName;
+            string html = main == null ? string.Empty : main.ContentType == "text/html" ? main.Text : "<pre>" + WebUtility.HtmlEncode(main.Text) + "</pre>";
+            int n = 0;
+            foreach (MimePart part in parts.Where(p => p != main))
+            {
+                string location = part.Header("Content-Location"), cid = part.Header("Content-ID").Trim('<', '>');
+                if (location.Length == 0 && cid.Length == 0) continue;
+                string name = (n++) + "_" + Regex.Replace(Path.GetFileName(location.Length > 0 ? location : cid), "[^\\w.-]", "_");
+                if (part.Header("Content-Transfer-Encoding").Equals("base64", StringComparison.OrdinalIgnoreCase))
+                    File.WriteAllBytes(Path.Combine(folder, name), Convert.FromBase64String(Regex.Replace(part.Raw, "\\s", "")));
+                else
+                    File.WriteAllText(Path.Combine(folder, name), part.Text);
+                if (location.Length > 0) html = html.Replace(location, name);
+                if (cid.Length > 0) html = html.Replace("cid:" + cid, name);
+            }
+            string file = Path.Combine(folder, "index.htm");
+            File.WriteAllText(file, html);
+            return file;
+        }
     }
 
     public static class HtmlLib
@@ -98,6 +128,22 @@ namespace PELDEBEX.Library.Chilkat
             text = Regex.Replace(text, "<br\\s*/?>|</p>|</div>", "\n", RegexOptions.IgnoreCase);
             text = WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", " "));
             return Regex.Replace(text, "[ \\t]+", " ");
+        }
+
+        /// <summary>The text of an HTML document, its lines trimmed and blank runs of lines joined.</summary>
+        public static string HtmlToText(string html, bool ifKeepLinks)
+        {
+            string text = string.Join("\n", GetInnerText(html).Split('\n').Select(l => l.Trim()));
+            return Regex.Replace(text, "\n{3,}", "\n\n").Trim();
+        }
+    }
+
+    public static class EmailLib
+    {
+        /// <summary>Reads an EML file; the body is its HTML, or its plain text when it has no HTML.</summary>
+        public static global::Chilkat.Email LoadEmlFromPath(string path)
+        {
+            return new global::Chilkat.Email { Body = new EmailMsg(path).HtmlBody };
         }
     }
 
@@ -116,6 +162,9 @@ namespace PELDEBEX.Library.Chilkat
         }
 
         public string RecipientFriendlyString { get { return message.Header("To"); } }
+
+        /// <summary>A header of the message (From, Cc, Subject, Date, ...), empty when it has none.</summary>
+        public string GetHeaderField(string name) { return message.Header(name); }
 
         /// <summary>The HTML body, or the plain text body when the message has no HTML.</summary>
         public string HtmlBody

@@ -5,6 +5,12 @@ namespace PELDEBEX.Library.CommonLibrary
 {
     public static class Disk
     {
+        /// <summary>Whether the path names a file that exists.</summary>
+        public static bool IsValidFile(string path)
+        {
+            return !string.IsNullOrEmpty(path) && File.Exists(path);
+        }
+
         /// <summary>A new empty folder under the system temp folder, for the caller alone (it may delete it).</summary>
         public static string GetTempFolder()
         {

@@ -20,13 +20,13 @@ namespace PELDEBEX.ServerCluster.Common
         Filter,
         Group,
         Opportunity,
-        Person,
         PlanOfCare,
         Service,
         Staff,
         COMPANY = Company,
         CONTACT = Contact,
-        USER = User
+        USER = User,
+        Person = Contact
     }
 
     /// <summary>How two entities are related; stored by name.</summary>
@@ -68,8 +68,14 @@ namespace PELDEBEX.ServerCluster.Common
         Opportunity,
         Sms,
         BusinessMethods,
+        FaxLog,
+        // the new-item menus of the entity panels
+        EVENT, EMAILMENU, FAXMENU, DEPOT_DOCUMENTMENU, RECORDINGMENU, CALLMENU, CALENDARMENU, NOTEMENU,
+        NEW_LETTER_BY_TEMPLATE, NEW_LETTER_TEMPLATE,
+        // aliases last, so that each member above keeps a value of its own
         FAX = Fax,
-        FaxLog
+        EMAIL = Email,
+        TASK = Task
     }
 
     /// <summary>The direction of an item as seen from the entity; stored by name.</summary>
@@ -80,7 +86,9 @@ namespace PELDEBEX.ServerCluster.Common
         Right,
         LeftRight,
         In = Incoming,
-        Out = Outgoing
+        Out = Outgoing,
+        Inbound = Incoming,
+        Outbound = Outgoing
     }
 
     /// <summary>An entity named by its type and id.</summary>

@@ -19,5 +19,8 @@ namespace PELDEBEX.ServerCluster.Common
         public long BytesTotal { get; private set; }
 
         public string Message { get; private set; }
+
+        /// <summary>Whether the file has finished moving.</summary>
+        public bool IsCompleted { get; set; }
     }
 }

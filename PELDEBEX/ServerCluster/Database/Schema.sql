@@ -61,7 +61,8 @@ CREATE TABLE Email (
     CVsubject nvarchar(1024), CVfrom nvarchar(255), CVfromName nvarchar(255), CVto ntext, CVtoName ntext, CVsentOn datetime,
     CVimportance nvarchar(50), CVsize int, CVhasAttachment bit, CVbinaryFileId uniqueidentifier, CVcommentId uniqueidentifier,
     CVindexUpdate nvarchar(50),
-    CVpreviewFileId uniqueidentifier -- offline sync (023)
+    CVpreviewFileId uniqueidentifier, -- offline sync (023)
+    CVmessageId nvarchar(1024)
 );
 
 CREATE TABLE BulkEmailSent (
@@ -93,7 +94,7 @@ CREATE TABLE Participant (
 CREATE TABLE Recording (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
     CVtype nvarchar(50), CVname nvarchar(255), CVstartTime datetime, CVendTime datetime, CVduration int,
-    CVcommentId uniqueidentifier, CVindexUpdate nvarchar(50),
+    CVcommentId uniqueidentifier, CVindexUpdate nvarchar(50), CVsize int,
     CVbinaryFileId uniqueidentifier, CVinBinaryFileId uniqueidentifier, CVoutBinaryFileId uniqueidentifier -- offline sync (023)
 );
 
@@ -151,7 +152,7 @@ CREATE TABLE Contact (
 CREATE TABLE Company (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
     CVownerId uniqueidentifier, CVindexUpdate nvarchar(50), CVcompanyName nvarchar(255), CVhomepage nvarchar(1024),
-    CVcomment ntext, CVcreatedOn datetime, CVmodifiedOn datetime
+    CVcomment ntext, CVcreatedOn datetime, CVmodifiedOn datetime, CVisDisabled bit
 );
 
 CREATE TABLE Project (
@@ -193,12 +194,12 @@ CREATE TABLE PostAddress (
 CREATE TABLE PhoneNumber (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
     CVentityId uniqueidentifier, CVcountryCode nvarchar(20), CVareaCode nvarchar(20), CVnumber nvarchar(50),
-    CVextension nvarchar(20), CVfullNumber nvarchar(255), CVlabel nvarchar(255)
+    CVextension nvarchar(20), CVfullNumber nvarchar(255), CVlabel nvarchar(255), CVisDefault bit
 );
 
 CREATE TABLE EmailAddress (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
-    CVentityId uniqueidentifier, CVaddress nvarchar(255), CVisDefault bit
+    CVentityId uniqueidentifier, CVaddress nvarchar(255), CVisDefault bit, CVlabel nvarchar(255)
 );
 
 CREATE TABLE IMAccount (
@@ -214,17 +215,17 @@ CREATE TABLE ProjectExtension (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVver
 
 CREATE TABLE ContactMeta (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
-    CVname nvarchar(255), CVdataType nvarchar(50)
+    CVname nvarchar(255), CVdataType nvarchar(50), CVdescription nvarchar(255), CVdataValues ntext, CVcolumnLength int
 );
 
 CREATE TABLE CompanyMeta (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
-    CVname nvarchar(255), CVdataType nvarchar(50)
+    CVname nvarchar(255), CVdataType nvarchar(50), CVdescription nvarchar(255), CVdataValues ntext, CVcolumnLength int
 );
 
 CREATE TABLE ProjectMeta (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
-    CVname nvarchar(255), CVdataType nvarchar(50)
+    CVname nvarchar(255), CVdataType nvarchar(50), CVdescription nvarchar(255), CVdataValues ntext, CVcolumnLength int
 );
 
 -- Offline sync (023): the tables that its per-user header queries read.
@@ -238,8 +239,10 @@ CREATE TABLE PropertyRelation (
     CVleftType nvarchar(50), CVleftId uniqueidentifier, CVrightType nvarchar(50), CVrightId uniqueidentifier
 );
 
-CREATE TABLE BusinessCard (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit, CVbinaryFileId uniqueidentifier);
-CREATE TABLE Photo (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit, CVbinaryFileId uniqueidentifier);
+CREATE TABLE BusinessCard (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit, CVbinaryFileId uniqueidentifier,
+    CVentityId uniqueidentifier, CVpicture varbinary(max)); -- the entity and picture: detail windows (001)
+CREATE TABLE Photo (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit, CVbinaryFileId uniqueidentifier,
+    CVentityId uniqueidentifier, CVpicture varbinary(max)); -- the entity and picture: detail windows (001)
 CREATE TABLE MSWordTemplate (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit, CVbinaryFileId uniqueidentifier);
 CREATE TABLE DocumentTemplate (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit, CVbinaryFileId uniqueidentifier);
 CREATE TABLE UserSignature (CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit, CVuserId uniqueidentifier, CVbinaryFileId uniqueidentifier);

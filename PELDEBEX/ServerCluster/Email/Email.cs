@@ -29,7 +29,7 @@ namespace PELDEBEX.ServerCluster.Email
         [Field("CVhasAttachment")] public bool HasAttachment { get; set; }
     }
 
-    public static class EmailOps
+    public static partial class EmailOps
     {
         public static IList<EmailIndex> GetEmailsForIndex(Access access, DBIndexUpdateMethod indexUpdate)
         {

@@ -46,6 +46,7 @@ namespace PELDEBEX.ServerCluster.Entity
     public class Company : IndexedEntity<Company>
     {
         [Field("CVcompanyName")] public string CompanyName { get; set; }
+        [Field("CVisDisabled")] public bool IsDisabled { get; set; }
         [Field("CVhomepage")] public string Homepage { get; set; }
         [Field("CVcomment")] public string Comment { get; set; }
         [Field("CVcreatedOn")] public DateTime CreatedOn { get; set; }
@@ -87,6 +88,8 @@ namespace PELDEBEX.ServerCluster.Entity
     {
         [Field("CVfirstName")] public string FirstName { get; set; }
         [Field("CVlastName")] public string LastName { get; set; }
+
+        public override string ToString() { return (FirstName + " " + LastName).Trim(); }
     }
 
     public static class UserOps

@@ -70,7 +70,11 @@ namespace PELDEBEX.ServerCluster.Fax
         [Field("CVitemNewIsRead")] private bool itemNewIsRead;
         [Field("CVitemNewTimestamp")] private DateTime itemNewTimestamp;
 
-        public string ItemNewDirection { get { return itemNewDirection; } set { itemNewDirection = value; } }
+        public ItemDirection ItemNewDirection
+        {
+            get { return (ItemDirection)Enum.Parse(typeof(ItemDirection), itemNewDirection); }
+            set { itemNewDirection = value.ToString(); }
+        }
         public bool ItemNewIsKnown { get { return itemNewIsKnown; } set { itemNewIsKnown = value; } }
         public bool ItemNewIsRead { get { return itemNewIsRead; } set { itemNewIsRead = value; } }
         public DateTime ItemNewTimestamp { get { return itemNewTimestamp; } set { itemNewTimestamp = value; } }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PELDEBEX.ServerCluster.Common;
 using PELDEBEX.ServerCluster.Database;
 
@@ -88,6 +89,32 @@ namespace PELDEBEX.ServerCluster.Fax
             parameters.Add(StringCodec.DecodeBase64("QABpAG4AZABlAHgAVQBwAGQAYQB0AGUAMQA="), DBIndexUpdateMethod.UpdatedInDB.ToString());
             parameters.Add("@indexUpdate2", DBIndexUpdateMethod.RequireFullIndexUpdate.ToString());
             return LoadAll<Guid>(access, Queries.Fax.GetAllRequireIndexFaxIdsQuery, parameters);
+        }
+
+        /// <summary>The fax of a fax line job.</summary>
+        public static Fax ReadByJobId(Access access, string jobId)
+        {
+            Parameters parameters = new Parameters();
+            parameters.Add("@jobId", jobId);
+            return LoadAll(access, "SELECT * FROM Fax WHERE CVjobId=@jobId", parameters).FirstOrDefault();
+        }
+
+        /// <summary>The new-item row of a fax (the first user's).</summary>
+        public static ItemNew ReadItemNew(Access access, Guid faxId)
+        {
+            Parameters parameters = new Parameters();
+            parameters.Add("@itemId", faxId);
+            return EntityDao<ItemNew>.LoadAll(access, "SELECT * FROM ItemNew WHERE CVitemType='Fax' AND CVitemId=@itemId", parameters).FirstOrDefault();
+        }
+
+        /// <summary>The fax station's faxes of one direction in [startTime, endTime), not removed.</summary>
+        public static IList<Fax> ReadAll(Access access, ItemDirection direction, DateTime startTime, DateTime endTime)
+        {
+            Parameters parameters = new Parameters();
+            parameters.Add("@direction", direction.ToString());
+            parameters.Add("@startTime", startTime);
+            parameters.Add("@endTime", endTime);
+            return LoadAll(access, "SELECT * FROM Fax WHERE CVdirection=@direction AND CVfaxDate>=@startTime AND CVfaxDate<@endTime AND CVisRemoved=0", parameters);
         }
     }
 }

@@ -6,13 +6,20 @@ using PELDEBEX.ServerCluster.Database;
 namespace PELDEBEX.ServerCluster.MetaData
 {
     /// <summary>The SQL type of a custom field; stored by name.</summary>
-    public enum DataType { NVarChar, Text, NText, TinyInt, Int, BigInt, Float, Real, Money, Date, Time, DateTime, SmallDateTime }
+    public enum DataType { NVarChar, Text, NText, TinyInt, Int, BigInt, Float, Real, Money, Date, Time, DateTime, SmallDateTime,
+        String, StringChoice, Char, Boolean, Int16, Int32, Int64, Single, Double, Decimal, Guid, TimeSpan, DateTimeLocal, DateTimeUtc, Custom }
 
     /// <summary>The definition of one custom field: its name (the extension column) and type.</summary>
     public interface IEntityMeta
     {
         string Name { get; }
         DataType DataType { get; }
+        /// <summary>The label the detail windows show.</summary>
+        string Description { get; }
+        /// <summary>The choices of a StringChoice field, separated by ';'.</summary>
+        string DataValues { get; }
+        /// <summary>The longest text the column takes.</summary>
+        int ColumnLength { get; }
     }
 
     [Serializable]
@@ -23,6 +30,9 @@ namespace PELDEBEX.ServerCluster.MetaData
 
         public string Name { get { return name; } set { name = value; } }
         public DataType DataType { get { return (DataType)Enum.Parse(typeof(DataType), dataType); } set { dataType = value.ToString(); } }
+        [Field("CVdescription")] public string Description { get; set; }
+        [Field("CVdataValues")] public string DataValues { get; set; }
+        [Field("CVcolumnLength")] public int ColumnLength { get; set; }
     }
 
     [Serializable] [Item("ContactMeta")] public class ContactMeta : EntityMeta<ContactMeta> { }

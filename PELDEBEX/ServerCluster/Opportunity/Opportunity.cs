@@ -39,3 +39,14 @@ namespace PELDEBEX.ServerCluster.Opportunity
         public static void UpdateIndexField(Access access, Guid id) { ItemIndexQueries.Indexed(access, "Opportunity", id); }
     }
 }
+
+namespace PELDEBEX.ServerCluster.Opportunity
+{
+    /// <summary>An opportunity, as the entity panels name its new-item arguments.</summary>
+    [System.Serializable]
+    public class Opportunity
+    {
+        public System.Guid Id { get; set; }
+        public string Name { get; set; }
+    }
+}

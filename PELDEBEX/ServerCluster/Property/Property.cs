@@ -36,6 +36,24 @@ namespace PELDEBEX.ServerCluster.Property
         [Field("CVextension")] public string Extension { get; set; }
         [Field("CVfullNumber")] public string FullNumber { get; set; }
         [Field("CVlabel")] public string Label { get; set; }
+        [Field("CVisDefault")] public bool IsDefault { get; set; }
+
+        public PhoneNumber() { }
+
+        public PhoneNumber(string countryCode, string areaCode, string label, string number, string extension, bool isDefault)
+        {
+            CountryCode = countryCode;
+            AreaCode = areaCode;
+            Label = label;
+            Number = number;
+            Extension = extension;
+            IsDefault = isDefault;
+        }
+
+        public override string ToString()
+        {
+            return PELDEBEX.Library.CommonLibrary.Format.FormatPhoneNumber(CountryCode, AreaCode, Number, Extension);
+        }
     }
 
     [Serializable]
@@ -45,6 +63,7 @@ namespace PELDEBEX.ServerCluster.Property
         [Field("CVentityId")] public Guid EntityId { get; set; }
         [Field("CVaddress")] public string Address { get; set; }
         [Field("CVisDefault")] public bool IsDefault { get; set; }
+        [Field("CVlabel")] public string Label { get; set; }
     }
 
     /// <summary>The instant-messaging and social accounts of a contact or company.</summary>

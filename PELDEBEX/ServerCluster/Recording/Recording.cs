@@ -5,7 +5,7 @@ using PELDEBEX.ServerCluster.Database;
 
 namespace PELDEBEX.ServerCluster.Recording
 {
-    public enum RecordingType { Recording, Voicemail }
+    public enum RecordingType { Recording, Voicemail, Voice }
 
     /// <summary>The columns of a recording that the search index reads.</summary>
     [Serializable]

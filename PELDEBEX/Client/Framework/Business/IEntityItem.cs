@@ -1,5 +1,6 @@
 using System;
 using PELDEBEX.ServerCluster.Common;
+using PELDEBEX.ServerCluster.Property;
 
 namespace PELDEBEX.Client.Framework.Business
 {
@@ -14,5 +15,21 @@ namespace PELDEBEX.Client.Framework.Business
 
         /// <summary>The entity as the server names it.</summary>
         EntityBase Entity { get; }
+
+        Guid OwnerId { get; }
+
+        /// <summary>A system entity (a user's own contact, the local company).</summary>
+        bool IfSystem { get; }
+
+        /// <summary>The entity that a system entry stands for (used under a Service parent).</summary>
+        Guid SystemId { get; }
+
+        string Skype { get; }
+        string Facebook { get; }
+        string Twitter { get; }
+        string LinkedIn { get; }
+        string GooglePlus { get; }
+        PostAddress PostAddress { get; }
+        string Website { get; }
     }
 }

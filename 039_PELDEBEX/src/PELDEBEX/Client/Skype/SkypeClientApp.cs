@@ -28,6 +28,7 @@ namespace PELDEBEX.Client.Skype
 
         bool _isAutoSignin;
         bool _isAttached;
+        AutoConnect _autoConnect;
 
         #region - Ctor -
 
@@ -78,6 +79,17 @@ namespace PELDEBEX.Client.Skype
             SkypeInstance.AttachmentStatusEvent += OnAttachmentStatusEvent;
         }
 
+        /// <summary>
+        /// Watches the sign-in of the Skype client and reports its status as Skype.EventKeys.UserStatusChanged.
+        /// </summary>
+        public override void Initialize()
+        {
+            base.Initialize();
+            _autoConnect = new AutoConnect();
+            _autoConnect.OnUserStatusChanged += (sender, e) => RaiseSupportedEvent(CHDataTransferType.EVENT_USERSTATUS_CHANGED, this, e);
+            _autoConnect.start();
+        }
+
         #region - Actions / Functions Handle -
 
         /// <summary>
@@ -122,6 +134,7 @@ namespace PELDEBEX.Client.Skype
             ModuleInfoCollection.OnModuleDisposing(this,
                  LanguageService.GetString(CHSkypeModule.Dispose));
 
+            _autoConnect.StopMonitoring();
             ReleaseSkype(false);
 
             ModuleInfoCollection.OnModuleDisposed(this, null);

@@ -4,6 +4,6 @@ namespace PELDEBEX.Client.Framework.Default.Types
     public enum ItemUpdatedType
     {
         NewItem, PhoneLog, BinaryFile, BinaryFilePath, CannedCommentId, CommentId, CommentStatus,
-        IsKnown, Known, IsRead, Read, ReadUnread, Knowledge
+        IsKnown, Known = IsKnown, IsRead, Read = IsRead, ReadUnread = IsRead, Knowledge
     }
 }

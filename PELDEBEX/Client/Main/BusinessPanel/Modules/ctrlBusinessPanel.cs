@@ -44,7 +44,7 @@ namespace PELDEBEX.Client.Main.BusinessPanel.Modules
         private System.EventArgs OnSelectItems(string key, object sender, System.EventArgs e)
         {
             MultiEntityArgs args = (MultiEntityArgs)e;
-            Selection = new MultiEntityArgs(args.Type, args.Entities);
+            Selection = new MultiEntityArgs(args.Type, args.Entities) { ParentEntity = args.ParentEntity, ParentRelation = args.ParentRelation };
             RaiseSupportedEvent("Main.BusinessPanel.EventKeys.SelectedEntitiesChanged", this, Selection);
             foreach (string name in PanelModules)
             {

@@ -22,5 +22,15 @@ namespace PELDEBEX.Client.Main.PreviewPanel.Modules
 
         /// <summary>Where a viewer module shows itself.</summary>
         public Control Host { get { return m_host; } }
+
+        /// <summary>The viewer modules that show in the host (primary instances); those not registered are left out.</summary>
+        public static readonly string[] PreviewModules = { "Fax.Viewer.Modules.ctrlFaxViewer", "Email.Preview.Modules.ctrlEmailPreview" };
+
+        public override void Initialize()
+        {
+            foreach (ModuleInfo info in ModuleInfoCollection.InstanceOf().GetAllModuleInfos())
+                if (System.Array.IndexOf(PreviewModules, info.Name) >= 0 && info.PrimaryModule == null)
+                    info.CreateModule(this, true).ShowUI(false, m_host);
+        }
     }
 }

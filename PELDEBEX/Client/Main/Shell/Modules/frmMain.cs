@@ -24,6 +24,9 @@ namespace PELDEBEX.Client.Main.Shell.Modules
         {
             ShowPanel("Main.BusinessPanel.Modules.ctrlBusinessPanel", m_split.Panel1);
             ShowPanel("Main.PreviewPanel.Modules.ctrlPreview", m_split.Panel2);
+            // the bridge to the Skype client, when the user switched Skype on
+            if (Config.Collaboration.instanceOf().getEnable(ServerCluster.IM.IMAccountType.Skype))
+                ModuleInfoCollection.InstanceOf()["Skype.Modules.SkypeClient"].CreateModule(this, true);
         }
 
         private void ShowPanel(string moduleName, Control owner)

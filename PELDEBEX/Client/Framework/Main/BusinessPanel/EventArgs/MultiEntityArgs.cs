@@ -15,6 +15,11 @@ namespace PELDEBEX.Client.Framework.Main.BusinessPanel.EventArgs
         public EntityType Type { get; private set; }
 
         public IEntityItem[] Entities { get; private set; }
+
+        /// <summary>The entity the selection belongs to, and how.</summary>
+        public IEntityItem ParentEntity { get; set; }
+
+        public EntityRelationType ParentRelation { get; set; }
     }
 
     /// <summary>Asks the business panel to select these entities (Main.BusinessPanel.SupportedKeys.SelectItems).</summary>

@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using PELDEBEX.Library.CommonLibrary;
+using PELDEBEX.ServerCluster.BinaryFile;
+using PELDEBEX.ServerCluster.Common;
+using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Entity;
+using PELDEBEX.ServerCluster.Property;
+using DbAccess = PELDEBEX.ServerCluster.Database.Access;
+using PhoneRecord = PELDEBEX.ServerCluster.Phone.Phone;
+
+namespace PELDEBEX.Client.Access.Proxy
+{
+    public partial interface IClientImpl
+    {
+        PhoneDB PhoneDB { get; }
+        PhoneNumberDB PhoneNumberDB { get; }
+        CommentDB CommentDB { get; }
+    }
+
+    public partial class ClientImpl
+    {
+        private readonly PhoneDB m_phoneDB = new PhoneDB();
+        private readonly PhoneNumberDB m_phoneNumberDB = new PhoneNumberDB();
+        private readonly CommentDB m_commentDB = new CommentDB();
+
+        public PhoneDB PhoneDB { get { return m_phoneDB; } }
+        public PhoneNumberDB PhoneNumberDB { get { return m_phoneNumberDB; } }
+        public CommentDB CommentDB { get { return m_commentDB; } }
+    }
+
+    /// <summary>The calls of the server cluster (024 PhoneOps and the Phone rows).</summary>
+    public class PhoneDB
+    {
+        /// <summary>Points the call at a new comment and returns the call as stored.</summary>
+        public PhoneRecord UpdateComment(Guid phoneId, Guid commentId)
+        {
+            using (DbAccess access = DbAccess.NewAccess())
+            {
+                PhoneRecord phone = EntityDao<PhoneRecord>.Read(access, phoneId);
+                phone.CommentId = commentId;
+                EntityDao<PhoneRecord>.Update(access, phone);
+                return EntityDao<PhoneRecord>.Read(access, phoneId);
+            }
+        }
+    }
+
+    /// <summary>The phone numbers of contacts and companies.</summary>
+    public class PhoneNumberDB
+    {
+        public IList<PhoneNumber> ReadAll(EntityBase entity)
+        {
+            Parameters parameters = new Parameters();
+            parameters.Add("@entityId", entity.Id);
+            using (DbAccess access = DbAccess.NewAccess())
+                return EntityDao<PhoneNumber>.LoadAll(access, "SELECT * FROM PhoneNumber WHERE CVentityId=@entityId AND CVisRemoved=0", parameters);
+        }
+
+        /// <summary>The contacts and companies that have this area code and local number.</summary>
+        public IList<EntityBase> FindCallers(Guid userId, PhoneNumber number)
+        {
+            Parameters parameters = new Parameters();
+            parameters.Add("@areaCode", number.AreaCode ?? string.Empty);
+            parameters.Add("@number", number.Number ?? string.Empty);
+            List<EntityBase> callers = new List<EntityBase>();
+            using (DbAccess access = DbAccess.NewAccess())
+            {
+                foreach (PhoneNumber found in EntityDao<PhoneNumber>.LoadAll(access,
+                    "SELECT * FROM PhoneNumber WHERE CVareaCode=@areaCode AND CVnumber=@number AND CVisRemoved=0", parameters))
+                {
+                    if (EntityDao<Contact>.Read(access, found.EntityId) != null)
+                        callers.Add(new EntityBase(EntityType.Contact, found.EntityId));
+                    else if (EntityDao<Company>.Read(access, found.EntityId) != null)
+                        callers.Add(new EntityBase(EntityType.Company, found.EntityId));
+                }
+            }
+            return callers;
+        }
+    }
+
+    /// <summary>Comments of items, kept as files of the depot.</summary>
+    public class CommentDB
+    {
+        public HtmlTextItem GetComment(Guid id)
+        {
+            using (DbAccess access = DbAccess.NewAccess())
+                return new HtmlTextItem(CommentOps.Read(access, id));
+        }
+
+        /// <summary>Stores the comment as a new file and returns its id.</summary>
+        public Guid SetComment(HtmlTextItem comment, string text)
+        {
+            using (DbAccess access = DbAccess.NewAccess())
+                return CommentOps.Insert(access, comment.HtmlText ?? string.Empty);
+        }
+    }
+}

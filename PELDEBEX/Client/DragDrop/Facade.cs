@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Crownwood.DotNetMagic.Controls;
+using PELDEBEX.Client.Framework.DragDrop;
+
+namespace PELDEBEX.Client.Framework.DragDrop
+{
+    /// <summary>Where a drop lands (a node, a row) as the drop handlers see it.</summary>
+    public interface IBaseParam { }
+
+    public class TreeViewParam : IBaseParam
+    {
+        public TreeViewParam() { }
+        public TreeViewParam(Node node) { Node = node; }
+        public Node Node { get; private set; }
+    }
+
+    public delegate DragDropEffects DropEffectDelegate(object obj, IBaseParam param);
+    public delegate void DropActionDelegate(object obj, IBaseParam param);
+
+    [Flags]
+    public enum DragSource { None = 0, DataGridView = 1, TreeView = 2, ListView = 4 }
+
+    public enum DropType { Drop, MoveIntoNode }
+}
+
+namespace PELDEBEX.Client.DragDrop
+{
+    /// <summary>The drops each control accepts: by the type of the dragged object, an effect and an action.</summary>
+    public static class Facade
+    {
+        private class Entry
+        {
+            public Type Type; public DropType DropType; public DropEffectDelegate Effect; public DropActionDelegate Action;
+        }
+
+        private static readonly Dictionary<Control, List<Entry>> s_drops = new Dictionary<Control, List<Entry>>();
+
+        public static void addSupportedDrop(Control control, Type type, int sources, string name, string names,
+            DropEffectDelegate effect, DropActionDelegate action)
+        {
+            addSupportedDrop(control, type, DropType.Drop, sources, name, names, effect, action);
+        }
+
+        public static void addSupportedDrop(Control control, Type type, DropType dropType, int sources, string name, string names,
+            DropEffectDelegate effect, DropActionDelegate action)
+        {
+            if (!s_drops.ContainsKey(control)) s_drops[control] = new List<Entry>();
+            s_drops[control].Add(new Entry { Type = type, DropType = dropType, Effect = effect, Action = action });
+        }
+
+        public static void removeSupportedDrop(Control control) { s_drops.Remove(control); }
+
+        public static DragDropEffects getDropEffect(Control control, DragEventArgs e, IBaseParam param)
+        {
+            object obj;
+            Entry entry = Find(control, e == null ? null : e.Data, out obj);
+            return entry == null || entry.Effect == null ? DragDropEffects.None : entry.Effect(obj, param);
+        }
+
+        public static void doDropAction(Control control, DragEventArgs e, IBaseParam param)
+        {
+            doDropAction(control, e == null ? null : e.Data, param);
+        }
+
+        public static void doDropAction(Control control, IDataObject data, IBaseParam param)
+        {
+            object obj;
+            Entry entry = Find(control, data, out obj);
+            if (entry != null && entry.Action != null && entry.Effect(obj, param) != DragDropEffects.None)
+                entry.Action(obj, param);
+        }
+
+        /// <summary>Pastes: drops what the clipboard holds.</summary>
+        public static void doDropAction(Control control, IBaseParam param)
+        {
+            doDropAction(control, Clipboard.GetDataObject(), param);
+        }
+
+        /// <summary>The caption of a paste when the clipboard holds what the control takes, else null.</summary>
+        public static string getPasteText(Control control, IBaseParam param)
+        {
+            object obj;
+            return Find(control, Clipboard.GetDataObject(), out obj) == null ? null : PELDEBEX.Client.Language.LanguageService.GetString("Common.Button.Paste");
+        }
+
+        private static Entry Find(Control control, IDataObject data, out object obj)
+        {
+            obj = null;
+            List<Entry> entries;
+            if (data == null || !s_drops.TryGetValue(control, out entries)) return null;
+            foreach (Entry entry in entries)
+                if (data.GetDataPresent(entry.Type))
+                {
+                    obj = data.GetData(entry.Type);
+                    return entry;
+                }
+            return null;
+        }
+    }
+
+    /// <summary>The cursor shown while a node is dragged: its text beside the pointer.</summary>
+    public static class ImageCursorDrag
+    {
+        public static Cursor drawDragCursor(Node node, Point position, bool allow)
+        {
+            return allow ? Cursors.Default : Cursors.No;
+        }
+    }
+}

@@ -1,0 +1,115 @@
+// Stand-in for the fax line (a fax modem/board driven by the fax server; a device, not code a
+// registry serves). It takes a job, keeps the job's files as the fax (image attachments become the
+// pages of one TIFF) and reports the job's status; it dials nothing.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+
+namespace FaxLine
+{
+    public enum FaxLineStatus
+    {
+        Pending,
+        Completed,
+        Aborted
+    }
+
+    public class FaxLineJob
+    {
+        public string JobId { get; internal set; }
+        public string Number { get; internal set; }
+        public string FaxFile { get; internal set; }
+        public int Pages { get; internal set; }
+        public FaxLineStatus Status { get; internal set; }
+    }
+
+    public class FaxLineDevice
+    {
+        private static readonly FaxLineDevice instance = new FaxLineDevice();
+        private readonly Dictionary<string, FaxLineJob> m_jobs = new Dictionary<string, FaxLineJob>();
+
+        public static FaxLineDevice Instance { get { return instance; } }
+
+        /// <summary>Where the jobs' files are kept.</summary>
+        public string Folder { get; set; } = Path.Combine(Path.GetTempPath(), "FaxLine");
+
+        /// <summary>Raised when a job's status changes.</summary>
+        public event Action<FaxLineJob> StatusChanged;
+
+        /// <summary>Takes a job to the number (sent by Start); the fax is the files (images as TIFF pages).</summary>
+        public FaxLineJob Submit(string number, string[] files)
+        {
+            FaxLineJob job = new FaxLineJob { JobId = Guid.NewGuid().ToString("N"), Number = number };
+            string folder = Directory.CreateDirectory(Path.Combine(Folder, job.JobId)).FullName;
+            job.FaxFile = Render(files, Path.Combine(folder, "fax.tif"), out int pages);
+            job.Pages = pages;
+            lock (m_jobs) m_jobs[job.JobId] = job;
+            SetStatus(job, FaxLineStatus.Pending);
+            return job;
+        }
+
+        /// <summary>The pages that a job of these files would send, without sending.</summary>
+        public string Preview(string[] files)
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(Folder, "preview")).FullName;
+            return Render(files, Path.Combine(folder, Guid.NewGuid().ToString("N") + ".tif"), out _);
+        }
+
+        public FaxLineJob GetJob(string jobId)
+        {
+            lock (m_jobs) return m_jobs.TryGetValue(jobId ?? "", out FaxLineJob job) ? job : null;
+        }
+
+        /// <summary>Stops a job (as a dropped line does).</summary>
+        public void Abort(string jobId)
+        {
+            SetStatus(GetJob(jobId), FaxLineStatus.Aborted);
+        }
+
+        /// <summary>Sends a job (again, after an abort).</summary>
+        public void Start(string jobId)
+        {
+            FaxLineJob job = GetJob(jobId);
+            if (job == null) throw new ArgumentException("No fax job " + jobId);
+            SetStatus(job, FaxLineStatus.Completed);
+        }
+
+        private void SetStatus(FaxLineJob job, FaxLineStatus status)
+        {
+            job.Status = status;
+            StatusChanged?.Invoke(job);
+        }
+
+        /// <summary>Image files become the pages of one TIFF; otherwise the first file is kept as it is.</summary>
+        private static string Render(string[] files, string tiff, out int pages)
+        {
+            List<Image> images = new List<Image>();
+            foreach (string file in files)
+                try { images.Add(Image.FromFile(file)); } catch (Exception) { }
+            pages = Math.Max(images.Count, files.Length == 0 ? 0 : 1);
+            if (images.Count == 0)
+            {
+                if (files.Length == 0) return null;
+                string copy = Path.ChangeExtension(tiff, Path.GetExtension(files[0]));
+                File.Copy(files[0], copy, true);
+                return copy;
+            }
+            ImageCodecInfo codec = ImageCodecInfo.GetImageEncoders().First(c => c.MimeType == "image/tiff");
+            EncoderParameters frame = new EncoderParameters(1);
+            frame.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.MultiFrame);
+            Bitmap first = new Bitmap(images[0]);
+            first.Save(tiff, codec, frame);
+            frame.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage);
+            foreach (Image page in images.Skip(1))
+                first.SaveAdd(new Bitmap(page), frame);
+            frame.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.Flush);
+            first.SaveAdd(frame);
+            first.Dispose();
+            images.ForEach(i => i.Dispose());
+            return tiff;
+        }
+    }
+}

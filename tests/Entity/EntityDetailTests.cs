@@ -1,0 +1,130 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using PELDEBEX.Client;
+using PELDEBEX.Client.Access.Proxy;
+using PELDEBEX.Client.Entity;
+using PELDEBEX.Client.Framework;
+using PELDEBEX.Client.Framework.Entity.EntityDetail.EventArgs;
+using PELDEBEX.ServerCluster.Common;
+using PELDEBEX.ServerCluster.Entity;
+using PELDEBEX.ServerCluster.MetaData;
+using PELDEBEX.ServerCluster.Property;
+using PELDEBEX.Tests.Database;
+using PELDEBEX.Tests.UI;
+using Xunit;
+
+namespace PELDEBEX.Tests.Entity
+{
+    public class EntityDetailTests
+    {
+        [Fact]
+        public void CreatesAndEditsContactsCompaniesCategoriesAndProjects()
+        {
+            string field = "Birthplace" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (var access = Db.Open())
+            {
+                access.ExecuteCommand("ALTER TABLE ContactExtension ADD " + field + " nvarchar(50)");
+                access.ExecuteCommand("INSERT INTO ContactMeta (CVid, CVversion, CVisRemoved, CVname, CVdataType, CVdescription, CVcolumnLength) VALUES ('" + Guid.NewGuid() + "', 1, 0, '" + field + "', 'String', 'Birthplace', 50)");
+            }
+            ClientStart.Start().Show();
+            try
+            {
+                // a new contact, filled in the way a user does
+                var form = (frmContact)Views.ShowContactForm();
+                Actions.PerformAction(form, "Entity.ContactDetail.SupportedKeys.NewContact", null, EventArgs.Empty);
+                Ui.Get<Control>(form, "m_txtFirstName").Text = "Ada";
+                Ui.Get<Control>(form, "m_txtLastName").Text = "Lovelace";
+                Edit(form, "m_ctrlPhones", "+44 20 7946000 x 12");
+                Edit(form, "m_ctrlEmails", "ada@example.org");
+                Edit(form, "m_ctrlAddresses", "12 St James Sq\r\nLondon, ON N6A 1B2\r\nCanada");
+                var photo = Ui.All(form).OfType<CtrlPhoto>().Single();
+                photo.Data = new PhotoLong { Photo = new Photo(), PictureStream = Png(), PictureChangeType = ChangeType.Insert };
+                Click(Ui.Get<Control>(form, "m_ctrlBusinessCards"), "m_cmdNew");
+                Ui.All(form).OfType<CtrlBusinessCard>().Single().m_picCard.Image = new Bitmap(40, 20);
+                bool modified = false;
+                Ui.All(form).OfType<CtrlComment>().Single().Modified += (s, e) => modified = true;
+                Ui.Get<Control>(Ui.Get<Control>(form, "m_ctrlComment"), "m_txtContent").Text = "First programmer";
+                Assert.True(modified);
+                Ui.All(Ui.Get<Control>(form, "m_ctrlCustomFields")).OfType<DevExpress.XtraEditors.TextEdit>().Single(t => ((IEntityMeta)t.Tag).Name == field).Text = "London";
+                Ui.All(form).OfType<CtrlTwitter>().Single().Data = "@ada";
+                Ui.All(form).OfType<CtrlSkype>().Single().Data = "ada.l";
+                Guid id = form.Save();
+
+                EntityDetail saved = ServerProvider.Server.EntityDB.Load(EntityType.Contact, id);
+                Assert.Equal("Ada Lovelace", saved.Entity.ToString());
+                Assert.Equal(new[] { "44", "20", "7946000", "12" }, new[] { saved.Phones[0].CountryCode, saved.Phones[0].AreaCode, saved.Phones[0].Number, saved.Phones[0].Extension });
+                Assert.Equal("ada@example.org", saved.Emails.Single().Address);
+                PostAddress address = saved.Addresses.Single();
+                Assert.Equal(new[] { "12 St James Sq", "London", "ON", "N6A 1B2", "Canada" }, new[] { address.Street, address.City, address.Province, address.PostalCode, address.Country });
+                Assert.NotNull(saved.Photo.PictureStream);
+                Assert.Single(saved.BusinessCards);
+                Assert.Equal("First programmer", ((Contact)saved.Entity).Comment);
+                Assert.Equal("London", saved.Extension.Extensions[field]);
+                Assert.Equal(new[] { "@ada", "ada.l" }, new[] { saved.IMAccount.Twitter, saved.IMAccount.Skype });
+
+                // edited again from the database
+                form.Close();
+                form = (frmContact)Views.ShowContactForm(id);
+                Assert.Equal("+44 (20) 7946000 x 12", Ui.Get<Control>(Ui.Get<Control>(form, "m_ctrlPhones"), "m_txtContent").Text);
+                Ui.Get<Control>(form, "m_txtFirstName").Text = "Augusta Ada";
+                Click(Ui.All(form).OfType<CtrlBusinessCard>().Single(), "m_cmdDelete");
+                form.Save();
+                saved = ServerProvider.Server.EntityDB.Load(EntityType.Contact, id);
+                Assert.Equal("Augusta Ada Lovelace", saved.Entity.ToString());
+                Assert.Empty(saved.BusinessCards);
+                Assert.Equal("London", saved.Extension.Extensions[field]);
+                form.Close();
+
+                // a company, a category and a project through the form manager
+                ModuleInfoCollection.InstanceOf()["Entity.EntityDetail.Modules.FormManager"].CreateModule(true);
+                foreach (var type in new[] { EntityType.Company, EntityType.Category, EntityType.Project })
+                {
+                    Actions.PerformAction("Entity.EntityDetail.Modules.FormManager", "Entity.EntityDetail.SupportedKeys.NewForm", null, new NewFormArgs(type));
+                    var detail = Application.OpenForms.OfType<frmEntityDetail>().Last();
+                    Ui.All(detail).OfType<DevExpress.XtraEditors.TextEdit>().First().Text = type + " One";
+                    Edit(detail, "m_ctrlEmails", "info@" + type + ".com");
+                    Guid entityId = detail.Save();
+                    detail.Close();
+                    Actions.PerformAction("Entity.EntityDetail.Modules.FormManager", "Entity.EntityDetail.SupportedKeys.EditForm", null, new LoadFormArgs(new EntityBase(type, entityId)));
+                    detail = Application.OpenForms.OfType<frmEntityDetail>().Last();
+                    Assert.Equal(type + " One", Ui.All(detail).OfType<DevExpress.XtraEditors.TextEdit>().First().Text);
+                    Assert.Equal("info@" + type + ".com", detail.Detail.Emails.Single().Address);
+                    detail.Close();
+                }
+            }
+            finally
+            {
+                ModuleInfoCollection.CloseAllModules();
+                PELDEBEX.Client.Global.Global.FrmMain = null;
+            }
+        }
+
+        /// <summary>Adds a row to an editor list and types the text into it, leaving the field so that it is parsed.</summary>
+        private static void Edit(Control form, string list, string text)
+        {
+            Control editor = Ui.Get<Control>(form, list);
+            Click(editor, "m_cmdNew");
+            Control field = Ui.All(editor).Last(c => c.Name == "m_txtContent");
+            field.Text = text;
+            typeof(Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(field, new object[] { EventArgs.Empty });
+        }
+
+        private static void Click(Control root, string name)
+        {
+            ((Button)Ui.All(root).First(c => c.Name == name)).PerformClick();
+        }
+
+        private static byte[] Png()
+        {
+            using (var stream = new MemoryStream())
+            {
+                new Bitmap(8, 8).Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                return stream.ToArray();
+            }
+        }
+    }
+}

@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using PELDEBEX.Client;
+using PELDEBEX.Client.Access.Cache.Shared;
+using PELDEBEX.Client.Framework;
+using PELDEBEX.Client.Framework.Fax.Action.DragItems;
+using PELDEBEX.Client.Framework.Fax.Action.EventArgs;
+using PELDEBEX.Client.Framework.Main.BusinessPanel.EventArgs;
+using PELDEBEX.Library.BaseTreeList;
+using PELDEBEX.ServerCluster.Common;
+using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Entity;
+using PELDEBEX.ServerCluster.Fax;
+using PELDEBEX.Tests.UI;
+using Xunit;
+using FaxRecord = PELDEBEX.ServerCluster.Fax.Fax;
+
+namespace PELDEBEX.Tests.FaxJobs
+{
+    /// <summary>The fax jobs, each from the client's start.</summary>
+    public partial class FaxTests
+    {
+        /// <summary>A received or sent fax (a one-page file) linked to the entities.</summary>
+        internal static FaxRecord AddFax(string subject, ItemDirection direction, DateTime date, params EntityBase[] entities)
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".tif");
+            new System.Drawing.Bitmap(20, 20).Save(file, System.Drawing.Imaging.ImageFormat.Tiff);
+            FaxRecord fax = new FaxRecord { Subject = subject, Direction = direction, From = "555 0100", To = "555 0200", FaxDate = date,
+                Pages = 1, TempLoc = file, Status = FaxStatus.Uploaded, IsComplete = true };
+            using (Access access = PELDEBEX.Tests.Database.Db.Open())
+            {
+                FaxOps.Insert(access, fax);
+                foreach (EntityBase entity in entities)
+                    EntityDao<ItemRelation>.Insert(access, new ItemRelation(entity.EntityType, entity.Id, ItemType.Fax, fax.Id, direction));
+            }
+            return fax;
+        }
+
+        internal static ctrlBaseTreeList<NewFaxEventArgs> Rows(string module)
+        {
+            return Ui.Get<ctrlBaseTreeList<NewFaxEventArgs>>((Control)ModuleInfoCollection.InstanceOf()[module][0], "m_lvwList");
+        }
+
+        internal static void Select(EntityBase entity)
+        {
+            Actions.PerformAction("Main.BusinessPanel.Modules.ctrlBusinessPanel", "Main.BusinessPanel.SupportedKeys.SelectItems", null,
+                new SelectItemsArgs(entity.EntityType, new[] { CommonDB.GetEntityItem(entity) }) { ParentEntity = CommonDB.GetEntityItem(entity) });
+        }
+
+        /// <summary>Lets the window thread run until done holds (a list not loaded yet counts as not done).</summary>
+        internal static void Until(Func<bool> done)
+        {
+            Func<bool> ready = () => { try { return done(); } catch (NullReferenceException) { return false; } };
+            for (int i = 0; i < 100 && !ready(); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+            Assert.True(done());
+        }
+
+        internal static void Click(Control button)
+        {
+            typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>Focuses the row of the fax with the subject.</summary>
+        internal static NewFaxEventArgs Focus(ctrlBaseTreeList<NewFaxEventArgs> list, string subject)
+        {
+            NewFaxEventArgs args = list.FindAllArgs().Single(a => a.Fax.Subject == subject);
+            list.FocusedNode = list.FindNode(args.UID);
+            list.RaiseAsyncEvents();
+            return args;
+        }
+
+        internal static void Menu(string module, string item)
+        {
+            object panel = ModuleInfoCollection.InstanceOf()[module][0];
+            ((DevExpress.XtraBars.BarItem)panel.GetType().GetField(item, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(panel)).PerformClick();
+        }
+
+        /// <summary>Answers the message box that the action shows (on whichever thread it shows).</summary>
+        internal static void Answer(System.Action action, DialogResult result)
+        {
+            bool answered = false;
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += delegate
+                {
+                    Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => Ui.All(f).OfType<Button>().Any(b => b.DialogResult == result));
+                    if (box == null || answered) return;
+                    answered = true;
+                    box.BeginInvoke((MethodInvoker)(() => Ui.Click(box, result)));
+                };
+                timer.Start();
+                action();
+            }
+            Assert.True(answered);
+        }
+
+        internal static void Close()
+        {
+            ModuleInfoCollection.CloseAllModules();
+            PELDEBEX.Client.Global.Global.FrmMain = null;
+        }
+
+        [Fact]
+        public void ListsACompanysFaxesWithItsContactsBetweenDatesCopiesDragsDeletesAndRefusesComments()
+        {
+            ClientStart.Start().Show();
+            EntityBase company, contact;
+            using (Access access = Access.NewAccess("tests"))
+            {
+                company = new EntityBase(EntityType.Company, EntityDao<Company>.Insert(access, new Company { CompanyName = "Acme", CreatedOn = DateTime.Now, ModifiedOn = DateTime.Now }));
+                contact = new EntityBase(EntityType.Contact, EntityDao<Contact>.Insert(access, new Contact { FirstName = "Bob", LastName = "Field", DateAdded = DateTime.Now, LastModifiedDate = DateTime.Now }));
+                EntityDao<EntityRelation>.Insert(access, new EntityRelation(company, contact, EntityRelationType.COMPANY_CONTACT));
+            }
+            AddFax("Order", ItemDirection.Incoming, DateTime.UtcNow, company);
+            AddFax("Quote", ItemDirection.Outgoing, DateTime.UtcNow, contact);
+            AddFax("Old", ItemDirection.Incoming, DateTime.UtcNow.AddDays(-60), company);
+
+            // a company lists its own faxes and its contacts', both ways, in the date range
+            Select(company);
+            var list = Rows("Fax.ListPanel.Modules.ctrlFaxList");
+            Until(() => list.FindAllArgs().Count == 2);
+            Assert.Equal(new[] { "Order", "Quote" }, list.FindAllArgs().Select(a => a.Fax.Subject).OrderBy(s => s));
+
+            // a wider range from the date browser
+            ModuleInfo browsers = ModuleInfoCollection.InstanceOf()["DateBrowser.Modules.ctrlDateBrowser"];
+            Control dates = (Control)Enumerable.Range(0, browsers.NumItems).Select(i => browsers[i]).Single(m => m.ParentModule.ModuleInfo.Name == "Fax.ListPanel.Modules.ctrlFaxList");
+            Ui.Get<DateTimePicker>(dates, "m_dtpFrom").Value = DateTime.Today.AddDays(-90);
+            Click(Ui.Get<Button>(dates, "m_btnOk"));
+            Until(() => list.FindAllArgs().Count == 3);
+
+            // copy: the fax's file comes down and goes to the clipboard
+            Focus(list, "Order");
+            Menu("Fax.ListPanel.Modules.ctrlFaxList", "m_mnuCopy");
+            FaxDragItem copied = (FaxDragItem)Clipboard.GetDataObject().GetData(typeof(FaxDragItem));
+            Assert.True(File.Exists(copied.Faxes.Single().BinaryFilePath));
+
+            // drag it onto the contact's list: the fax log links it to the contact
+            Select(contact);
+            DataObject drag = new DataObject();
+            drag.SetData(typeof(FaxDragItem), copied);
+            Answer(() => PELDEBEX.Client.DragDrop.Facade.doDropAction((Control)ModuleInfoCollection.InstanceOf()["Fax.ListPanel.Modules.ctrlFaxList"][0], drag, null), DialogResult.Yes);
+            Select(contact);
+            Until(() => list.FindAllArgs().Any(a => a.Fax.Subject == "Order"));
+
+            // comments are licensed: refused
+            Focus(list, "Order");
+            Answer(() => Menu("Fax.ListPanel.Modules.ctrlFaxList", "m_mnuComment"), DialogResult.OK);
+
+            // delete: asked first, then the link to the contact goes
+            Answer(() => Menu("Fax.ListPanel.Modules.ctrlFaxList", "m_mnuRemove"), DialogResult.Yes);
+            Assert.Empty(list.FindAllArgs());
+            using (Access access = Access.NewAccess("tests"))
+                Assert.DoesNotContain(ItemRelationOps.LoadAll(access, ItemType.Fax, copied.Faxes[0].Fax.Id), r => r.LeftId == contact.Id);
+
+            Close();
+        }
+    }
+}
