@@ -17,10 +17,24 @@ mono stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe 14332 "$(dirname "$db"
 sqlpid2=$!
 trap 'kill $sqlpid $sqlpid2 2>/dev/null || true' EXIT
 for i in $(seq 1 50); do grep -q listening tests/sqlserver.log && grep -q listening tests/sqlserver-offline.log && break; sleep 0.2; done
+grep -q listening tests/sqlserver.log && grep -q listening tests/sqlserver-offline.log || { cat tests/sqlserver*.log; echo "0 passed, 1 failed (database)"; exit 1; }
 out=tests/bin/Debug/net48
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 set +e
-mono "$runner" "$out/PELDEBEX.Tests.dll" -noshadow -parallel none -teamcity > tests/last-run.txt 2>&1
+mono "$runner" "$out/PELDEBEX.Tests.dll" -noshadow -parallel none -teamcity > tests/last-run.txt 2>&1 &
+runpid=$!
+# Mono's WinForms may hang the runner while it unloads the test domain after the last test: once the
+# assembly's suite has finished, the runner gets 30 s to exit by itself
+for i in $(seq 1 1800); do
+  kill -0 $runpid 2>/dev/null || break
+  if grep -q "##teamcity\[testSuiteFinished.*PELDEBEX.Tests.dll" tests/last-run.txt; then
+    for j in $(seq 1 30); do kill -0 $runpid 2>/dev/null || break; sleep 1; done
+    kill -9 $runpid 2>/dev/null
+    break
+  fi
+  sleep 1
+done
+wait $runpid
 rc=$?
 set -e
 grep -E "testFailed|\[FAIL\]" tests/last-run.txt | sed -E "s/.*name='([^']*)'.*/\1 [FAIL]/" | head -40 || true

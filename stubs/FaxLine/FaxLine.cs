@@ -83,6 +83,38 @@ namespace FaxLine
             StatusChanged?.Invoke(job);
         }
 
+        /// <summary>One uncompressed RGB page (its IFD, then its pixels) of a little-endian TIFF; links the next page unless last.</summary>
+        private static void WritePage(BinaryWriter w, Bitmap page, bool last)
+        {
+            long ifd = w.BaseStream.Position;
+            int count = 10, width = page.Width, height = page.Height;
+            long bits = ifd + 2 + count * 12 + 4, pixels = bits + 6;
+            ushort[][] tags =
+            {
+                new ushort[] { 256, 4 }, new ushort[] { 257, 4 }, new ushort[] { 258, 3 }, new ushort[] { 259, 3 }, new ushort[] { 262, 3 },
+                new ushort[] { 273, 4 }, new ushort[] { 277, 3 }, new ushort[] { 278, 4 }, new ushort[] { 279, 4 }, new ushort[] { 284, 3 }
+            };
+            uint[] values = { (uint)width, (uint)height, (uint)bits, 1, 2, (uint)pixels, 3, (uint)height, (uint)(width * height * 3), 1 };
+            w.Write((ushort)count);
+            for (int t = 0; t < count; t++)
+            {
+                w.Write(tags[t][0]);
+                w.Write(tags[t][1]);
+                w.Write(tags[t][0] == 258 ? 3u : 1u);
+                w.Write(values[t]);
+            }
+            long next = pixels + width * height * 3 + (width * height) % 2;
+            w.Write(last ? 0u : (uint)next);
+            w.Write(new byte[] { 8, 0, 8, 0, 8, 0 });
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                {
+                    Color c = page.GetPixel(x, y);
+                    w.Write(new[] { c.R, c.G, c.B });
+                }
+            if ((width * height) % 2 == 1) w.Write((byte)0);
+        }
+
         /// <summary>Image files become the pages of one TIFF; otherwise the first file is kept as it is.</summary>
         private static string Render(string[] files, string tiff, out int pages)
         {
@@ -97,17 +129,13 @@ namespace FaxLine
                 File.Copy(files[0], copy, true);
                 return copy;
             }
-            ImageCodecInfo codec = ImageCodecInfo.GetImageEncoders().First(c => c.MimeType == "image/tiff");
-            EncoderParameters frame = new EncoderParameters(1);
-            frame.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.MultiFrame);
-            Bitmap first = new Bitmap(images[0]);
-            first.Save(tiff, codec, frame);
-            frame.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage);
-            foreach (Image page in images.Skip(1))
-                first.SaveAdd(new Bitmap(page), frame);
-            frame.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.Flush);
-            first.SaveAdd(frame);
-            first.Dispose();
+            using (BinaryWriter w = new BinaryWriter(File.Create(tiff)))
+            {
+                w.Write(new byte[] { 73, 73, 42, 0 });
+                w.Write(8u);
+                for (int p = 0; p < images.Count; p++)
+                    WritePage(w, new Bitmap(images[p]), p == images.Count - 1);
+            }
             images.ForEach(i => i.Dispose());
             return tiff;
         }

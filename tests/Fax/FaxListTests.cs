@@ -62,10 +62,10 @@ namespace PELDEBEX.Tests.FaxJobs
             typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty });
         }
 
-        /// <summary>Focuses the row of the fax with the subject.</summary>
-        internal static NewFaxEventArgs Focus(ctrlBaseTreeList<NewFaxEventArgs> list, string subject)
+        /// <summary>Focuses the row of the fax.</summary>
+        internal static NewFaxEventArgs Focus(ctrlBaseTreeList<NewFaxEventArgs> list, FaxRecord fax)
         {
-            NewFaxEventArgs args = list.FindAllArgs().Single(a => a.Fax.Subject == subject);
+            NewFaxEventArgs args = list.FindArgs(NewFaxEventArgs.GetId(fax.Id));
             list.FocusedNode = list.FindNode(args.UID);
             list.RaiseAsyncEvents();
             return args;
@@ -113,7 +113,7 @@ namespace PELDEBEX.Tests.FaxJobs
                 contact = new EntityBase(EntityType.Contact, EntityDao<Contact>.Insert(access, new Contact { FirstName = "Bob", LastName = "Field", DateAdded = DateTime.Now, LastModifiedDate = DateTime.Now }));
                 EntityDao<EntityRelation>.Insert(access, new EntityRelation(company, contact, EntityRelationType.COMPANY_CONTACT));
             }
-            AddFax("Order", ItemDirection.Incoming, DateTime.UtcNow, company);
+            FaxRecord order = AddFax("Order", ItemDirection.Incoming, DateTime.UtcNow, company);
             AddFax("Quote", ItemDirection.Outgoing, DateTime.UtcNow, contact);
             AddFax("Old", ItemDirection.Incoming, DateTime.UtcNow.AddDays(-60), company);
 
@@ -131,7 +131,7 @@ namespace PELDEBEX.Tests.FaxJobs
             Until(() => list.FindAllArgs().Count == 3);
 
             // copy: the fax's file comes down and goes to the clipboard
-            Focus(list, "Order");
+            Focus(list, order);
             Menu("Fax.ListPanel.Modules.ctrlFaxList", "m_mnuCopy");
             FaxDragItem copied = (FaxDragItem)Clipboard.GetDataObject().GetData(typeof(FaxDragItem));
             Assert.True(File.Exists(copied.Faxes.Single().BinaryFilePath));
@@ -142,10 +142,10 @@ namespace PELDEBEX.Tests.FaxJobs
             drag.SetData(typeof(FaxDragItem), copied);
             Answer(() => PELDEBEX.Client.DragDrop.Facade.doDropAction((Control)ModuleInfoCollection.InstanceOf()["Fax.ListPanel.Modules.ctrlFaxList"][0], drag, null), DialogResult.Yes);
             Select(contact);
-            Until(() => list.FindAllArgs().Any(a => a.Fax.Subject == "Order"));
+            Until(() => list.FindArgs(NewFaxEventArgs.GetId(order.Id)) != null);
 
             // comments are licensed: refused
-            Focus(list, "Order");
+            Focus(list, order);
             Answer(() => Menu("Fax.ListPanel.Modules.ctrlFaxList", "m_mnuComment"), DialogResult.OK);
 
             // delete: asked first, then the link to the contact goes

@@ -40,7 +40,7 @@ namespace PELDEBEX.Tests.FaxJobs
             var logPanel = (Control)ModuleInfoCollection.InstanceOf()["Fax.LogPanel.Modules.ctrlFaxLog"][0];
             Ui.Get<Control>(logPanel, "m_lvwList"); // the list of the log
             BarDown(logPanel, "m_mnuProcessedUnknown", true);
-            Assert.True(log.FindNode(Focus(log, "From a stranger").UID).Visible);
+            Assert.True(log.FindNode(Focus(log, unknown).UID).Visible);
             var viewer = (Control)ModuleInfoCollection.InstanceOf()["Fax.Viewer.Modules.ctrlFaxViewer"].PrimaryModule;
             Until(() => Ui.Get<Control>(viewer, "m_txtSender").Text == "555 0100");
             Assert.Equal("1", Ui.Get<Control>(viewer, "m_txtTotalPages").Text);
@@ -61,8 +61,8 @@ namespace PELDEBEX.Tests.FaxJobs
             Assert.True(ItemNewOf(unknown.Id).IsKnown);
 
             // an outgoing job that the line dropped is reported, and restarts
-            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
-            File.WriteAllText(file, "hello");
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            new System.Drawing.Bitmap(20, 20).Save(file);
             FaxRecord sent = new FaxRecord { Subject = "Resend", Direction = ItemDirection.Outgoing, FaxDate = DateTime.UtcNow, Status = FaxStatus.Submitting,
                 JobId = FaxLineDevice.Instance.Submit("555 0300", new[] { file }).JobId };
             using (Access access = Access.NewAccess("tests"))
@@ -74,7 +74,7 @@ namespace PELDEBEX.Tests.FaxJobs
             FaxLineDevice.Instance.Abort(sent.JobId);
             BarDown(logPanel, "m_mnuProcessedUnknown", false);
             BarDown(logPanel, "m_mnuIncomingOutgoing", true);
-            Focus(log, "Resend");
+            Focus(log, sent);
             Menu("Fax.LogPanel.Modules.ctrlFaxLog", "m_mnuRestart");
             Assert.Equal(FaxStatus.Uploaded, log.FindAllArgs().Single(a => a.Fax.Id == sent.Id).Fax.Status);
 

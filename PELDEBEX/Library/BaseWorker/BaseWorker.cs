@@ -55,9 +55,11 @@ namespace PELDEBEX.Library.BaseWorker
 
         public void Remove(IList<T> list) { Do(() => m_treeList.RemoveArgsRange(list)); }
 
+        /// <summary>Runs the change on the window thread (through the main window while the list has no handle yet, e.g. on a tab not shown).</summary>
         private void Do(MethodInvoker action)
         {
-            if (m_treeList.InvokeRequired) m_treeList.Invoke(action);
+            Control target = m_treeList.IsHandleCreated ? m_treeList : (Control)Client.Global.Global.FrmMain ?? m_treeList;
+            if (target.InvokeRequired) target.Invoke(action);
             else action();
         }
     }

@@ -99,20 +99,19 @@ namespace PELDEBEX.ServerCluster.Email
             if (email == null)
                 return null;
             EmailLong result = new EmailLong { Email = email, Attachments = new List<string>() };
-            string message = FilePath(access, email.BinaryFileId);
-            string folder = Library.CommonLibrary.Disk.GetTempFolder();
+            string message = FilePath(access, email.BinaryFileId), preview = FilePath(access, email.PreviewFileId);
+            string folder = Library.CommonLibrary.Disk.GetTempFolder(), name = Path.Combine(folder, id.ToString("N"));
             if (message != null)
             {
                 EmailMsg msg = new EmailMsg(message);
                 for (int i = 0; i < msg.NumAttachments; i++)
                     result.Attachments.Add(msg.GetAttachmentFilename(i));
-                File.Copy(message, result.BinaryFilePath = Path.Combine(folder, id.ToString("N") + ".eml"));
-                if (ifPreview && FilePath(access, email.PreviewFileId) == null)
-                    File.WriteAllText(result.PreviewFilePath = Path.Combine(folder, id.ToString("N") + ".htm"), msg.HtmlBody);
+                File.Copy(message, result.BinaryFilePath = name + ".eml");
+                if (ifPreview && preview == null)
+                    File.WriteAllText(result.PreviewFilePath = name + ".htm", msg.HtmlBody);
             }
-            string preview = FilePath(access, email.PreviewFileId);
             if (ifPreview && preview != null)
-                File.Copy(preview, result.PreviewFilePath = Path.Combine(folder, id.ToString("N") + ".htm"));
+                File.Copy(preview, result.PreviewFilePath = name + ".htm");
             return result;
         }
 

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Windows.Forms;
 using PELDEBEX.Client.Access.Proxy;
 using PELDEBEX.Client.Email.LogPanel;
@@ -75,7 +73,7 @@ namespace PELDEBEX.Client.Email.Action
                 }
                 ModuleInfoCollection.DefaultModule.RaiseSupportedEvent("Default.EventKeys.ItemUpdated", this,
                     new ItemUpdatedEventArgs<NewEmailEventArgs>(args.Emails, ItemUpdatedType.Knowledge));
-                return new PopulatedEventArgs(entity);
+                return null;
             }
         }
 
@@ -100,13 +98,5 @@ namespace PELDEBEX.Client.Email.Action
                 detail.Emails.Add(new EmailAddress { Address = form.EmailAddress, IsDefault = true });
             return new EntityBase(type, m_server.EntityDB.Save(detail));
         }
-    }
-
-    /// <summary>The entity that populate made.</summary>
-    public class PopulatedEventArgs : System.EventArgs
-    {
-        public PopulatedEventArgs(EntityBase entity) { Entity = entity; }
-
-        public EntityBase Entity { get; private set; }
     }
 }
