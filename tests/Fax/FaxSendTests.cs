@@ -38,8 +38,12 @@ namespace PELDEBEX.Tests.FaxJobs
             // to the contact (its fax number) and to a typed number
             Form form = (Form)ModuleInfoCollection.InstanceOf()["Fax.Detail.Modules.frmFaxOut"].CreateModule();
             form.Show();
-            ((IModule)form).PerformAction("Fax.Detail.SupportedKeys.Load", null,
-                new MultiEntityArgs(EntityType.Contact, new[] { CommonDB.GetEntityItem(new EntityBase(EntityType.Contact, contactId)) }));
+            // the contact picked in the address book (its business panel lists the contact's fax numbers)
+            Ui.Drive(() => { Click(Ui.Get<Control>(form, "m_cmdRecipientAddressBook")); return 0; },
+                () => ((IModule)Ui.Top<Form>()).GetAllChildModules().Single().PerformAction("Main.BusinessPanel.SupportedKeys.SelectItems", null,
+                    new SelectItemsArgs(EntityType.Contact, new[] { CommonDB.GetEntityItem(new EntityBase(EntityType.Contact, contactId)) })),
+                () => { Ui.Get<ComboBox>(Ui.Top<Form>(), "m_cboFaxNumber").SelectedIndex = 0; Click(Ui.Get<Control>(Ui.Top<Form>(), "m_cmdAdd")); },
+                () => Click(Ui.Get<Control>(Ui.Top<Form>(), "m_cmdOK")));
             Ui.Get<Control>(form, "m_txtTo").Text = "Front desk";
             Ui.Get<Control>(form, "m_txtArea").Text = "555";
             Ui.Get<Control>(form, "m_txtLocal").Text = "0500500";

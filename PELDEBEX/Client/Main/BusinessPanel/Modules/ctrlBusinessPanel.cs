@@ -10,7 +10,7 @@ namespace PELDEBEX.Client.Main.BusinessPanel.Modules
     /// The tabs in which the list panels of the parts show, one tab per registered panel module, and
     /// the selection of entities that they list the items of.
     /// </summary>
-    [Module("Main.BusinessPanel.Modules.ctrlBusinessPanel")]
+    [Module("Main.BusinessPanel.Modules.ctrlBusinessPanel", AllowMultipleInstances = true)]
     public class ctrlBusinessPanel : BaseUserControl
     {
         /// <summary>The list panel modules, in tab order; those not registered are left out.</summary>
