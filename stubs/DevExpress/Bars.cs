@@ -257,7 +257,6 @@ namespace DevExpress.XtraBars
         public bool DisableClose { get; set; }
         public bool RotateWhenVertical { get; set; } = true;
         public bool DrawDragBorder { get; set; } = true;
-        public bool MultiLine { get; set; }
     }
 
     /// <summary>A tool bar; shown as a ToolStrip in the BarDockControl of its dock side.</summary>
@@ -313,15 +312,10 @@ namespace DevExpress.XtraBars
         public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
         public Control Form { get => form; set { form = value; Layout(); } }
         public object Images { get; set; }
-        public object LargeImages { get; set; }
         public ToolTipController ToolTipController { get; set; }
         public int MaxItemId { get; set; }
         public Font DockWindowTabFont { get; set; }
-        public bool AllowCustomization { get; set; } = true;
         public bool AllowQuickCustomization { get; set; } = true;
-        public bool ShowFullMenus { get; set; }
-        public Bar MainMenu { get; set; }
-        public Bar StatusBar { get; set; }
         public event ItemClickEventHandler ItemClick;
         internal void RaiseItemClick(ItemClickEventArgs e) => ItemClick?.Invoke(this, e);
 
@@ -357,13 +351,10 @@ namespace DevExpress.XtraBars
             }
         }
 
-        readonly Dictionary<Control, PopupMenu> contextMenus = new Dictionary<Control, PopupMenu>();
         public void SetPopupContextMenu(Control control, PopupMenu menu)
         {
-            contextMenus[control] = menu;
             control.ContextMenuStrip = menu?.Strip;
         }
-        public PopupMenu GetPopupContextMenu(Control control) => contextMenus.TryGetValue(control, out var m) ? m : null;
     }
 
     /// <summary>A context menu built from links each time it opens.</summary>
@@ -404,7 +395,6 @@ namespace DevExpress.XtraBars
         }
 
         public void AddItem(BarItem item) => LinksPersistInfo.Add(new LinkPersistInfo(item));
-        public void ClearLinks() => LinksPersistInfo.Clear();
         public void ShowPopup(Point screenPoint) => Strip.Show(screenPoint);
         public void ShowPopup(BarManager manager, Point screenPoint) { Manager = manager; ShowPopup(screenPoint); }
         public void HidePopup() => strip?.Close();

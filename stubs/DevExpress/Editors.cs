@@ -126,19 +126,15 @@ namespace DevExpress.XtraEditors.Repository
     /// <summary>Editor settings; Changed lets the owning control re-apply them.</summary>
     public class RepositoryItem : Component, ISupportInitialize
     {
-        bool readOnly, autoHeight = true; BorderStyles border;
+        bool readOnly; BorderStyles border;
         internal event EventHandler Changed;
         protected void OnChanged() => Changed?.Invoke(this, EventArgs.Empty);
         public AppearanceObject Appearance { get; } = new AppearanceObject();
-        public AppearanceObject AppearanceDisabled { get; } = new AppearanceObject();
-        public AppearanceObject AppearanceReadOnly { get; } = new AppearanceObject();
         public bool ReadOnly { get => readOnly; set { readOnly = value; OnChanged(); } }
         public BorderStyles BorderStyle { get => border; set { border = value; OnChanged(); } }
-        public bool AutoHeight { get => autoHeight; set => autoHeight = value; }
         public string Name { get; set; } = "";
         public string NullText { get; set; } = "";
         public DefaultBoolean AllowNullInput { get; set; } = DefaultBoolean.Default;
-        public int BestFitWidth { get; set; } = -1;
         public event EventHandler EditValueChanged;
         internal void RaiseEditValueChanged(object sender) => EditValueChanged?.Invoke(sender, EventArgs.Empty);
         public void BeginInit() { }
@@ -213,7 +209,6 @@ namespace DevExpress.XtraEditors.Repository
         public int Minimum { get => min; set { min = value; OnChanged(); } }
         public int Maximum { get => max; set { max = value; OnChanged(); } }
         public int Step { get => step; set { step = value; OnChanged(); } }
-        public bool ShowTitle { get; set; }
     }
 
     public class RepositoryItemCollection : List<RepositoryItem> { }
@@ -274,10 +269,8 @@ namespace DevExpress.XtraEditors
     {
         public GroupControl() { Appearance.Bind(this); }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
-        public AppearanceObject AppearanceCaption { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
         public BorderStyles BorderStyle { get; set; }
-        public bool ShowCaption { get; set; } = true;
         public void BeginInit() { }
         public void EndInit() { }
     }
@@ -603,7 +596,6 @@ namespace DevExpress.XtraEditors
         public new CheckedListBoxItemCollection Items { get; }
         public new BorderStyles BorderStyle { get; set; }
         public int ItemCount => base.Items.Count;
-        public void CheckAll() { for (int i = 0; i < ItemCount; i++) SetItemChecked(i, true); }
         public void UnCheckAll() { for (int i = 0; i < ItemCount; i++) SetItemChecked(i, false); }
         public void UnSelectAll() => ClearSelected();
         protected override void OnItemCheck(ItemCheckEventArgs e)

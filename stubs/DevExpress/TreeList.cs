@@ -255,8 +255,6 @@ namespace DevExpress.XtraTreeList
             return column.Format.FormatType != FormatType.None ? column.Format.GetDisplayText(v) : Convert.ToString(v, CultureInfo.CurrentCulture);
         }
 
-        public object GetDataRecordByNode(TreeListNode node) => node?.Row;
-
         public TreeListNode FindNodeByKeyID(object keyID)
         {
             string k = KeyOf(keyID);

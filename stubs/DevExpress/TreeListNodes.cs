@@ -319,7 +319,6 @@ namespace DevExpress.XtraTreeList
         public AppearanceObject FooterPanel { get; } = new AppearanceObject();
         public AppearanceObject GroupButton { get; } = new AppearanceObject();
         public AppearanceObject GroupFooter { get; } = new AppearanceObject();
-        public AppearanceObject HeaderPanel { get; } = new AppearanceObject();
         public AppearanceObject HideSelectionRow { get; } = new AppearanceObject();
         public AppearanceObject HorzLine { get; } = new AppearanceObject();
         public AppearanceObject OddRow { get; } = new AppearanceObject();

@@ -58,13 +58,12 @@ namespace DevExpress.Utils
     /// <summary>Stores colours and font; Changed lets the owning control apply them.</summary>
     public class AppearanceObject
     {
-        Color back, back2, fore, border; Font font; Image image;
+        Color back, fore, border; Font font; Image image;
         ContentAlignment imageAlign = ContentAlignment.MiddleCenter;
         public event EventHandler Changed;
         public AppearanceObject() { TextOptions.Changed = () => Changed?.Invoke(this, EventArgs.Empty); }
         void Set<T>(ref T f, T v) { f = v; Changed?.Invoke(this, EventArgs.Empty); }
         public Color BackColor { get => back; set => Set(ref back, value); }
-        public Color BackColor2 { get => back2; set => Set(ref back2, value); }
         public Color ForeColor { get => fore; set => Set(ref fore, value); }
         public Color BorderColor { get => border; set => Set(ref border, value); }
         // unset, it reads as the default font, as DevExpress's appearances do
@@ -169,9 +168,6 @@ namespace DevExpress.LookAndFeel
         public static UserLookAndFeel Default { get; } = new UserLookAndFeel();
         public LookAndFeelStyle Style { get; set; } = LookAndFeelStyle.Skin;
         public bool UseDefaultLookAndFeel { get; set; } = true;
-        public bool UseWindowsXPTheme { get; set; }
-        public string SkinName { get; set; } = "";
-        public void SetSkinStyle(string skinName) { SkinName = skinName; Style = LookAndFeelStyle.Skin; }
     }
 }
 

@@ -19,7 +19,6 @@ namespace Redemption
             LoggedOn = true;
         }
 
-        public void Logoff() { LoggedOn = false; }
     }
 
     public class RDOStores : IEnumerable

@@ -30,8 +30,6 @@ namespace PELDEBEX.Client.Main.BusinessPanel.Modules
             Controls.Add(m_tabs);
         }
 
-        public TabControl Tabs { get { return m_tabs; } }
-
         /// <summary>The entities selected last.</summary>
         public MultiEntityArgs Selection { get; private set; }
 
