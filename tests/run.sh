@@ -21,7 +21,7 @@ grep -q listening tests/sqlserver.log && grep -q listening tests/sqlserver-offli
 out=tests/bin/Debug/net48
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 set +e
-mono "$runner" "$out/PELDEBEX.Tests.dll" -noshadow -parallel none -teamcity > tests/last-run.txt 2>&1 &
+mono "$runner" "$out/PELDEBEX.Tests.dll" -noshadow -parallel none -teamcity "$@" > tests/last-run.txt 2>&1 &
 runpid=$!
 # Mono's WinForms may hang the runner while it unloads the test domain after the last test: once the
 # assembly's suite has finished, the runner gets 30 s to exit by itself

@@ -7,7 +7,7 @@ using PELDEBEX.ServerCluster.Common;
 
 namespace PELDEBEX.Client.Workstation.FaxStation
 {
-    using Fax = PELDEBEX.ServerCluster.Fax.Fax;
+	using Fax = PELDEBEX.ServerCluster.Fax.Fax;
 	/// <summary>
 	/// Fax（留言）更新worker，实现remote调用。
 	/// </summary>

@@ -2,7 +2,7 @@ using PELDEBEX.ServerCluster.Fax;
 
 namespace PELDEBEX.Client.Workstation.FaxStation
 {
-    using Fax = PELDEBEX.ServerCluster.Fax.Fax;
+	using Fax = PELDEBEX.ServerCluster.Fax.Fax;
 	/// <summary>
 	/// Wraps a fax so a list control shows its sender.
 	/// </summary>

@@ -9,7 +9,7 @@ using PELDEBEX.ServerCluster.Common;
 
 namespace PELDEBEX.Client.Workstation.FaxStation
 {
-    using Fax = PELDEBEX.ServerCluster.Fax.Fax;
+	using Fax = PELDEBEX.ServerCluster.Fax.Fax;
 	/// <summary>
 	/// 查询Fax (Query Worker)
 	/// </summary>

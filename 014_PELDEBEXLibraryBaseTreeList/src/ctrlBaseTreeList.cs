@@ -19,7 +19,7 @@ using PELDEBEX.Library.CommonLibrary;
 
 namespace PELDEBEX.Library.BaseTreeList
 {
-    public partial class ctrlBaseTreeList<T> : TreeList, IBaseTreeList where T : IBaseTreeListArgs
+    public class ctrlBaseTreeList<T> : TreeList, IBaseTreeList where T : IBaseTreeListArgs
     {
         #region Constants
         private const double KeyUpChangeFocusDuration = 200.0;

@@ -18,9 +18,9 @@ namespace PELDEBEX.ServerCluster.Index {
         /// </summary>
         public Guid Id {
             get {
-                foreach ( IndexField @field in Fields ) {
-                    if ( @field.Name == "Id" )
-                        return (Guid) @field.Value;
+                foreach ( IndexField field in Fields ) {
+                    if ( field.Name == "Id" )
+                        return (Guid) field.Value;
                 }
                 throw new ApplicationException("Cannot find Id field");
             }

@@ -5,6 +5,7 @@ namespace PELDEBEX.Library.FormLibrary
     /// </summary>
     public enum HelpUsage
     {
+	None,
 	SkypeHelp,
     }
 }

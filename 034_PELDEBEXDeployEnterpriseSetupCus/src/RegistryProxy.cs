@@ -97,7 +97,7 @@ namespace PELDEBEX.Deploy.EnterpriseSetup.CustomAction.Registry
         /// </summary>
         public void Delete()
         {
-            // Deletes the key this proxy opened, with its values (mended: it deleted a child named "Place0").
+            // Deletes the key this proxy opened, with its values.
             string name = m_key.Name;
             RegistryKey root = Array.Find(new[] { Microsoft.Win32.Registry.ClassesRoot, Microsoft.Win32.Registry.CurrentUser, Microsoft.Win32.Registry.LocalMachine, Microsoft.Win32.Registry.Users, Microsoft.Win32.Registry.CurrentConfig }, r => name.StartsWith(r.Name + @"\"));
             root.DeleteSubKey(name.Substring(root.Name.Length + 1), false);

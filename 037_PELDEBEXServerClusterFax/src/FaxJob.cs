@@ -133,9 +133,66 @@ namespace PELDEBEX.ServerCluster.Fax
         /// </summary>
         [System.ComponentModel.Description("Enum.FaxStatus.UnknownFailed")]
         UnknownFailed = 19,
-        // names of the client folders for the same states, and the preview states
-        Done = Uploaded, FAXSTAT_SUCCESS = Uploaded, Going = Submitted, Pending = InMSMQ, Incoming = Receiving,
-        PreviewSuccess = 20, PreviewError = 21, WriteFaxRecordTableError = 22, ConvertPDFToTiffFileError = 23, SourceFilesNotFound = 24
+
+        /// <summary>
+        /// Done: the client's name for Uploaded.
+        /// </summary>
+        [System.ComponentModel.Description("Enum.FaxStatus.Uploaded")]
+        Done = Uploaded,
+
+        /// <summary>
+        /// Sent: the client's name for Uploaded.
+        /// </summary>
+        [System.ComponentModel.Description("Enum.FaxStatus.Uploaded")]
+        FAXSTAT_SUCCESS = Uploaded,
+
+        /// <summary>
+        /// Going out: the client's name for Submitted.
+        /// </summary>
+        [System.ComponentModel.Description("Enum.FaxStatus.Submitted")]
+        Going = Submitted,
+
+        /// <summary>
+        /// Waiting: the client's name for InMSMQ.
+        /// </summary>
+        [System.ComponentModel.Description("Enum.FaxStatus.InMSMQ")]
+        Pending = InMSMQ,
+
+        /// <summary>
+        /// Coming in: the client's name for Receiving.
+        /// </summary>
+        [System.ComponentModel.Description("Enum.FaxStatus.Receiving")]
+        Incoming = Receiving,
+
+        /// <summary>
+        /// The preview was made.
+        /// </summary>
+        [System.ComponentModel.Description("Enum.FaxStatus.PreviewSuccess")]
+        PreviewSuccess = 20,
+
+        /// <summary>
+        /// The preview could not be made.
+        /// </summary>
+        [System.ComponentModel.Description("Enum.FaxStatus.PreviewError")]
+        PreviewError = 21,
+
+        /// <summary>
+        /// The fax record could not be written.
+        /// </summary>
+        [System.ComponentModel.Description("Enum.FaxStatus.WriteFaxRecordTableError")]
+        WriteFaxRecordTableError = 22,
+
+        /// <summary>
+        /// A PDF file could not be turned into TIFF.
+        /// </summary>
+        [System.ComponentModel.Description("Enum.FaxStatus.ConvertPDFToTiffFileError")]
+        ConvertPDFToTiffFileError = 23,
+
+        /// <summary>
+        /// The files to send were not found.
+        /// </summary>
+        [System.ComponentModel.Description("Enum.FaxStatus.SourceFilesNotFound")]
+        SourceFilesNotFound = 24
     }
 
     /// <summary>
@@ -223,6 +280,10 @@ namespace PELDEBEX.ServerCluster.Fax
         /// Job is being routed to its destination.
         /// </summary>
         fjsROUTING = 2048,
+
+        /// <summary>
+        /// Job was aborted: the client's name for fjsFAILED.
+        /// </summary>
         FAX_COM_ABORTED = fjsFAILED
     }
 

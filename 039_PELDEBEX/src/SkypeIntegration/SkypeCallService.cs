@@ -87,7 +87,7 @@ namespace SkypeIntegration
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Information,
                         true,
-                        PELDEBEX.Library.FormLibrary.HelpUsage.SkypeHelp);
+                        PELDEBEX.Library.FormLibrary.HelpUsage.None);
                     return;
                 }
                 if (!skype.Client.IsRunning)
@@ -115,7 +115,7 @@ namespace SkypeIntegration
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Information,
                     true,
-                    PELDEBEX.Library.FormLibrary.HelpUsage.SkypeHelp);
+                    PELDEBEX.Library.FormLibrary.HelpUsage.None);
             }
         }
 
@@ -131,7 +131,7 @@ namespace SkypeIntegration
                         System.Windows.Forms.MessageBoxButtons.OK,
                         System.Windows.Forms.MessageBoxIcon.Information,
                         true,
-                        PELDEBEX.Library.FormLibrary.HelpUsage.SkypeHelp);
+                        PELDEBEX.Library.FormLibrary.HelpUsage.None);
                     return new string[0];
                 }
 
@@ -167,7 +167,7 @@ namespace SkypeIntegration
                     System.Windows.Forms.MessageBoxButtons.OK,
                     System.Windows.Forms.MessageBoxIcon.Information,
                     true,
-                    PELDEBEX.Library.FormLibrary.HelpUsage.SkypeHelp);
+                    PELDEBEX.Library.FormLibrary.HelpUsage.None);
                 return new string[0];
             }
         }
@@ -184,7 +184,7 @@ namespace SkypeIntegration
                         System.Windows.Forms.MessageBoxButtons.OK,
                         System.Windows.Forms.MessageBoxIcon.Information,
                         true,
-                        PELDEBEX.Library.FormLibrary.HelpUsage.SkypeHelp);
+                        PELDEBEX.Library.FormLibrary.HelpUsage.None);
                     return;
                 }
 
@@ -216,7 +216,7 @@ namespace SkypeIntegration
                     System.Windows.Forms.MessageBoxButtons.OK,
                     System.Windows.Forms.MessageBoxIcon.Information,
                     true,
-                    PELDEBEX.Library.FormLibrary.HelpUsage.SkypeHelp);
+                    PELDEBEX.Library.FormLibrary.HelpUsage.None);
             }
         }
 

@@ -154,7 +154,7 @@ namespace PELDEBEX.ServerCluster.Phone
             string sql = Queries.Phone.GetAllRequireIndexPhoneIdsQuery;
             Parameters parameters = new Parameters();
             parameters.Add(StringDecoder.DecodeBase64Unicode("QABpAG4AZABlAHgAVQBwAGQAYQB0AGUAMQA="), DBIndexUpdateMethod.UpdatedInDB.ToString());
-            parameters.Add("@indexUpdate2", DBIndexUpdateMethod.RequireFullIndexUpdate.ToString());
+            parameters.Add(StringDecoder.DecodeBase64Unicode("QABpAG4AZABlAHgAVQBwAGQAYQB0AGUAMgA="), DBIndexUpdateMethod.RequireFullIndexUpdate.ToString());
 
             return EntityDao.LoadAll<Guid>(access, sql, parameters, 120);
         }
