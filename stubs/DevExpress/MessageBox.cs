@@ -80,7 +80,7 @@ namespace DevExpress.XtraEditors
             int x = (width - buttonsWidth) / 2;
             for (int i = 0; i < buttons.Length; i++)
             {
-                var b = new Button { Text = Caption(buttons[i]), DialogResult = buttons[i], Size = new Size(bw, bh), Location = new Point(x, top), Anchor = AnchorStyles.Bottom };
+                var b = new Button { Text = Caption(buttons[i]), DialogResult = buttons[i], Size = new Size(bw, bh), Location = new Point(x, top) };
                 Controls.Add(b);
                 if (i == args.DefaultButtonIndex) { AcceptButton = b; ActiveControl = b; }
                 if (buttons[i] == DialogResult.Cancel || buttons.Length == 1) CancelButton = b;

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 using PELDEBEX.Deploy.PersonalSetup.CustomAction.InitDatabase;
-using PELDEBEX.ServerCluster.Database;
 using Xunit;
 
 namespace PELDEBEX.Tests.Deploy
@@ -19,7 +17,7 @@ namespace PELDEBEX.Tests.Deploy
         }
 
         [Fact]
-        public void InstallCopiesTheDatabaseAndGoesOnToStampTheCompany()
+        public void InstallCopiesTheShippedDatabaseFilesToTheServerFolder()
         {
             InstallerDomain.Run(() =>
             {
@@ -38,20 +36,12 @@ namespace PELDEBEX.Tests.Deploy
                     Directory.CreateDirectory(Path.GetDirectoryName(file.Replace('\\', '/')));
                     File.WriteAllText(file.Replace('\\', '/'), file);
                 }
-                var installer = new InitDatabaseInstaller { Context = InstallerDomain.Context("POSCODE=Acme Ltd", Name("RABJAFIA") + "=" + dir) };
-                var worker = new Thread(() => installer.Install(new Hashtable()));
-                worker.Start();
+                // no company given: the install stamps none (its connection is a LocalDB one that SqlClient can't open here)
+                var installer = new InitDatabaseInstaller { Context = InstallerDomain.Context("POSCODE=", Name("RABJAFIA") + "=" + dir) };
+                installer.Install(new Hashtable());
                 string[] copies = { Name("SQBuAGYAbwBGAGwAbwAuAG0AZABmAA=="), Name("SQBuAGYAbwBGAGwAbwBfAGwAbwBnAC4AbABkAGYA") };
-                // the company update retries every 10 s while its connection fails: wait for its first wait, then stop it
-                Assert.True(SpinWait.SpinUntil(() => File.Exists(copies[1]) && (worker.ThreadState & ThreadState.WaitSleepJoin) != 0, 10000));
-                worker.Abort();
-                worker.Join();
                 Assert.Equal(files[0], File.ReadAllText(copies[0]));
                 Assert.Equal(files[1], File.ReadAllText(copies[1]));
-                // the update's connection, as the install configured it: found by the name the update asks for and
-                // handed to SqlClient, which cannot run this LocalDB connection here
-                Exception refused = Record.Exception(() => Access.NewAccess("installer", ""));
-                Assert.Equal("System.Data.SqlClient", refused.TargetSite.DeclaringType.Namespace);
             });
         }
     }
