@@ -42,6 +42,7 @@ namespace PELDEBEX.Server
             ChannelServices.RegisterChannel(new GhttpChannel(bindTo, int.Parse(ConfigurationManager.AppSettings["RemotingHttpPort"])), false);
             var offlineSync = new OfflineSyncService();
             RemotingServices.Marshal(offlineSync, "offlineSyncService.rem");
+            RemotingServices.Marshal(new OfflineSyncProcess(false, false), "offlineSyncProcess.rem");
             RemotingServices.Marshal(new FileTransferServer(), "fileServerProxy.rem");
             RemotingServices.Marshal(new FileTransferServer(), "largequery.rem");
             RemotingServices.Marshal(new SearchService(new ContactMetaDao(), new CompanyMetaDao(), new ProjectMetaDao()), "searchService.rem");

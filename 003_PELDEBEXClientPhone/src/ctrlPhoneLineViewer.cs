@@ -335,18 +335,18 @@ namespace PELDEBEX.Client.Phone
             // country and area codes through the ref arguments. The test runs again afterwards
             // because the formatted result may itself be empty.
             if ((m_txtNumber.Text != null) && (m_txtNumber.Text.Trim().Length > 0))
-                m_txtNumber.Text = Format.ParsePhoneNumber(m_txtNumber.Text, out number, out countryCode,
-                                                            out areaCode, out extension, out ifNumber);
+                m_txtNumber.Text = Format.ParsePhoneNumber(m_txtNumber.Text, ref number, ref countryCode,
+                                                            ref areaCode, ref extension, ref ifNumber);
 
             if ((m_txtNumber.Text != null) && (m_txtNumber.Text.Trim().Length > 0))
             {
                 try
                 {
                     // Only the first matching entity is linked, and the lookup is built from the
-                    // country and area codes taken from the parse above. A lookup failure is
+                    // number's parts taken from the parse above. A lookup failure is
                     // logged and leaves the client link empty, so the rest of the call still
                     // loads.
-                    IList<EntityBase> entities = m_server.PhoneNumberDB.FindCallers(Client.Global.Global.LoginUserId, new ServerCluster.Property.PhoneNumber(null, countryCode, null, areaCode, null, false));
+                    IList<EntityBase> entities = m_server.PhoneNumberDB.FindCallers(Client.Global.Global.LoginUserId, new ServerCluster.Property.PhoneNumber(countryCode, areaCode, null, number, extension, false));
                     if (entities.Count != 0)
                         m_associatedEntity = CommonDB.GetEntityItem(entities[0]);
                 }

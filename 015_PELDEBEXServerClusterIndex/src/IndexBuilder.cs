@@ -278,6 +278,14 @@ namespace PELDEBEX.ServerCluster.Index {
                     Index(ResultType.Project);
                     Index(ResultType.Calendar);
                     Index(ResultType.Opportunity);
+                    Index(ResultType.Quote);
+                    Index(ResultType.Order);
+                    Index(ResultType.Invoice);
+                    Index(ResultType.ProductOrService);
+                    Index(ResultType.Discount);
+                    Index(ResultType.ContractPackage);
+                    Index(ResultType.Contract);
+                    Index(ResultType.Employee);
                     Index(ResultType.Email);
                     Index(ResultType.Note);
                     Index(ResultType.Recording);

@@ -354,6 +354,7 @@ namespace PELDEBEX.ServerCluster.Sync.Offline
         {
             SetSyncProgress(SyncProcessStatus.Initializing);
             IfStop = false;
+            OpenReport();
             if (m_syncEngine != null)
                 m_syncEngine.StartSync(false);
             m_threadSync = new Thread(Sync);
@@ -403,7 +404,6 @@ namespace PELDEBEX.ServerCluster.Sync.Offline
         /// </summary>
         void Sync()
         {
-            OpenReport();
             SetSyncProgressStart();
 
             SetSyncProgress("InfoFlo Offline Sync is starting...");

@@ -117,6 +117,7 @@ namespace PELDEBEX.ServerCluster.Sync.Outlook
             if (infoFloEntity == null)
             {
                 m_logger.DebugFormat("Failed to add Outlook entity to InfoFlo: '{0}'.", GetSrcDisplayTitle(entityOutlook));
+                DeclineItem();
                 return;
             }
 
@@ -142,6 +143,7 @@ namespace PELDEBEX.ServerCluster.Sync.Outlook
             if (outlookEntity == null)
             {
                 m_logger.DebugFormat("Failed to add InfoFlo entity to Outlook: '{0}'.", GetDestDisplayTitle(entityInfoFlo));
+                DeclineItem();
                 return;
             }
 
@@ -191,9 +193,9 @@ namespace PELDEBEX.ServerCluster.Sync.Outlook
             m_logger.Debug("Updated Outlook header");
 
             m_logger.Debug("Updating InfoFlo header...");
-            // This passes the Outlook header's LastModified, not the InfoFlo header's own value as
-            // the add path does.
-            UpdateInfoFloHeader(pair.HeaderDest, pair.HeaderSrc, pair.HeaderSrc.LastModified);
+            // The InfoFlo side was not written, so its header is refreshed with its existing
+            // LastModified.
+            UpdateInfoFloHeader(pair.HeaderDest, pair.HeaderSrc, pair.HeaderDest.LastModified);
             m_logger.Debug("Updating InfoFlo header");
         }
 

@@ -33,18 +33,23 @@ namespace PELDEBEX.Tests.AudioVisual
             using (new Pbx(int.Parse(ConfigurationManager.AppSettings["PBXServerPort"]), pbxFolder))
             {
                 AVManager.Instance.Start();
+                var numbers = new Parameters();
+                numbers.Add("@recorded", "5550101");
+                numbers.Add("@voicemail", "5550102");
                 for (int i = 0; i < 100 && calls.Count < 2; i++, Thread.Sleep(200))
-                    calls = EntityDao<Phone>.LoadAll(access, "SELECT * FROM Phone WHERE CVcallerNumber IN ('5550101', '5550102') ORDER BY CVcallerNumber");
+                    calls = EntityDao<Phone>.LoadAll(access, "SELECT * FROM Phone WHERE CVcallerNumber IN (@recorded, @voicemail) ORDER BY CVcallerNumber", numbers);
                 AVManager.Instance.Stop();
 
                 Assert.Equal(new[] { CallState.Connected, CallState.Voicemail }, calls.Select(c => c.CallState).ToArray());
                 Assert.Equal(new[] { "200", "300" }, calls.Select(c => c.DialNumber).ToArray());
                 var ps = new Parameters();
                 ps.Add("@id", calls[0].RecordingId);
-                Assert.Equal(recording, File.ReadAllBytes(EntityDao.Load<string>(access, "SELECT CVname FROM Recording WHERE CVid=@id AND CVtype='Recording'", ps)));
+                ps.Add("@type", "Recording");
+                Assert.Equal(recording, File.ReadAllBytes(EntityDao.Load<string>(access, "SELECT CVname FROM Recording WHERE CVid=@id AND CVtype=@type", ps)));
                 ps = new Parameters();
                 ps.Add("@id", calls[1].RecordingId);
-                Assert.Equal(voicemail, File.ReadAllBytes(EntityDao.Load<string>(access, "SELECT CVname FROM Recording WHERE CVid=@id AND CVtype='Voicemail'", ps)));
+                ps.Add("@type", "Voicemail");
+                Assert.Equal(voicemail, File.ReadAllBytes(EntityDao.Load<string>(access, "SELECT CVname FROM Recording WHERE CVid=@id AND CVtype=@type", ps)));
                 Assert.Equal("1", new StorageManager().GetGPIIClientLogLastRecId());
             }
         }

@@ -65,6 +65,7 @@ namespace PELDEBEX.ServerCluster.Sync
     {
         private static readonly ILog m_log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         private volatile bool m_ifStop;
+        private bool m_declined;
 
         public event SyncMessageEventHandler SyncStart;
         public event SyncProgressEventHandler SyncProgress;
@@ -127,6 +128,12 @@ namespace PELDEBEX.ServerCluster.Sync
         public void StopSync()
         {
             IfStop = true;
+        }
+
+        /// <summary>Called by an entity hook that leaves its item as it was: the item is not counted or reported as synced.</summary>
+        protected void DeclineItem()
+        {
+            m_declined = true;
         }
 
         protected void OnSyncException(Exception ex)
@@ -268,7 +275,8 @@ namespace PELDEBEX.ServerCluster.Sync
             });
         }
 
-        /// <summary>Runs one step per item; a failing item is reported and the rest still run. False when any failed or a stop came.</summary>
+        /// <summary>Runs one step per item; a failing item is reported and the rest still run, a declined one is passed over.
+        /// False when any failed or a stop came.</summary>
         private bool Commit<T>(IList<T> list, int total, ref int current, Func<T, string> step)
         {
             bool ok = true;
@@ -278,8 +286,10 @@ namespace PELDEBEX.ServerCluster.Sync
                     return false;
                 try
                 {
+                    m_declined = false;
                     string message = step(item);
-                    SyncProgress?.Invoke(this, total, ++current, message);
+                    if (!m_declined)
+                        SyncProgress?.Invoke(this, total, ++current, message);
                 }
                 catch (Exception ex)
                 {

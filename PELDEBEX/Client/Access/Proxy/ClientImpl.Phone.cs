@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PELDEBEX.Library.CommonLibrary;
 using PELDEBEX.ServerCluster.BinaryFile;
 using PELDEBEX.ServerCluster.Common;
@@ -56,18 +57,17 @@ namespace PELDEBEX.Client.Access.Proxy
                 return EntityDao<PhoneNumber>.LoadAll(access, "SELECT * FROM PhoneNumber WHERE CVentityId=@entityId AND CVisRemoved=0", parameters);
         }
 
-        /// <summary>The contacts and companies that have this area code and local number.</summary>
+        /// <summary>The contacts and companies that have a phone number of the same digits, with or without its country code.</summary>
         public IList<EntityBase> FindCallers(Guid userId, PhoneNumber number)
         {
-            Parameters parameters = new Parameters();
-            parameters.Add("@areaCode", number.AreaCode ?? string.Empty);
-            parameters.Add("@number", number.Number ?? string.Empty);
+            string[] digits = Digits(number);
             List<EntityBase> callers = new List<EntityBase>();
             using (DbAccess access = DbAccess.NewAccess())
             {
-                foreach (PhoneNumber found in EntityDao<PhoneNumber>.LoadAll(access,
-                    "SELECT * FROM PhoneNumber WHERE CVareaCode=@areaCode AND CVnumber=@number AND CVisRemoved=0", parameters))
+                foreach (PhoneNumber found in EntityDao<PhoneNumber>.LoadAll(access, "SELECT * FROM PhoneNumber WHERE CVisRemoved=0", new Parameters()))
                 {
+                    if (digits[0].Length == 0 || !Digits(found).Intersect(digits).Any())
+                        continue;
                     if (EntityDao<Contact>.Read(access, found.EntityId) != null)
                         callers.Add(new EntityBase(EntityType.Contact, found.EntityId));
                     else if (EntityDao<Company>.Read(access, found.EntityId) != null)
@@ -75,6 +75,13 @@ namespace PELDEBEX.Client.Access.Proxy
                 }
             }
             return callers;
+        }
+
+        /// <summary>The digits of the number without and with its country code.</summary>
+        private static string[] Digits(PhoneNumber number)
+        {
+            string local = new string((number.AreaCode + number.Number).Where(char.IsDigit).ToArray());
+            return new[] { local, new string((number.CountryCode ?? string.Empty).Where(char.IsDigit).ToArray()) + local };
         }
     }
 

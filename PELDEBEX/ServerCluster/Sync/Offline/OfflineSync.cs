@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlTypes;
 using PELDEBEX.Library.XML;
 using PELDEBEX.ServerCluster.Common;
 using PELDEBEX.ServerCluster.Extension;
@@ -51,8 +52,9 @@ namespace PELDEBEX.ServerCluster.Sync.Offline
         public string DestServerIP { get; set; }
         public int DestServerTcpPort { get; set; } = -1;
         public int DestServerHttpPort { get; set; } = -1;
-        public DateTime SrcLastSync { get; set; }
-        public DateTime DestLastSync { get; set; }
+        /// <summary>A first run starts from the earliest time that SQL takes.</summary>
+        public DateTime SrcLastSync { get; set; } = SqlDateTime.MinValue.Value;
+        public DateTime DestLastSync { get; set; } = SqlDateTime.MinValue.Value;
         /// <summary>Entity tables, in commit order (BinaryFile copies its files too).</summary>
         public List<string> EntityTables { get; set; } = new List<string>();
         /// <summary>Tables linking entities: added after and deleted before them.</summary>
