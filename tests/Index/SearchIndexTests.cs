@@ -2,9 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Remoting.Channels;
+using PELDEBEX.Library.ChannelLibrary;
 using PELDEBEX.ServerCluster.Common;
 using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Depot;
+using PELDEBEX.ServerCluster.Entity;
 using PELDEBEX.ServerCluster.Email;
 using PELDEBEX.ServerCluster.Fax;
 using PELDEBEX.ServerCluster.Index;
@@ -13,6 +16,7 @@ using PELDEBEX.ServerCluster.Phone;
 using PELDEBEX.ServerCluster.Search;
 using PELDEBEX.ServerCluster.Server.Config;
 using PELDEBEX.Tests.Database;
+using PELDEBEX.Tests.ServerCluster;
 using Xunit;
 
 namespace PELDEBEX.Tests.Index
@@ -81,6 +85,39 @@ namespace PELDEBEX.Tests.Index
             finally
             {
                 Environment.CurrentDirectory = cwd;
+            }
+        }
+
+        [Fact]
+        public void TheServerProgramsIndexLoopIndexesContactsFaxesAndCallsAndLogsTheTypesWithoutIndex()
+        {
+            Guid user = Guid.NewGuid();
+            string word = "w" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (Access access = Db.Open())
+            {
+                EntityDao<Contact>.Insert(access, new Contact { FirstName = word, OwnerId = user, IndexUpdate = DBIndexUpdateMethod.Normal, DateAdded = DateTime.UtcNow, LastModifiedDate = DateTime.UtcNow });
+                Guid faxId = FaxOps.Insert(access, new Fax { Subject = word, From = "Acme", FaxDate = DateTime.UtcNow, Status = FaxStatus.Uploaded, IsComplete = true });
+                EntityDao<ItemRelation>.Insert(access, new ItemRelation(EntityType.User, user, ItemType.Fax, faxId, ItemDirection.Incoming));
+                PhoneOps.Insert(access, new PhoneLong { Phone = new Phone { CallerName = word, CallerNumber = "5550199", StartTime = DateTime.UtcNow, EndTime = DateTime.UtcNow, Duration = 60 },
+                    Direction = ItemDirection.Incoming, ItemEntities = new List<EntityBase> { new EntityBase(EntityType.User, user) } }, null);
+            }
+            if (ChannelServices.GetChannel("gsync") == null)
+                ChannelServices.RegisterChannel(new GsyncChannel(), false);
+            var options = new SearchOptions { UserId = user, Type = ResultType.Contact | ResultType.Fax | ResultType.Phone };
+            options.FieldNames[ResultType.Contact] = new List<string> { "FirstName" };
+            options.FieldNames[ResultType.Fax] = new List<string> { "Subject" };
+            options.FieldNames[ResultType.Phone] = new List<string> { "FromName" };
+            var request = new SearchRequest { SearchOptions = options, SimpleSearch = new SimpleSearch { SearchString = word } };
+
+            using (ServerProgram program = new ServerProgram())
+            {
+                var service = (ISearchService)Activator.GetObject(typeof(ISearchService), "gsync://127.0.0.1:18090/searchService.rem");
+                SearchResponse found = null;
+                for (int i = 0; i < 90 && (found == null || found.SearchResults.Count < 3); i++, System.Threading.Thread.Sleep(1000))
+                    found = service.Search(request);
+                Assert.Equal(new[] { ResultType.Contact, ResultType.Phone, ResultType.Fax }, found.SearchResults.Keys.OrderBy(t => t).ToArray());
+                foreach (string type in new[] { "Quote", "Order", "Invoice", "ProductOrService", "Discount", "ContractPackage", "Contract", "Employee" })
+                    Assert.Contains(program.Lines, l => l.EndsWith("Error on index " + type));
             }
         }
     }

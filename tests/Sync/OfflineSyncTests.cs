@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Threading;
@@ -11,7 +12,9 @@ using PELDEBEX.ServerCluster.BinaryFile;
 using PELDEBEX.ServerCluster.BinaryFile.Delegate.Impl.Main;
 using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Entity;
+using PELDEBEX.ServerCluster.Sync.Engine.Shell;
 using PELDEBEX.ServerCluster.Sync.Offline;
+using PELDEBEX.Tests.ServerCluster;
 using PELDEBEX.Tests.Database;
 using Stubs.Sntp;
 using Xunit;
@@ -54,7 +57,7 @@ namespace PELDEBEX.Tests.Sync
             return new[] { contact.Id, file.Id };
         }
 
-        private static List<string> Run(OfflineSyncProcess process, bool stop)
+        private static List<string> Run(IOfflineSyncProcess process, bool stop)
         {
             List<string> messages = new List<string>();
             DateTime start = DateTime.UtcNow;
@@ -133,6 +136,43 @@ namespace PELDEBEX.Tests.Sync
             {
                 Environment.CurrentDirectory = oldFolder;
                 Directory.Delete(work, true);
+            }
+        }
+
+        [Fact]
+        public void TheServerProgramSyncsWithASecondServerAndASecondRunFindsNothing()
+        {
+            using (new SntpServer(12323))
+            using (new ServerProgram())
+            {
+                if (ChannelServices.GetChannel("gsync") == null)
+                    ChannelServices.RegisterChannel(new GsyncChannel(), false);
+                IOfflineSyncService second = StartServer("Offline", 17130);
+                IOfflineSyncService first = (IOfflineSyncService)Activator.GetObject(typeof(IOfflineSyncService), "gsync://127.0.0.1:18090/offlineSyncService.rem");
+                Guid userId = Guid.NewGuid();
+                Guid[] ids = { Guid.NewGuid(), Guid.NewGuid() };
+                second.Insert("Contact", new Contact { Id = ids[0], OwnerId = userId, FirstName = "ann", Timestamp = DateTime.UtcNow, DateAdded = DateTime.Now, LastModifiedDate = DateTime.Now });
+                first.Insert("Contact", new Contact { Id = ids[1], OwnerId = userId, FirstName = "bob", Timestamp = DateTime.UtcNow, DateAdded = DateTime.Now, LastModifiedDate = DateTime.Now });
+
+                IOfflineSyncProcess process = (IOfflineSyncProcess)Activator.GetObject(typeof(IOfflineSyncProcess), "gsync://127.0.0.1:18090/offlineSyncProcess.rem");
+                process.OfflineSyncConfig = new OfflineSyncConfig
+                {
+                    IsOfflineServer = true, UserId = userId,
+                    SrcServerIP = "127.0.0.1", SrcServerTcpPort = 17130, SrcServerHttpPort = 17131,
+                    DestServerIP = "127.0.0.1", DestServerTcpPort = 18090, DestServerHttpPort = 18091,
+                    EntityTables = { "Contact" }
+                };
+                List<string> messages = Run(process, false);
+                Assert.Contains("InfoFlo Offline Sync is finished.", messages);
+                Assert.DoesNotContain(messages, m => m.Contains("error"));
+
+                Func<IOfflineSyncService, IEnumerable<Guid>> contacts = server => server.GetHeaderList(userId, "Contact", new DateTime(2000, 1, 1)).Select(h => h.Id).OrderBy(id => id);
+                Assert.Equal(ids.OrderBy(id => id), contacts(first));
+                Assert.Equal(contacts(first), contacts(second));
+                Assert.Contains("All items have been synchronized.", Run(process, false));
+                // the report holds the run's lines from the first on
+                FileInfo report = new DirectoryInfo(Path.Combine(ServerProgram.Folder, "Logs", "OfflineSync")).GetFiles().OrderBy(f => f.LastWriteTime).Last();
+                Assert.Contains("Synchronizing", File.ReadLines(report.FullName).First());
             }
         }
     }

@@ -4,6 +4,7 @@ using System.Xml.Serialization;
 namespace PELDEBEX.Library.XML
 {
     /// <summary>Reads an object written as XML (XmlSerializer's form: public read/write properties).</summary>
+    [System.Serializable]
     public class XmlDataClass
     {
         public static T FromXmlFile<T>(string path)

@@ -40,6 +40,7 @@ namespace PELDEBEX.ServerCluster.Sync.Offline
     }
 
     /// <summary>The offline sync settings of a server (offline_sync.xml): both servers, the user, the tables, the last sync times.</summary>
+    [Serializable]
     public class OfflineSyncConfig : XmlDataClass
     {
         public bool IsOfflineServer { get; set; }
