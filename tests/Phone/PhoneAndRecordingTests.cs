@@ -102,6 +102,32 @@ namespace PELDEBEX.Tests.PhoneLog
         }
 
         [Fact]
+        public void TheViewerFindsTheSameContactForANumberWithItsPartsAndForItsDigitsOnly()
+        {
+            Form main = ClientStart.Start();
+            main.Show();
+            using (Access access = Access.NewAccess("tests"))
+            {
+                Guid contactId = EntityDao<Contact>.Insert(access, new Contact { FirstName = "Dan", LastName = "Digits", DateAdded = DateTime.UtcNow, LastModifiedDate = DateTime.UtcNow });
+                EntityDao<PhoneNumber>.Insert(access, new PhoneNumber("1", "416", null, "5550101", null, true) { EntityId = contactId });
+            }
+            foreach (string number in new[] { "+1 416 5550101", "4165550101" })
+            {
+                IModule viewer = ModuleInfoCollection.InstanceOf()["Phone.Viewer.Modules.frmPhoneLineViewer"].CreateModule();
+                viewer.PerformAction("Phone.Viewer.SupportedKeys.Load", null, new NewPhoneEventArgs(new PhoneRecord
+                    { Direction = ItemDirection.Incoming, CallerNumber = number, StartTime = DateTime.UtcNow, EndTime = DateTime.UtcNow }));
+                viewer.ShowUI(false, null);
+                Form form = (Form)viewer;
+                Application.DoEvents();
+                Assert.Equal("Dan Digits", Ui.Get<Control>(form, "m_lnkClient").Text);
+                Assert.Equal(number == "4165550101" ? number : "+1 (416) 5550101", Ui.Get<Control>(form, "m_txtNumber").Text);
+                form.Close();
+            }
+            ModuleInfoCollection.CloseAllModules();
+            PELDEBEX.Client.Global.Global.FrmMain = null;
+        }
+
+        [Fact]
         public void RecordsADictationNamesItAndSavesItWithTheLinkedContact()
         {
             Form main = ClientStart.Start();

@@ -72,8 +72,36 @@ namespace PELDEBEX.Tests.Sync
                 return Outlook.Last();
             }
 
-            protected override void UpdateOutlookHeader(OutlookSyncHeader o, InfoFloSyncHeader i, DateTime lastModified) { o.InfoFloId = i.Id; o.LastModified = o.LastSync = lastModified; }
-            protected override void UpdateInfoFloHeader(InfoFloSyncHeader i, OutlookSyncHeader o, DateTime lastModified) { i.OutlookId = o.Id; i.LastModified = i.LastSync = lastModified; }
+            protected override DateTime UpdateInfoFloEntityToOutlook(Person p, OutlookSyncHeader h)
+            {
+                RDOContactItem c = Folder.Items.Cast<RDOContactItem>().First(x => x.EntryID == h.Id);
+                c.LastName = p.Last; c.Save();
+                return c.LastModificationTime;
+            }
+
+            // a header keeps its item's own time of change; a sync stamps the time it has seen
+            protected override void UpdateOutlookHeader(OutlookSyncHeader o, InfoFloSyncHeader i, DateTime lastModified) { o.InfoFloId = i.Id; o.LastSync = lastModified; }
+            protected override void UpdateInfoFloHeader(InfoFloSyncHeader i, OutlookSyncHeader o, DateTime lastModified) { i.OutlookId = o.Id; i.LastSync = lastModified; }
+        }
+
+        /// <summary>A sync whose Outlook side takes no new items.</summary>
+        private class NoAddToOutlookSync : ContactSync
+        {
+            protected override Person AddInfoFloEntityToOutlook(Person p) { return null; }
+        }
+
+        private static Contact Bob()
+        {
+            Contact bob = new Contact { Id = Guid.NewGuid(), FirstName = "Bob", LastName = "Local", DateAdded = DateTime.Now, LastModifiedDate = DateTime.Now };
+            using (Access a = Db.Open()) EntityDao<Contact>.Insert(a, bob);
+            return bob;
+        }
+
+        private static RDOFolder Contacts()
+        {
+            RDOSession session = new RDOSession();
+            session.Logon();
+            return session.Stores.DefaultStore.IPMRootFolder.Folders.Item("Contacts");
         }
 
         [Fact]
@@ -111,6 +139,35 @@ namespace PELDEBEX.Tests.Sync
             sync.StartSync(true);
             using (Access a = Db.Open())
                 Assert.Equal("Changed", EntityDao<Contact>.Read(a, annId).LastName);
+        }
+
+        [Fact]
+        public void AChangeInTheDatabaseGoesToOutlookOnce()
+        {
+            Contact bob = Bob();
+            ContactSync sync = new ContactSync { Folder = Contacts(), SyncConfig = new SyncConfig { IsSyncAddFromDest = true, IsSyncUpdateFromSrc = true, IsSyncUpdateFromDest = true } };
+            sync.InfoFlo.Add(new InfoFloSyncHeader { Id = bob.Id, LastModified = DateTime.Now });
+            sync.StartSync(true);
+
+            bob.LastName = "Moved";
+            using (Access a = Db.Open()) EntityDao<Contact>.Update(a, bob);
+            sync.InfoFlo.Single().LastModified = DateTime.Now.AddSeconds(1);
+            sync.StartSync(true);
+            Assert.Equal("Bob Moved", sync.Folder.Items.Cast<RDOContactItem>().Single(c => c.EntryID == sync.Outlook.Single().Id).FullName);
+            Assert.Equal(0, sync.FindChangeList().Count);
+        }
+
+        [Fact]
+        public void AnItemThatTheSyncDeclinesIsNotCountedAsSynced()
+        {
+            Contact bob = Bob();
+            ContactSync sync = new NoAddToOutlookSync { Folder = Contacts(), SyncConfig = new SyncConfig { IsSyncAddFromDest = true } };
+            sync.InfoFlo.Add(new InfoFloSyncHeader { Id = bob.Id, LastModified = DateTime.Now });
+            List<string> messages = new List<string>();
+            sync.SyncProgress += (s, total, current, message) => messages.Add(message);
+            sync.SyncDone += (s, message) => messages.Add(message);
+            sync.StartSync(true);
+            Assert.Equal(new[] { "Synchronized 0 items." }, messages);
         }
     }
 }
