@@ -32,6 +32,7 @@ namespace PELDEBEX.Tests.Email
             viewer.Show();
             Assert.Equal("Note viewer / Olga Owner", viewer.Text);
             Assert.Equal(note.CreatedOn.ToLocalTime().ToString("dd/MM/yyyy hh:mm tt"), Ui.Get<Control>(viewer, "m_txtCreationDate").Text);
+            Assert.InRange(Ui.Get<Control>(viewer, "m_txtCreationDate").Right, 0, viewer.ClientSize.Width);
             string html = Ui.Get<PELDEBEX.Library.Editor.SimpleEditor>(viewer, "m_ctrlHtmlEditor").Html;
             Assert.Contains("Met Sue – see", html);
 

@@ -60,6 +60,7 @@ namespace PELDEBEX.Tests.Entity
                 Assert.Equal("ada@example.org", saved.Emails.Single().Address);
                 PostAddress address = saved.Addresses.Single();
                 Assert.Equal(new[] { "12 St James Sq", "London", "ON", "N6A 1B2", "Canada" }, new[] { address.Street, address.City, address.Province, address.PostalCode, address.Country });
+                Assert.Equal("Billing", address.Label);
                 Assert.NotNull(saved.Photo.PictureStream);
                 Assert.Single(saved.BusinessCards);
                 Assert.Equal("First programmer", ((Contact)saved.Entity).Comment);

@@ -57,7 +57,7 @@ namespace PELDEBEX.Tests.FaxJobs
             fax.Status = FaxStatus.SendFailed;
             ((IModule)viewer).PerformAction("Fax.Viewer.SupportedKeys.LoadFaxFrm", null, new LoadFaxEventArgs(new NewFaxEventArgs(ItemDirection.Outgoing, fax), false));
             Assert.True(Ui.Get<Control>(viewer, "m_pnlStatus").Visible);
-            Assert.Equal("Enum.FaxStatus.SendFailed", Ui.Get<Control>(viewer, "m_txtStatus").Text);
+            Assert.Equal("Send failed", Ui.Get<Control>(viewer, "m_txtStatus").Text);
             viewer.Close();
             Close();
         }

@@ -84,7 +84,7 @@ namespace PELDEBEX.Tests.PhoneLog
             string message = null;
             Ui.Drive(() => { Click(Ui.Get<Button>(form, "m_cmdCallBack")); return 0; },
                 () => { Form box = Application.OpenForms.Cast<Form>().Last(); message = box.Text + "|" + string.Join("|", Ui.All(box).Select(c => c.Text)); box.Close(); });
-            Assert.Contains("Message.License.Line", message);
+            Assert.Contains("Your licence does not include phone lines.", message);
 
             Click(Ui.Get<Control>(form, "m_lnkClient"));
             Assert.Equal(contactId, selected.Entities.Single().Id);

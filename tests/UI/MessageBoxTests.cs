@@ -50,7 +50,7 @@ namespace PELDEBEX.Tests.UI
                     doc.Close();
                 });
             Assert.True(linkShown);
-            Assert.Equal("Form.frmHelpDoc.SkypeHelp.Text", document);
+            Assert.Equal("To call or chat through Skype, start Skype and sign in. When Skype asks whether PELDEBEX may use it, allow it. Calls and chats then start from a contact's Skype name.", document);
             Assert.Equal(DialogResult.Cancel, answer);
         }
     }
