@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PELDEBEX.Client.Access.Proxy;
+using PELDEBEX.Client.Framework;
+using PELDEBEX.Client.Framework.Default.EventArgs;
+using PELDEBEX.Client.Framework.Default.Types;
 using PELDEBEX.Client.Framework.Main.BusinessPanel.EventArgs;
-using PELDEBEX.Client.Language;
 using PELDEBEX.Library.BaseTreeList;
-using PELDEBEX.Library.FormLibrary;
+using PELDEBEX.Library.Comment;
+using PELDEBEX.Library.CommonLibrary;
 using PELDEBEX.ServerCluster.Common;
-using PELDEBEX.ServerCluster.License;
 
 namespace PELDEBEX.Library.BaseWorker
 {
@@ -65,16 +67,47 @@ namespace PELDEBEX.Library.BaseWorker
         }
     }
 
-    /// <summary>The comment of one row; the feature is licensed (Global.IsEnabled), so without a licence it is refused.</summary>
+    /// <summary>
+    /// The comments of rows: each row's comment opens in frmComment; a changed one is stored as a new
+    /// comment, the item is pointed at it, and the lists are told (CommentStatus, and
+    /// Fax.Action.EventKeys.UpdateCommentId for faxes).
+    /// </summary>
     public abstract class CommentWorker<T> : ListWorker<IList<T>, T> where T : IItemArgs
     {
+        private readonly Dictionary<T, HtmlTextItem> m_comments = new Dictionary<T, HtmlTextItem>();
+
         protected abstract T Update(T args, ItemNew itemNew);
 
         protected override IList<T> _Run(IList<T> param)
         {
-            if (!Client.Global.Global.IsEnabled(ClientFeatureType.Comments))
-                throw new InvalidOperationException(LanguageService.GetString("Message.License.Comment"));
-            return param.Select(args => Update(args, RemoveWorker<T>.ItemNewOf(args, m_itemType, false))).ToList();
+            foreach (T args in param)
+                m_comments[args] = args.CommentId == Guid.Empty ? new HtmlTextItem(null) : ServerProvider.Server.CommentDB.GetComment(args.CommentId);
+            return param;
+        }
+
+        /// <summary>Opens the comments on the window thread.</summary>
+        protected override IList<T> _RunAfter(IList<T> param)
+        {
+            foreach (T args in param)
+            {
+                using (frmComment form = new frmComment())
+                {
+                    form.SetHtmlText(m_comments[args]);
+                    form.Save += (sender, e) => Save(args, e.HtmlTextItem);
+                    form.ShowDialog(Client.Global.Global.FrmMain);
+                }
+            }
+            return param;
+        }
+
+        private void Save(T args, HtmlTextItem comment)
+        {
+            args.CommentId = ServerProvider.Server.CommentDB.SetComment(comment, null);
+            IList<T> saved = new List<T> { Update(args, RemoveWorker<T>.ItemNewOf(args, m_itemType, false)) };
+            Handler.Update(saved, false, true);
+            ModuleInfoCollection.DefaultModule.RaiseSupportedEvent("Default.EventKeys.ItemUpdated", this, new ItemUpdatedEventArgs<T>(saved, ItemUpdatedType.CommentStatus));
+            if (m_itemType == ItemType.Fax)
+                ModuleInfoCollection.DefaultModule.RaiseSupportedEvent("Fax.Action.EventKeys.UpdateCommentId", this, (System.EventArgs)(object)saved[0]);
         }
     }
 

@@ -13,6 +13,7 @@ namespace PELDEBEX.Library.Editor
     public class SimpleEditor : UserControl
     {
         private readonly RichEditControl m_control;
+        private string m_html, m_textOfHtml;
 
         /// <summary>Raised with the new HTML whenever the content changes.</summary>
         public event Action<string> ContentChanged;
@@ -31,10 +32,16 @@ namespace PELDEBEX.Library.Editor
             Controls.Add(m_control);
         }
 
+        /// <summary>The HTML last set while its text is untouched, else the e-mail export of the content.</summary>
         public string Html
         {
-            get { return new EmailExporter(m_control).Export(); }
-            set { m_control.HtmlText = value ?? string.Empty; }
+            get { return m_textOfHtml != null && m_control.Text == m_textOfHtml ? m_html : new EmailExporter(m_control).Export(); }
+            set
+            {
+                m_html = value;
+                m_control.HtmlText = value ?? string.Empty;
+                m_textOfHtml = m_control.Text;
+            }
         }
 
         public bool ReadOnly

@@ -5,6 +5,7 @@ using PELDEBEX.ServerCluster.BinaryFile;
 using PELDEBEX.ServerCluster.Common;
 using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Entity;
+using PELDEBEX.ServerCluster.Phone;
 using PELDEBEX.ServerCluster.Property;
 using DbAccess = PELDEBEX.ServerCluster.Database.Access;
 using PhoneRecord = PELDEBEX.ServerCluster.Phone.Phone;
@@ -39,6 +40,31 @@ namespace PELDEBEX.Client.Access.Proxy
             {
                 PhoneRecord phone = EntityDao<PhoneRecord>.Read(access, phoneId);
                 phone.CommentId = commentId;
+                EntityDao<PhoneRecord>.Update(access, phone);
+                return EntityDao<PhoneRecord>.Read(access, phoneId);
+            }
+        }
+
+        /// <summary>Stores a new call in the login user's phone log, linked to the entity when there is one; returns the call as stored.</summary>
+        public PhoneRecord Insert(PhoneRecord phone, EntityBase entity)
+        {
+            using (DbAccess access = DbAccess.NewAccess())
+            {
+                Guid id = PhoneOps.Insert(access, new PhoneLong { Phone = phone, Direction = phone.Direction, ItemEntities = entity == null ? null : new List<EntityBase> { entity } },
+                    new ItemNew(Global.Global.LoginUserId, ItemType.Phone, Guid.Empty, phone.Direction, entity != null, true));
+                return EntityDao<PhoneRecord>.Read(access, id);
+            }
+        }
+
+        /// <summary>Sets when the call started and ended (and so its duration); returns the call as stored.</summary>
+        public PhoneRecord UpdateTimes(Guid phoneId, DateTime startTime, DateTime endTime)
+        {
+            using (DbAccess access = DbAccess.NewAccess())
+            {
+                PhoneRecord phone = EntityDao<PhoneRecord>.Read(access, phoneId);
+                phone.StartTime = startTime;
+                phone.EndTime = endTime;
+                phone.Duration = (int)(endTime - startTime).TotalSeconds;
                 EntityDao<PhoneRecord>.Update(access, phone);
                 return EntityDao<PhoneRecord>.Read(access, phoneId);
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using PELDEBEX.Client.Access.Proxy;
 using PELDEBEX.Client.Email.LogPanel;
@@ -8,30 +9,55 @@ using PELDEBEX.Client.Framework.Default.EventArgs;
 using PELDEBEX.Client.Framework.Default.Types;
 using PELDEBEX.Client.Framework.Email.Action.EventArgs;
 using PELDEBEX.ServerCluster.Common;
+using PELDEBEX.ServerCluster.Email;
 using PELDEBEX.ServerCluster.Entity;
 using PELDEBEX.ServerCluster.Property;
 
 namespace PELDEBEX.Client.Email.Action
 {
     /// <summary>
-    /// What the client does with e-mails beyond listing them: it alerts the user to new e-mails, and
-    /// makes a contact or company from the sender of an unknown e-mail (populate), to which the
+    /// What the client does with e-mails beyond listing them: it announces the e-mails that reach the
+    /// login user's log while the client runs (Email.Action.EventKeys.NewEmail, each once), alerts the
+    /// user to them, and makes a contact or company from the sender of an unknown e-mail (populate), to which the
     /// e-mail is then linked and known.
     /// </summary>
     [Module("Email.Action.Modules.EmailAction", InstantiateOnRegistration = true)]
     public class EmailAction : BaseClass
     {
         private readonly IClientImpl m_server = ServerProvider.Server;
+        private readonly HashSet<Guid> m_announced = new HashSet<Guid>();
+        private readonly Timer m_newEmailTimer = new Timer { Interval = 2000 };
+        private DateTime m_since = DateTime.UtcNow;
 
         public override void RegisterHandlers()
         {
             AddSupportedAction("Email.Action.SupportedKeys.Associate", OnAssociate);
             ModuleInfoCollection.DefaultModule.AddSupportedEvent("Email.Action.EventKeys.NewEmail", OnNewEmail);
+            foreach (EmailUser email in m_server.EmailDB.ReadAll(Global.Global.LoginUserId, PELDEBEX.Library.FormLibrary.Constants.SqlMinimumDateTime))
+                m_announced.Add(email.Id);
+            m_newEmailTimer.Tick += delegate { AnnounceNewEmails(); };
+            m_newEmailTimer.Start();
         }
 
         protected override void DisposeModule()
         {
+            m_newEmailTimer.Dispose();
             ModuleInfoCollection.DefaultModule.RemoveSupportedEvent("Email.Action.EventKeys.NewEmail", OnNewEmail);
+        }
+
+        /// <summary>Raises NewEmail with the e-mails of the login user's log not announced before (rows changed in the last minute are read again).</summary>
+        private void AnnounceNewEmails()
+        {
+            DateTime now = DateTime.UtcNow;
+            List<NewEmailEventArgs> emails = new List<NewEmailEventArgs>();
+            foreach (EmailUser email in m_server.EmailDB.ReadAll(Global.Global.LoginUserId, m_since))
+            {
+                if (m_announced.Add(email.Id))
+                    emails.Add(new NewEmailEventArgs(email.ItemNewDirection, email.ItemNewIsKnown, new ServerCluster.Email.Email(email), email.ItemNewIsRead, email.ItemNewTimestamp));
+            }
+            m_since = now.AddMinutes(-1);
+            if (emails.Count > 0)
+                ModuleInfoCollection.DefaultModule.RaiseSupportedEvent("Email.Action.EventKeys.NewEmail", this, new NewEmailEventArgsList(emails));
         }
 
         /// <summary>One new e-mail alerts with its sender and subject (a click opens it); several alert with their count.</summary>

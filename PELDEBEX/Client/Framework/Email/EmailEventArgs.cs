@@ -17,7 +17,6 @@ namespace PELDEBEX.Client.Framework.Email.Action.EventArgs
             Email = email;
             IsRead = isRead;
             Timestamp = timestamp;
-            CommentId = email.CommentId;
         }
 
         public ServerCluster.Email.Email Email { get; set; }
@@ -30,7 +29,7 @@ namespace PELDEBEX.Client.Framework.Email.Action.EventArgs
         public bool IsRead { get; set; }
         public DateTime Timestamp { get; set; }
         public DateTime ItemTimestamp { get { return Timestamp; } }
-        public Guid CommentId { get; set; }
+        public Guid CommentId { get { return Email.CommentId; } set { Email.CommentId = value; } }
         public string BinaryFilePath { get; set; }
         public string PreviewFilePath { get; set; }
         public IList<string> PreviewAttachments { get; set; }
