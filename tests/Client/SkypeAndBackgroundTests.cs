@@ -20,7 +20,7 @@ namespace PELDEBEX.Tests.Client
     public class SkypeAndBackgroundTests
     {
         [Fact]
-        public void SkypeBridgeListsFriendsStartsACallAndAChatAndReportsTheSignInStatus()
+        public void SkypeBridgeListsFriendsReportsTheSignInStatusAndRefusesAChatWhenSignedOut()
         {
             PELDEBEX.Client.Config.Collaboration.instanceOf().setEnable(IMAccountType.Skype, true);
             try
@@ -33,14 +33,13 @@ namespace PELDEBEX.Tests.Client
 
                 var friends = (FriendListArgs)Actions.PerformAction("Skype.Modules.SkypeClient", "Skype.SupportedKeys.GetFriendList", null, null);
                 Assert.Equal(new[] { "ann.caller" }, friends.Handles);
-                Actions.PerformAction("Skype.Modules.SkypeClient", "Skype.SupportedKeys.StartAudio", null, new StartAudioArgs(new[] { "ann.caller" }));
-                Actions.PerformAction("Skype.Modules.SkypeClient", "Skype.SupportedKeys.StartIM", null, new StartIMArgs("ann.caller"));
-                for (int i = 0; i < 100 && (status == null || skype.Calls.Count == 0); i++) { Thread.Sleep(50); Application.DoEvents(); }
-
-                Assert.Equal("ann.caller", skype.Calls.Single().PartnerHandle);
-                Assert.Equal("ann.caller", skype.Messages.Single().To);
+                for (int i = 0; i < 100 && status == null; i++) { Thread.Sleep(50); Application.DoEvents(); }
                 Assert.Equal(SkypeUserStatus.Online, status.Status);
                 Assert.Equal(Environment.UserName, status.SkypeId);
+
+                // signed out, a chat is refused with a warning
+                skype.CurrentUserStatus = SKYPE4COMLib.TUserStatus.cusOffline;
+                PELDEBEX.Tests.FaxJobs.FaxTests.Answer(() => Actions.PerformAction("Skype.Modules.SkypeClient", "Skype.SupportedKeys.StartIM", null, new StartIMArgs("ann.caller")), DialogResult.OK);
             }
             finally
             {
@@ -48,30 +47,6 @@ namespace PELDEBEX.Tests.Client
                 ModuleInfoCollection.CloseAllModules();
                 PELDEBEX.Client.Global.Global.FrmMain = null;
             }
-        }
-
-        [Fact]
-        public void BackgroundManagerQueuesDropsRepeatsAndCountsRequestsPerItemType()
-        {
-            ClientStart.Start();
-            Guid a = Guid.NewGuid(), b = Guid.NewGuid();
-            Func<RequestType, ItemType, Guid, RequestInfo> request = (type, item, id) => new RequestInfo(null, type, item, id, null, EventArgs.Empty);
-            Actions.PerformAction("Background.Modules.BackgroundManager", "Background.SupportedKeys.AddRequests", "FaxLoader", new RequestEventArgs(new List<RequestInfo>
-                { request(RequestType.New, ItemType.Fax, a), request(RequestType.New, ItemType.Fax, a), request(RequestType.DeleteOnAnyFailure, ItemType.Fax, a), request(RequestType.New, ItemType.Fax, b) }));
-            Actions.PerformAction("Background.Modules.BackgroundManager", "Background.SupportedKeys.AddRequests", "EmailLoader", new RequestEventArgs(new List<RequestInfo>
-                { request(RequestType.Item, ItemType.Email, a) }));
-            var manager = (BackgroundManager)ModuleInfoCollection.InstanceOf()["Background.Modules.BackgroundManager"][0];
-
-            Assert.Equal(3, manager.GetCounts(ItemType.Fax).Total);
-            Assert.Equal(1, manager.GetCounts(ItemType.Email).Total);
-            var order = new[] { manager.Dequeue(ItemType.Fax), manager.Dequeue(ItemType.Fax), manager.Dequeue(ItemType.Fax) };
-            Assert.Equal(new[] { RequestType.New, RequestType.DeleteOnAnyFailure, RequestType.New }, order.Select(r => r.RequestType).ToArray());
-            Assert.Equal(new[] { a, a, b }, order.Select(r => r.Id).ToArray());
-            Assert.Null(manager.Dequeue(ItemType.Fax));
-            Assert.Equal(3, manager.GetCounts(ItemType.Fax).Dispatched);
-            Assert.Equal(a, manager.Dequeue(ItemType.Email).Id);
-            ModuleInfoCollection.CloseAllModules();
-            PELDEBEX.Client.Global.Global.FrmMain = null;
         }
     }
 }

@@ -24,20 +24,20 @@ namespace PELDEBEX.Tests.Email
     {
         private const string Log = "Email.LogPanel.Modules.ctrlEmailLog";
 
-        /// <summary>Stores an e-mail (its EML file in a depot) as new for the login user; a known one is linked to the contact.</summary>
-        internal static EmailItem AddEmail(string subject, string from, ItemDirection direction, Guid contactId, string cc = "", string attachment = null)
+        /// <summary>Stores an e-mail (its EML file in a depot) as new for the user (the login user unless named); a known one is linked to the contact.</summary>
+        internal static EmailItem AddEmail(string subject, string from, ItemDirection direction, Guid contactId, string cc = "", string attachment = null, Guid userId = default(Guid))
         {
             string folder = Path.Combine(Path.GetTempPath(), "depot-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "m.eml"), string.Format("From: \"{0}\" <{0}>\r\nTo: me@here.com\r\nCc: {1}\r\nSubject: {2}\r\n" +
+            File.WriteAllText(Path.Combine(folder, "m.eml"), string.Format("From: \"{0}\" <{0}>\r\nTo: me@example.com\r\nCc: {1}\r\nSubject: {2}\r\n" +
                 "Content-Type: multipart/mixed; boundary=\"b1\"\r\n\r\n--b1\r\nContent-Type: text/html\r\n\r\n<p>Body of {2}</p>\r\n{3}--b1--\r\n", from, cc, subject,
                 attachment == null ? "" : "--b1\r\nContent-Type: application/pdf; name=\"" + attachment + "\"\r\nContent-Transfer-Encoding: base64\r\n\r\nJVBERi0=\r\n"));
-            EmailItem email = new EmailItem { Subject = subject, From = from, FromName = from, To = "me@here.com", SentOn = DateTime.UtcNow, HasAttachment = attachment != null };
+            EmailItem email = new EmailItem { Subject = subject, From = from, FromName = from, To = "me@example.com", SentOn = DateTime.UtcNow, HasAttachment = attachment != null };
             using (Access access = Database.Db.Open())
             {
                 email.BinaryFileId = EntityDao<BinaryFileItem>.Insert(access, new BinaryFileItem { DepotId = EntityDao<PELDEBEX.ServerCluster.Depot.Depot>.Insert(access, new PELDEBEX.ServerCluster.Depot.Depot { PrimaryPath = folder }), ObjectPath = "m.eml" });
                 EntityDao<EmailItem>.Insert(access, email);
-                EntityDao<ItemNew>.Insert(access, new ItemNew(Guid.Empty, ItemType.Email, email.Id, direction, contactId != Guid.Empty, false));
+                EntityDao<ItemNew>.Insert(access, new ItemNew(userId, ItemType.Email, email.Id, direction, contactId != Guid.Empty, false));
                 if (contactId != Guid.Empty)
                     EntityDao<ItemRelation>.Insert(access, new ItemRelation(EntityType.Contact, contactId, ItemType.Email, email.Id, direction));
             }
@@ -94,10 +94,10 @@ namespace PELDEBEX.Tests.Email
         public void ListsInOutKnownUnknownPreviewsViewsRepliesForwardsAndCopies()
         {
             string t = Guid.NewGuid().ToString("N").Substring(0, 6); // a run of its own on a database that other runs used
-            Guid ann = AddContact("Ann", "ann@known.com");
-            AddEmail("Quarterly report " + t, "ann@known.com", ItemDirection.Incoming, ann, "carol@x.com, me@here.com", "q3.pdf");
-            AddEmail("Hello there " + t, "bob@unknown.org", ItemDirection.Incoming, Guid.Empty);
-            AddEmail("Sent offer " + t, "me@here.com", ItemDirection.Outgoing, ann);
+            Guid ann = AddContact("Ann", "ann@example.com");
+            AddEmail("Quarterly report " + t, "ann@example.com", ItemDirection.Incoming, ann, "carol@example.com, me@example.com", "q3.pdf");
+            AddEmail("Hello there " + t, "bob@example.org", ItemDirection.Incoming, Guid.Empty);
+            AddEmail("Sent offer " + t, "me@example.com", ItemDirection.Outgoing, ann);
             var list = Start("Quarterly report " + t, "Hello there " + t, "Sent offer " + t);
             Control panel = (Control)ModuleInfoCollection.InstanceOf()[Log][0];
 
@@ -119,8 +119,8 @@ namespace PELDEBEX.Tests.Email
 
             // view, reply, reply all and forward open the editor on the message
             Assert.Equal("View", Editor("m_mnuOpen")[0]);
-            Assert.Equal(new[] { "Reply", "\"ann@known.com\" <ann@known.com>", "RE: Quarterly report " + t }, Editor("m_mnuReply").Take(3));
-            Assert.Contains("carol@x.com", Editor("m_mnuReplyAll")[1]);
+            Assert.Equal(new[] { "Reply", "\"ann@example.com\" <ann@example.com>", "RE: Quarterly report " + t }, Editor("m_mnuReply").Take(3));
+            Assert.Contains("carol@example.com", Editor("m_mnuReplyAll")[1]);
             string[] forward = Editor("m_mnuForward");
             Assert.Equal("FW: Quarterly report " + t, forward[2]);
             Assert.Contains("q3.pdf", forward[3]);
@@ -141,65 +141,119 @@ namespace PELDEBEX.Tests.Email
                 return EntityDao<ItemNew>.LoadAll(access, "SELECT * FROM ItemNew WHERE CVitemId=@id", parameters).Single();
         }
 
-        [Fact]
-        public void MarksDeletesAsSpamReadsAloudFindsPopulatesAndAlertsNewMail()
+        /// <summary>An incoming e-mail from Ann (a contact) in the log, focused.</summary>
+        private static ctrlBaseTreeList<NewEmailEventArgs> StartWith(string subject, string from = "ann@example.com", bool known = true)
         {
-            string t = Guid.NewGuid().ToString("N").Substring(0, 6);
-            Guid ann = AddContact("Ann", "ann@known.com");
-            EmailItem report = AddEmail("Annual report " + t, "ann@known.com", ItemDirection.Incoming, ann);
-            AddEmail("Buy now " + t, "spam" + t + "@junk.biz", ItemDirection.Incoming, ann);
-            AddEmail("Buy more " + t, "spam" + t + "@junk.biz", ItemDirection.Incoming, ann);
-            AddEmail("Hi again " + t, "dan" + t + "@unknown.org", ItemDirection.Incoming, Guid.Empty);
-            var list = Start("Annual report " + t, "Buy now " + t, "Buy more " + t, "Hi again " + t);
-            Control panel = (Control)ModuleInfoCollection.InstanceOf()[Log][0];
+            AddEmail(subject, from, ItemDirection.Incoming, known ? AddContact("Ann", from) : Guid.Empty);
+            var list = Start(subject);
+            if (!known)
+                BarDown((Control)ModuleInfoCollection.InstanceOf()[Log][0], "m_mnuProcessedUnknown", true);
+            Focus(list, subject);
+            return list;
+        }
 
-            // read, unread; comments are licensed, so their button stays hidden
-            Focus(list, "Annual report " + t);
+        [Fact]
+        public void MarksAnEmailReadAndUnread()
+        {
+            string subject = "Annual report " + Guid.NewGuid().ToString("N");
+            Guid id = StartWith(subject).SelectionArgs.Single().ItemId;
             Menu(Log, "m_mnuMarkRead");
-            Assert.True(ItemNewOf(report.Id).IsRead);
+            Assert.True(ItemNewOf(id).IsRead);
             Menu(Log, "m_mnuMarkUnread");
-            Assert.False(ItemNewOf(report.Id).IsRead);
-            var comment = (DevExpress.XtraBars.BarItem)panel.GetType().GetField("m_mnuComment", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(panel);
-            Assert.Equal(DevExpress.XtraBars.BarItemVisibility.Never, comment.Visibility);
+            Assert.False(ItemNewOf(id).IsRead);
+            Close();
+        }
 
-            // read aloud: no reader program here, so the log says so; the worker shows the text to read
+        [Fact]
+        public void ReadsAnEmailAloud()
+        {
+            string subject = "Annual report " + Guid.NewGuid().ToString("N");
+            var list = StartWith(subject);
+            // no reader program here, so the log says so; the worker shows the text to read
             Answer(() => Menu(Log, "m_mnuRead"), DialogResult.OK);
             new PELDEBEX.Client.Email.LogPanel.TTSWorker(list).Run(list.SelectionArgs, false, false, null);
-            Until(() => Ui.Get<PELDEBEX.Library.Editor.SimpleEditor>(Ui.Top<PELDEBEX.Library.FormLibrary.frmTextToSpeech>(), "m_ctrlHtmlEditor").Html.Contains("Body of Annual report " + t));
+            Until(() => Ui.Get<PELDEBEX.Library.Editor.SimpleEditor>(Ui.Top<PELDEBEX.Library.FormLibrary.frmTextToSpeech>(), "m_ctrlHtmlEditor").Html.Contains("Body of " + subject));
             Ui.Top<PELDEBEX.Library.FormLibrary.frmTextToSpeech>().Close();
+            Close();
+        }
 
-            // find selects the linked contact
+        [Fact]
+        public void FindSelectsTheLinkedContact()
+        {
+            string subject = "Annual report " + Guid.NewGuid().ToString("N");
+            Guid ann = AddContact("Ann", "ann@example.com");
+            AddEmail(subject, "ann@example.com", ItemDirection.Incoming, ann);
+            Focus(Start(subject), subject);
             PELDEBEX.Client.Framework.Main.BusinessPanel.EventArgs.MultiEntityArgs found = null;
             Events.AddSupportedEvent("Main.BusinessPanel.Modules.ctrlBusinessPanel", "Main.BusinessPanel.EventKeys.SelectedEntitiesChanged", (k, s, e) => { found = (PELDEBEX.Client.Framework.Main.BusinessPanel.EventArgs.MultiEntityArgs)e; return null; });
             Menu(Log, "m_mnuFind");
             Assert.Equal(ann, found.Entities.Single().Id);
+            Close();
+        }
 
-            // delete (asked first, and only when allowed), and delete as spam with the sender's other e-mails
+        [Fact]
+        public void DeletesAnEmailFromTheLogWhenAllowed()
+        {
+            string subject = "Annual report " + Guid.NewGuid().ToString("N");
+            var list = StartWith(subject);
+            Guid id = list.SelectionArgs.Single().ItemId;
             PELDEBEX.Client.Config.Administration.Permissions[PELDEBEX.Client.Config.Permission.AllowDeleteItems].IsAllowed = true;
-            Answer(() => Menu(Log, "m_mnuRemove"), DialogResult.Yes);
-            PELDEBEX.Client.Config.Administration.Permissions[PELDEBEX.Client.Config.Permission.AllowDeleteItems].IsAllowed = false;
-            Assert.True(ItemNewOf(report.Id).IsRemoved);
-            Focus(list, "Buy now " + t);
-            Menu(Log, "m_mnuDeleteSpam");
-            Assert.DoesNotContain(list.FindAllArgs(), a => a.Email.From == "spam" + t + "@junk.biz");
+            try
+            {
+                Answer(() => Menu(Log, "m_mnuRemove"), DialogResult.Yes);
+            }
+            finally
+            {
+                PELDEBEX.Client.Config.Administration.Permissions[PELDEBEX.Client.Config.Permission.AllowDeleteItems].IsAllowed = false;
+            }
+            Assert.True(ItemNewOf(id).IsRemoved);
+            Close();
+        }
 
+        [Fact]
+        public void DeletesAsSpamWithTheSendersOtherEmails()
+        {
+            string t = Guid.NewGuid().ToString("N").Substring(0, 6);
+            AddEmail("Buy more " + t, "spam" + t + "@example.org", ItemDirection.Incoming, Guid.Empty);
+            var list = StartWith("Buy now " + t, "spam" + t + "@example.org");
+            Until(() => list.FindAllArgs().Any(a => a.Email.Subject == "Buy more " + t));
+            Menu(Log, "m_mnuDeleteSpam");
+            Assert.DoesNotContain(list.FindAllArgs(), a => a.Email.From == "spam" + t + "@example.org");
+            Close();
+        }
+
+        [Fact]
+        public void PopulatesAContactFromAnUnknownSender()
+        {
+            string t = Guid.NewGuid().ToString("N").Substring(0, 6);
+            var list = StartWith("Hi again " + t, "dan" + t + "@example.org", false);
             // an unknown sender becomes a contact (in a new company), and the e-mail known
-            BarDown(panel, "m_mnuProcessedUnknown", true);
-            Focus(list, "Hi again " + t);
             Ui.Drive(() => { Menu(Log, "m_mnuPopulate"); return 0; }, () => Ui.Get<Button>(Ui.Top<PELDEBEX.Client.Email.LogPanel.frmUnknown>(), "m_cmdOK").PerformClick());
             Assert.True(list.FindAllArgs().Single(a => a.Email.Subject == "Hi again " + t).IsKnown);
-            Assert.Equal(EntityType.Contact, PELDEBEX.Client.Access.Cache.Shared.CommonDB.GetEntityFromEmailAddress(Guid.Empty, "dan" + t + "@unknown.org").EntityType);
+            Assert.Equal(EntityType.Contact, PELDEBEX.Client.Access.Cache.Shared.CommonDB.GetEntityFromEmailAddress(Guid.Empty, "dan" + t + "@example.org").EntityType);
+            Close();
+        }
 
-            // new mail is listed and alerted; the alert opens it
-            EmailItem fresh = AddEmail("Fresh news " + t, "ann@known.com", ItemDirection.Incoming, ann);
-            ModuleInfoCollection.DefaultModule.RaiseSupportedEvent("Email.Action.EventKeys.NewEmail", null,
-                new NewEmailEventArgsList(new[] { new NewEmailEventArgs(ItemDirection.Incoming, true, fresh, false, DateTime.UtcNow) }));
-            Assert.Contains(list.FindAllArgs(), a => a.Email.Subject == "Fresh news " + t);
-            var alert = Application.OpenForms.OfType<DevExpress.XtraBars.Alerter.AlertFormCore>().Last();
+        [Fact]
+        public void AnEmailAddedForTheUserWhileTheClientRunsIsListedAndAlertedOnce()
+        {
+            string t = Guid.NewGuid().ToString("N").Substring(0, 6);
+            var list = StartWith("Earlier news " + t);
+            AddEmail("Fresh news " + t, "ann@example.com", ItemDirection.Incoming, Guid.Empty);
+            AddEmail("Not for you " + t, "ann@example.com", ItemDirection.Incoming, Guid.Empty, userId: Guid.NewGuid());
+            Until(() => list.FindAllArgs().Any(a => a.Email.Subject == "Fresh news " + t));
+            System.Threading.Thread.Sleep(2500);
+            Application.DoEvents();
+            Assert.DoesNotContain(list.FindAllArgs(), a => a.Email.Subject == "Not for you " + t);
+            var alert = Application.OpenForms.OfType<DevExpress.XtraBars.Alerter.AlertFormCore>().Single(a => a.Info.Text.EndsWith(t));
             Assert.Equal("Fresh news " + t, alert.Info.Text);
+            // the alert opens it
             Click(alert);
             Assert.Equal("Fresh news " + t, Ui.Top<frmEmailEditor>().Text);
             Ui.Top<frmEmailEditor>().Close();
+            // the e-mail list leaves the focus while the preview that it asks on leaving is there
+            PELDEBEX.Client.Global.Global.FrmMain.ActiveControl = null;
+            Application.DoEvents();
             Close();
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using PELDEBEX.Client;
 using PELDEBEX.Client.Framework;
@@ -35,10 +36,10 @@ namespace PELDEBEX.Tests.Email
             string html = Ui.Get<PELDEBEX.Library.Editor.SimpleEditor>(viewer, "m_ctrlHtmlEditor").Html;
             Assert.Contains("Met Sue – see", html);
 
-            // the note's picture is unpacked beside the HTML that points at it
-            string page = PELDEBEX.Library.Chilkat.MhtLib.ConvertMhtToHtml(mht, Path.GetTempPath());
-            Assert.Contains("src=\"0_pic.png\"", File.ReadAllText(page));
-            Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, File.ReadAllBytes(Path.Combine(Path.GetDirectoryName(page), "0_pic.png")));
+            // the note's picture is unpacked beside the page that the viewer shows, which points at it
+            Assert.Contains("src=\"0_pic.png\"", html);
+            string picture = Directory.GetFiles(PELDEBEX.Client.Global.Global.TempPath, "0_pic.png", SearchOption.AllDirectories).OrderBy(File.GetLastWriteTimeUtc).Last();
+            Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, File.ReadAllBytes(picture));
             Close();
         }
     }

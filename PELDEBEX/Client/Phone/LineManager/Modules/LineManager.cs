@@ -25,11 +25,14 @@ namespace PELDEBEX.Client.Phone.LineManager.Modules
     [Module("Phone.LineManager.Modules.LineManager", InstantiateOnRegistration = true)]
     public class LineManager : BaseClass
     {
+        private static readonly log4net.ILog m_logger = log4net.LogManager.GetLogger(typeof(LineManager));
         private readonly Dictionary<PhoneLineCall, Guid> m_calls = new Dictionary<PhoneLineCall, Guid>();
 
         public override void RegisterHandlers()
         {
             base.RegisterHandlers();
+            // the one line of the shell: the viewers register for its events on the primary instance
+            IsPrimary = true;
             AddSupportedAction("Phone.LineManager.SupportedKeys.DialerLoad", OnDialerLoad);
             PhoneLineDevice.Instance.CallChanged += OnCallChanged;
         }
@@ -70,7 +73,16 @@ namespace PELDEBEX.Client.Phone.LineManager.Modules
                 if (call.Ended != null)
                     m_calls.Remove(call);
             }
-            NewPhoneEventArgs args = new NewPhoneEventArgs(ServerProvider.Server.PhoneDB.UpdateTimes(phoneId, call.Started, call.Ended ?? call.Started));
+            NewPhoneEventArgs args;
+            try
+            {
+                args = new NewPhoneEventArgs(ServerProvider.Server.PhoneDB.UpdateTimes(phoneId, call.Started, call.Ended ?? call.Started));
+            }
+            catch (Exception ex)
+            {
+                m_logger.Error("Failed to store the call " + phoneId, ex);
+                return;
+            }
             Form main = Global.Global.FrmMain;
             if (main != null)
                 main.BeginInvoke((MethodInvoker)delegate

@@ -1,0 +1,139 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using PELDEBEX.Client;
+using PELDEBEX.Client.Access.Proxy;
+using PELDEBEX.Client.Framework;
+using PELDEBEX.Client.Framework.Fax.Action.EventArgs;
+using PELDEBEX.Library.Comment;
+using PELDEBEX.Library.ImageViewer;
+using PELDEBEX.ServerCluster.Common;
+using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Fax;
+using PELDEBEX.Tests.UI;
+using Xunit;
+using static PELDEBEX.Tests.FaxJobs.FaxTests;
+using EmailLog = PELDEBEX.Tests.Email.EmailLogTests;
+using EmailItem = PELDEBEX.ServerCluster.Email.Email;
+using FaxRecord = PELDEBEX.ServerCluster.Fax.Fax;
+
+namespace PELDEBEX.Tests.Client
+{
+    public class CommentAndBackgroundTests
+    {
+        private const string FaxLog = "Fax.LogPanel.Modules.ctrlFaxLog", EmailLogPanel = "Email.LogPanel.Modules.ctrlEmailLog";
+
+        /// <summary>
+        /// Runs the panel's comment command as its menu runs it once the licence allows comments (the menu
+        /// stays hidden without it); in the comment window, types the text (none: leaves it untouched) and
+        /// presses OK. Returns the text that the window showed.
+        /// </summary>
+        private static string Comment(string module, string text)
+        {
+            object panel = ModuleInfoCollection.InstanceOf()[module][0];
+            Assert.Equal(DevExpress.XtraBars.BarItemVisibility.Never, ((DevExpress.XtraBars.BarItem)panel.GetType()
+                .GetField("m_mnuComment", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).Visibility);
+            string shown = null;
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += delegate
+                {
+                    frmComment form = Application.OpenForms.OfType<frmComment>().LastOrDefault();
+                    if (form == null || shown != null) return;
+                    RichTextBox box = Ui.All(form).OfType<RichTextBox>().Single();
+                    shown = box.Text;
+                    form.BeginInvoke((MethodInvoker)delegate
+                    {
+                        if (text != null) box.Text = text;
+                        Ui.Get<Button>(form, "m_cmdOK").PerformClick();
+                    });
+                };
+                timer.Start();
+                panel.GetType().GetMethod("ShowComment", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, null);
+            }
+            Assert.NotNull(shown);
+            return shown;
+        }
+
+        /// <summary>Shows the tab of the list panel (a list loads when its tab first shows).</summary>
+        private static void ShowTab(string module)
+        {
+            Control panel = (Control)ModuleInfoCollection.InstanceOf()[module][0];
+            ((TabPage)panel.Parent).Parent.Controls.Cast<TabPage>().ToList().ForEach(p => p.Visible = p == panel.Parent);
+            ((TabControl)panel.Parent.Parent).SelectedTab = (TabPage)panel.Parent;
+        }
+
+        private static Guid StoredCommentId<T>(Guid id) where T : ObjectBase
+        {
+            using (Access access = Access.NewAccess("tests"))
+                return (Guid)typeof(T).GetProperty("CommentId").GetValue(EntityDao<T>.Read(access, id));
+        }
+
+        [Fact]
+        public void ACommentOnAFaxAndOnAnEmailIsStoredShownAndReadBackAndAnUntouchedOneStoresNothing()
+        {
+            string t = Guid.NewGuid().ToString("N").Substring(0, 6);
+            FaxRecord fax = AddFax("Commented fax " + t, ItemDirection.Incoming, DateTime.UtcNow);
+            using (Access access = Access.NewAccess("tests"))
+                EntityDao<ItemNew>.Insert(access, new ItemNew(Guid.Empty, ItemType.Fax, fax.Id, ItemDirection.Incoming, true, false));
+            EmailItem email = EmailLog.AddEmail("Commented mail " + t, "ann@example.com", ItemDirection.Incoming, EmailLog.AddContact("Ann", "ann@example.com"));
+            var mails = EmailLog.Start("Commented mail " + t);
+            ShowTab(FaxLog);
+            var faxes = Rows(FaxLog);
+            Until(() => faxes.FindArgs(NewFaxEventArgs.GetId(fax.Id)) != null);
+
+            Focus(faxes, fax);
+            Assert.Equal("", Comment(FaxLog, "Call the sender " + t));
+            Guid faxComment = StoredCommentId<FaxRecord>(fax.Id);
+            Assert.Contains("Call the sender " + t, ServerProvider.Server.CommentDB.GetComment(faxComment).HtmlText);
+            Assert.Equal(faxComment, faxes.FindArgs(NewFaxEventArgs.GetId(fax.Id)).CommentId);
+            Assert.Equal("Call the sender " + t, Comment(FaxLog, null));
+            Assert.Equal(faxComment, StoredCommentId<FaxRecord>(fax.Id));
+
+            ShowTab(EmailLogPanel);
+            EmailLog.Focus(mails, "Commented mail " + t);
+            Assert.Equal("", Comment(EmailLogPanel, "Answered " + t));
+            Guid mailComment = StoredCommentId<EmailItem>(email.Id);
+            Assert.Contains("Answered " + t, ServerProvider.Server.CommentDB.GetComment(mailComment).HtmlText);
+            Assert.Equal(mailComment, mails.FindArgs(email.Id.ToString()).CommentId);
+            Assert.Equal("Answered " + t, Comment(EmailLogPanel, null));
+            Assert.Equal(mailComment, StoredCommentId<EmailItem>(email.Id));
+            Close();
+        }
+
+        [Fact]
+        public void ANewFaxAndANewEmailAreFetchedInTheBackgroundAndPreviewFromTheirFiles()
+        {
+            string t = Guid.NewGuid().ToString("N").Substring(0, 6);
+            var mails = EmailLog.Start();
+            Until(() => mails.IfLoaded);
+            ShowTab(FaxLog);
+            var faxes = Rows(FaxLog);
+            Until(() => faxes.IfLoaded);
+
+            // the fax server reports a received fax; the e-mail reaches the user's log
+            FaxRecord fax = AddFax("Fetched fax " + t, ItemDirection.Incoming, DateTime.UtcNow);
+            fax.Status = FaxStatus.FAXSTAT_SUCCESS;
+            ModuleInfoCollection.DefaultModule.RaiseSupportedEvent("Fax.Action.EventKeys.UpdateStatus", null, new UpdateFaxEventArgs(new FaxClientRecord
+                { Fax = fax, ItemNew = new ItemNew(Guid.Empty, ItemType.Fax, fax.Id, ItemDirection.Incoming, true, false) { Timestamp = DateTime.UtcNow } }));
+            EmailLog.AddEmail("Fetched mail " + t, "ann@example.com", ItemDirection.Incoming, Guid.Empty);
+            Until(() => File.Exists(faxes.FindArgs(NewFaxEventArgs.GetId(fax.Id)).BinaryFilePath));
+            Until(() => File.Exists(mails.FindAllArgs().FirstOrDefault(a => a.Email.Subject == "Fetched mail " + t)?.BinaryFilePath));
+
+            ShowTab(EmailLogPanel);
+            BarDown((Control)ModuleInfoCollection.InstanceOf()[EmailLogPanel][0], "m_mnuProcessedUnknown", true);
+            EmailLog.Focus(mails, "Fetched mail " + t);
+            var preview = (Control)ModuleInfoCollection.InstanceOf()["Email.Preview.Modules.ctrlEmailPreview"][0];
+            Until(() => Ui.Get<PELDEBEX.Library.Editor.SimpleEditor>(preview, "m_edtBody").Html.Contains("Body of Fetched mail " + t));
+            Focus(faxes, fax);
+            var viewer = (Control)ModuleInfoCollection.InstanceOf()["Fax.Viewer.Modules.ctrlFaxViewer"].PrimaryModule;
+            Until(() => Ui.All(viewer).OfType<ctrlImageViewer>().Single().PageCount == 1);
+            // the e-mail list leaves the focus while the preview that it asks on leaving is there
+            PELDEBEX.Client.Global.Global.FrmMain.ActiveControl = null;
+            Application.DoEvents();
+            Close();
+        }
+    }
+}
