@@ -57,7 +57,10 @@ namespace PELDEBEX.Tests.Client
             return shown;
         }
 
-        /// <summary>Shows the tab of the list panel (a list loads when its tab first shows).</summary>
+        /// <summary>
+        /// Shows the tab of the list panel (a list loads when its tab first shows); the e-mail list leaves the
+        /// focus when its tab hides, while the preview that it asks on leaving is there.
+        /// </summary>
         private static void ShowTab(string module)
         {
             Control panel = (Control)ModuleInfoCollection.InstanceOf()[module][0];
@@ -100,6 +103,7 @@ namespace PELDEBEX.Tests.Client
             Assert.Equal(mailComment, mails.FindArgs(email.Id.ToString()).CommentId);
             Assert.Equal("Answered " + t, Comment(EmailLogPanel, null));
             Assert.Equal(mailComment, StoredCommentId<EmailItem>(email.Id));
+            ShowTab(FaxLog);
             Close();
         }
 
@@ -127,12 +131,11 @@ namespace PELDEBEX.Tests.Client
             EmailLog.Focus(mails, "Fetched mail " + t);
             var preview = (Control)ModuleInfoCollection.InstanceOf()["Email.Preview.Modules.ctrlEmailPreview"][0];
             Until(() => Ui.Get<PELDEBEX.Library.Editor.SimpleEditor>(preview, "m_edtBody").Html.Contains("Body of Fetched mail " + t));
+            System.Threading.Thread.Sleep(600); // the e-mail list takes the focus back while the preview was busy in the last 500 ms
+            ShowTab(FaxLog);
             Focus(faxes, fax);
             var viewer = (Control)ModuleInfoCollection.InstanceOf()["Fax.Viewer.Modules.ctrlFaxViewer"].PrimaryModule;
             Until(() => Ui.All(viewer).OfType<ctrlImageViewer>().Single().PageCount == 1);
-            // the e-mail list leaves the focus while the preview that it asks on leaving is there
-            PELDEBEX.Client.Global.Global.FrmMain.ActiveControl = null;
-            Application.DoEvents();
             Close();
         }
     }

@@ -103,7 +103,7 @@ namespace PELDEBEX.Tests.FaxJobs
         }
 
         [Fact]
-        public void ListsACompanysFaxesWithItsContactsBetweenDatesCopiesDragsDeletesAndRefusesComments()
+        public void ListsACompanysFaxesWithItsContactsBetweenDatesCopiesDragsDeletesAndHidesComments()
         {
             ClientStart.Start().Show();
             EntityBase company, contact;
@@ -144,9 +144,11 @@ namespace PELDEBEX.Tests.FaxJobs
             Select(contact);
             Until(() => list.FindArgs(NewFaxEventArgs.GetId(order.Id)) != null);
 
-            // comments are licensed: refused
+            // comments are licensed: their menu item stays hidden
             Focus(list, order);
-            Answer(() => Menu("Fax.ListPanel.Modules.ctrlFaxList", "m_mnuComment"), DialogResult.OK);
+            object faxList = ModuleInfoCollection.InstanceOf()["Fax.ListPanel.Modules.ctrlFaxList"][0];
+            Assert.Equal(DevExpress.XtraBars.BarItemVisibility.Never, ((DevExpress.XtraBars.BarItem)faxList.GetType()
+                .GetField("m_mnuComment", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(faxList)).Visibility);
 
             // delete: asked first, then the link to the contact goes
             Answer(() => Menu("Fax.ListPanel.Modules.ctrlFaxList", "m_mnuRemove"), DialogResult.Yes);
