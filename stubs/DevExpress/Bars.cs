@@ -108,7 +108,7 @@ namespace DevExpress.XtraBars
     /// <summary>A command shown as a tool button or menu item; property changes refresh every view.</summary>
     public class BarItem : Component
     {
-        string caption = "", hint; int imageIndex = -1; Image glyph; bool enabled = true;
+        string caption = "", hint; int imageIndex = -1; bool enabled = true;
         BarItemVisibility visibility;
         readonly List<ToolStripItem> views = new List<ToolStripItem>();
 
@@ -123,13 +123,11 @@ namespace DevExpress.XtraBars
         public string Caption { get => caption; set { caption = value ?? ""; Refresh(); } }
         public string Hint { get => hint; set { hint = value; Refresh(); } }
         public int ImageIndex { get => imageIndex; set { imageIndex = value; Refresh(); } }
-        public Image Glyph { get => glyph; set { glyph = value; Refresh(); } }
         public bool Enabled { get => enabled; set { enabled = value; Refresh(); } }
         public BarItemVisibility Visibility { get => visibility; set { visibility = value; Refresh(); } }
         public IEnumerable<BarItemLink> Links => views.Select(v => (BarItemLink)v.Tag);
         public AppearanceObject Appearance { get; } = new AppearanceObject();
 
-        public void PerformClick() => OnClick(null);
         protected internal virtual void OnClick(BarItemLink link)
         {
             var e = new ItemClickEventArgs(this, link);
@@ -139,7 +137,6 @@ namespace DevExpress.XtraBars
 
         Image Picture()
         {
-            if (glyph != null) return glyph;
             var list = Manager?.Images as ImageList;
             return list != null && imageIndex >= 0 && imageIndex < list.Images.Count ? list.Images[imageIndex] : null;
         }
@@ -185,8 +182,6 @@ namespace DevExpress.XtraBars
         public BarButtonItem() { }
         public BarButtonItem(BarManager manager, string caption) { Manager = manager; Caption = caption; manager?.Items.Add(this); }
         public BarButtonStyle ButtonStyle { get; set; }
-        public int GroupIndex { get; set; }
-        public bool AllowAllUp { get; set; }
         public bool ActAsDropDown { get; set; }
         public Component DropDownControl { get; set; }
         public event ItemClickEventHandler DownChanged;
@@ -197,8 +192,6 @@ namespace DevExpress.XtraBars
             {
                 if (down == value) return;
                 down = value; Refresh();
-                if (down && GroupIndex != 0 && Manager != null)
-                    foreach (var b in Manager.Items.OfType<BarButtonItem>().Where(b => b != this && b.GroupIndex == GroupIndex)) b.Down = false;
                 DownChanged?.Invoke(this, new ItemClickEventArgs(this, null));
             }
         }
@@ -207,7 +200,7 @@ namespace DevExpress.XtraBars
 
         protected internal override void OnClick(BarItemLink link)
         {
-            if (IsCheck && !(down && GroupIndex != 0 && !AllowAllUp)) Down = !down;
+            if (IsCheck) Down = !down;
             base.OnClick(link);
         }
 
@@ -395,15 +388,13 @@ namespace DevExpress.XtraBars
         }
 
         public void AddItem(BarItem item) => LinksPersistInfo.Add(new LinkPersistInfo(item));
-        public void ShowPopup(Point screenPoint) => Strip.Show(screenPoint);
-        public void ShowPopup(BarManager manager, Point screenPoint) { Manager = manager; ShowPopup(screenPoint); }
         public void HidePopup() => strip?.Close();
         public void BeginInit() { }
         public void EndInit() { }
         protected override void Dispose(bool disposing) { if (disposing) strip?.Dispose(); base.Dispose(disposing); }
     }
 
-    /// <summary>A panel of controls shown as a drop-down (from a bar button or ShowPopup).</summary>
+    /// <summary>A panel of controls shown as a drop-down (from a bar button).</summary>
     public class PopupControlContainer : Panel, ISupportInitialize
     {
         ToolStripDropDown drop;
@@ -411,7 +402,6 @@ namespace DevExpress.XtraBars
         public PopupControlContainer(IContainer container) { container?.Add(this); }
         public BarManager Manager { get; set; }
         public new BorderStyles BorderStyle { get; set; }
-        public bool CloseOnOuterMouseClick { get; set; } = true;
         public event EventHandler Popup;
         public event EventHandler CloseUp;
 
@@ -422,7 +412,7 @@ namespace DevExpress.XtraBars
                 if (drop != null) return drop;
                 Parent?.Controls.Remove(this);
                 Visible = true;
-                drop = new ToolStripDropDown { Padding = Padding.Empty, AutoClose = CloseOnOuterMouseClick };
+                drop = new ToolStripDropDown { Padding = Padding.Empty, AutoClose = true };
                 drop.Items.Add(new ToolStripControlHost(this) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false, Size = Size });
                 drop.Opened += (s, e) => Popup?.Invoke(this, EventArgs.Empty);
                 drop.Closed += (s, e) => CloseUp?.Invoke(this, EventArgs.Empty);
@@ -430,8 +420,6 @@ namespace DevExpress.XtraBars
             }
         }
 
-        public void ShowPopup(Point screenPoint) => DropDown.Show(screenPoint);
-        public void ShowPopup(BarManager manager, Point screenPoint) => ShowPopup(screenPoint);
         public void HidePopup() => drop?.Close();
         public void BeginInit() { }
         public void EndInit() { }
@@ -446,10 +434,9 @@ namespace DevExpress.XtraBars.Alerter
         public AlertInfo(string caption, string text) : this(caption, text, null, null, null) { }
         public AlertInfo(string caption, string text, Image image) : this(caption, text, null, image, null) { }
         public AlertInfo(string caption, string text, string hotTrackedText, Image image, object tag)
-        { Caption = caption; Text = text; HotTrackedText = hotTrackedText; Image = image; Tag = tag; }
+        { Caption = caption; Text = text; Image = image; Tag = tag; }
         public string Caption { get; set; }
         public string Text { get; set; }
-        public string HotTrackedText { get; set; }
         public Image Image { get; set; }
         public object Tag { get; set; }
     }
@@ -472,7 +459,7 @@ namespace DevExpress.XtraBars.Alerter
             label.Click += click; pic.Click += click; Click += click;
             var area = Screen.PrimaryScreen.WorkingArea;
             Location = new Point(area.Right - Width - 4, area.Bottom - Height - 4);
-            var timer = new Timer { Interval = Math.Max(500, owner.AutoFormDelay) };
+            var timer = new Timer { Interval = 7000 };
             timer.Tick += (s, e) => { timer.Stop(); Close(); };
             Shown += (s, e) => timer.Start();
             FormClosed += (s, e) => timer.Dispose();
@@ -489,13 +476,12 @@ namespace DevExpress.XtraBars.Alerter
     }
     public delegate void AlertClickEventHandler(object sender, AlertClickEventArgs e);
 
-    /// <summary>Shows short notices in a small pop-up window that closes after AutoFormDelay ms.</summary>
+    /// <summary>Shows short notices in a small pop-up window that closes after 7 s.</summary>
     public class AlertControl : Component
     {
         public AlertControl() { }
         public AlertControl(IContainer container) { container?.Add(this); }
         public bool AllowHotTrack { get; set; } = true;
-        public int AutoFormDelay { get; set; } = 7000;
         public event AlertClickEventHandler AlertClick;
         internal void RaiseAlertClick(AlertFormCore f) => AlertClick?.Invoke(this, new AlertClickEventArgs(f.Info, f));
 

@@ -145,10 +145,6 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemTextEdit : RepositoryItem
     {
-        int maxLength; char passwordChar;
-        public int MaxLength { get => maxLength; set { maxLength = value; OnChanged(); } }
-        public char PasswordChar { get => passwordChar; set { passwordChar = value; OnChanged(); } }
-        public CharacterCasing CharacterCasing { get; set; }
     }
 
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit
@@ -162,7 +158,6 @@ namespace DevExpress.XtraEditors.Repository
     {
         public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
         public bool Sorted { get; set; }
-        public int DropDownRows { get; set; } = 7;
     }
 
     public class RepositoryItemMemoEdit : RepositoryItemTextEdit
@@ -347,8 +342,6 @@ namespace DevExpress.XtraEditors
         {
             ReadOnly = props.ReadOnly;
             base.BorderStyle = Dx.Border(props.BorderStyle);
-            if (props.MaxLength > 0) MaxLength = props.MaxLength;
-            if (props.PasswordChar != '\0') PasswordChar = props.PasswordChar;
         }
         protected override void OnTextChanged(EventArgs e)
         {
@@ -402,7 +395,6 @@ namespace DevExpress.XtraEditors
             DropDownStyle = Properties.TextEditStyle == TextEditStyles.Standard ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList;
             Enabled = !Properties.ReadOnly;
             Sorted = Properties.Sorted;
-            MaxDropDownItems = Math.Max(1, Properties.DropDownRows);
         }
         protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); EditValueChanged?.Invoke(this, EventArgs.Empty); }
         protected override void OnSelectedIndexChanged(EventArgs e) { base.OnSelectedIndexChanged(e); EditValueChanged?.Invoke(this, EventArgs.Empty); }
@@ -636,7 +628,6 @@ namespace DevExpress.XtraEditors.DXErrorProvider
         {
             provider.SetError(control, type == ErrorType.None ? "" : text ?? "");
         }
-        public string GetError(Control control) => provider.GetError(control);
         public void ClearErrors() => provider.Clear();
         protected override void Dispose(bool disposing) { if (disposing) provider.Dispose(); base.Dispose(disposing); }
     }

@@ -81,7 +81,7 @@ namespace PELDEBEX.Tests.Entity
                 // the relations panel beside it lists the contacts of the selected company
                 var showContacts = tab.EntityList.GetType().GetField("m_mnuShowContact", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
                 var button = (DevExpress.XtraBars.BarButtonItem)showContacts.GetValue(tab.EntityList);
-                button.PerformClick();
+                PELDEBEX.Tests.UI.Ui.Click(button);
                 var related = (ctrlRelatedEntityPanel)tab.EntityList.RightPanel;
                 Assert.Equal(new[] { "Ann", "Bob", "Cid" }, related.Entities.Select(e => e.Name));
 

@@ -74,7 +74,7 @@ namespace PELDEBEX.Tests.FaxJobs
         internal static void Menu(string module, string item)
         {
             object panel = ModuleInfoCollection.InstanceOf()[module][0];
-            ((DevExpress.XtraBars.BarItem)panel.GetType().GetField(item, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(panel)).PerformClick();
+            PELDEBEX.Tests.UI.Ui.Click((DevExpress.XtraBars.BarItem)panel.GetType().GetField(item, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(panel));
         }
 
         /// <summary>Answers the message box that the action shows (on whichever thread it shows).</summary>

@@ -96,7 +96,7 @@ namespace PELDEBEX.Tests.FaxJobs
 
         private static void StationMenu(PELDEBEX.Client.Workstation.FaxStation.Modules.ctrlFaxStation station, string item)
         {
-            ((DevExpress.XtraBars.BarItem)station.List.GetType().GetField(item, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(station.List)).PerformClick();
+            PELDEBEX.Tests.UI.Ui.Click((DevExpress.XtraBars.BarItem)station.List.GetType().GetField(item, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(station.List));
         }
     }
 }

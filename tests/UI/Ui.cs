@@ -66,6 +66,12 @@ namespace PELDEBEX.Tests.UI
             All(root).OfType<Button>().First(b => b.DialogResult == result).PerformClick();
         }
 
+        /// <summary>Clicks a bar item: its click, whatever state the panel last gave it.</summary>
+        public static void Click(DevExpress.XtraBars.BarItem item)
+        {
+            typeof(DevExpress.XtraBars.BarItem).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(item, new object[] { null });
+        }
+
         public static System.Collections.Generic.IEnumerable<Control> All(Control root)
         {
             foreach (Control c in root.Controls)
