@@ -1,8 +1,11 @@
-// Stand-in for the fax line (a fax modem/board driven by the fax server; a device, not code a
-// registry serves). It takes a job, keeps the job's files as the fax (image attachments become the
-// pages of one TIFF) and reports the job's status; it dials nothing.
+// Stand-in for the fax line (a fax modem/board and its fax service, driven by the fax server; a
+// device, not code a registry serves). It takes a job, keeps the job's files as the fax (its own
+// cover page, then the image attachments, become the pages of one TIFF) and reports the job's
+// status; it dials nothing: a job to a number that the setting FaxLineUnreachable names (numbers
+// separated by ';', compared by their digits) ends aborted, any other completes.
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -13,6 +16,7 @@ namespace FaxLine
     public enum FaxLineStatus
     {
         Pending,
+        Sending,
         Completed,
         Aborted
     }
@@ -24,6 +28,16 @@ namespace FaxLine
         public string FaxFile { get; internal set; }
         public int Pages { get; internal set; }
         public FaxLineStatus Status { get; internal set; }
+    }
+
+    /// <summary>A cover page of the fax service's own (confident, fyi, generic, urgent, ...), filled from the job.</summary>
+    public class FaxLineCoverPage
+    {
+        public string Name { get; set; }
+        public string From { get; set; }
+        public string To { get; set; }
+        public string Subject { get; set; }
+        public string Note { get; set; }
     }
 
     public class FaxLineDevice
@@ -39,12 +53,12 @@ namespace FaxLine
         /// <summary>Raised when a job's status changes.</summary>
         public event Action<FaxLineJob> StatusChanged;
 
-        /// <summary>Takes a job to the number (sent by Start); the fax is the files (images as TIFF pages).</summary>
-        public FaxLineJob Submit(string number, string[] files)
+        /// <summary>Takes a job to the number (sent by Start); the fax is the cover page (when given) and the files (images as TIFF pages).</summary>
+        public FaxLineJob Submit(string number, string[] files, FaxLineCoverPage cover)
         {
             FaxLineJob job = new FaxLineJob { JobId = Guid.NewGuid().ToString("N"), Number = number };
             string folder = Directory.CreateDirectory(Path.Combine(Folder, job.JobId)).FullName;
-            job.FaxFile = Render(files, Path.Combine(folder, "fax.tif"), out int pages);
+            job.FaxFile = Render(files, cover, Path.Combine(folder, "fax.tif"), out int pages);
             job.Pages = pages;
             lock (m_jobs) m_jobs[job.JobId] = job;
             SetStatus(job, FaxLineStatus.Pending);
@@ -52,10 +66,10 @@ namespace FaxLine
         }
 
         /// <summary>The pages that a job of these files would send, without sending.</summary>
-        public string Preview(string[] files)
+        public string Preview(string[] files, FaxLineCoverPage cover)
         {
             string folder = Directory.CreateDirectory(Path.Combine(Folder, "preview")).FullName;
-            return Render(files, Path.Combine(folder, Guid.NewGuid().ToString("N") + ".tif"), out _);
+            return Render(files, cover, Path.Combine(folder, Guid.NewGuid().ToString("N") + ".tif"), out _);
         }
 
         public FaxLineJob GetJob(string jobId)
@@ -64,17 +78,27 @@ namespace FaxLine
         }
 
         /// <summary>Stops a job (as a dropped line does).</summary>
-        public void Abort(string jobId)
+        private void Abort(string jobId)
         {
             SetStatus(GetJob(jobId), FaxLineStatus.Aborted);
         }
 
-        /// <summary>Sends a job (again, after an abort).</summary>
+        /// <summary>Sends a job (again, after an abort): it is aborted when its number cannot be reached.</summary>
         public void Start(string jobId)
         {
             FaxLineJob job = GetJob(jobId);
             if (job == null) throw new ArgumentException("No fax job " + jobId);
-            SetStatus(job, FaxLineStatus.Completed);
+            SetStatus(job, FaxLineStatus.Sending);
+            string unreachable = ConfigurationManager.AppSettings["FaxLineUnreachable"] ?? "";
+            if (unreachable.Split(';').Any(n => Digits(n) == Digits(job.Number)))
+                Abort(jobId);
+            else
+                SetStatus(job, FaxLineStatus.Completed);
+        }
+
+        private static string Digits(string number)
+        {
+            return new string((number ?? "").Where(char.IsDigit).ToArray());
         }
 
         private void SetStatus(FaxLineJob job, FaxLineStatus status)
@@ -115,10 +139,27 @@ namespace FaxLine
             if ((width * height) % 2 == 1) w.Write((byte)0);
         }
 
-        /// <summary>Image files become the pages of one TIFF; otherwise the first file is kept as it is.</summary>
-        private static string Render(string[] files, string tiff, out int pages)
+        /// <summary>The service's cover page: its name as the title, then the sender, recipient, subject and note.</summary>
+        private static Image Draw(FaxLineCoverPage cover)
+        {
+            Bitmap page = new Bitmap(340, 440);
+            using (Graphics g = Graphics.FromImage(page))
+            using (Font title = new Font(FontFamily.GenericSansSerif, 20, FontStyle.Bold))
+            using (Font text = new Font(FontFamily.GenericSansSerif, 10))
+            {
+                g.Clear(Color.White);
+                g.DrawString(cover.Name.ToUpperInvariant(), title, Brushes.Black, 20, 20);
+                g.DrawString(string.Format("To: {0}\nFrom: {1}\nSubject: {2}\n\n{3}", cover.To, cover.From, cover.Subject, cover.Note),
+                    text, Brushes.Black, new RectangleF(20, 80, 300, 340));
+            }
+            return page;
+        }
+
+        /// <summary>The cover page and the image files become the pages of one TIFF; otherwise the first file is kept as it is.</summary>
+        private static string Render(string[] files, FaxLineCoverPage cover, string tiff, out int pages)
         {
             List<Image> images = new List<Image>();
+            if (cover != null) images.Add(Draw(cover));
             foreach (string file in files)
                 try { images.Add(Image.FromFile(file)); } catch (Exception) { }
             pages = Math.Max(images.Count, files.Length == 0 ? 0 : 1);

@@ -102,58 +102,106 @@ namespace PELDEBEX.Tests.FaxJobs
             PELDEBEX.Client.Global.Global.FrmMain = null;
         }
 
-        [Fact]
-        public void ListsACompanysFaxesWithItsContactsBetweenDatesCopiesDragsDeletesAndRefusesComments()
+        /// <summary>A company with a contact, each with a fax of their own (Order, Quote), and a fax of the company two months old (Old); the client started.</summary>
+        private static FaxRecord[] CompanyFaxes(out EntityBase company, out EntityBase contact)
         {
             ClientStart.Start().Show();
-            EntityBase company, contact;
             using (Access access = Access.NewAccess("tests"))
             {
                 company = new EntityBase(EntityType.Company, EntityDao<Company>.Insert(access, new Company { CompanyName = "Acme", CreatedOn = DateTime.Now, ModifiedOn = DateTime.Now }));
                 contact = new EntityBase(EntityType.Contact, EntityDao<Contact>.Insert(access, new Contact { FirstName = "Bob", LastName = "Field", DateAdded = DateTime.Now, LastModifiedDate = DateTime.Now }));
                 EntityDao<EntityRelation>.Insert(access, new EntityRelation(company, contact, EntityRelationType.COMPANY_CONTACT));
             }
-            FaxRecord order = AddFax("Order", ItemDirection.Incoming, DateTime.UtcNow, company);
-            AddFax("Quote", ItemDirection.Outgoing, DateTime.UtcNow, contact);
-            AddFax("Old", ItemDirection.Incoming, DateTime.UtcNow.AddDays(-60), company);
+            return new[]
+            {
+                AddFax("Order", ItemDirection.Incoming, DateTime.UtcNow, company),
+                AddFax("Quote", ItemDirection.Outgoing, DateTime.UtcNow, contact),
+                AddFax("Old", ItemDirection.Incoming, DateTime.UtcNow.AddDays(-60), company)
+            };
+        }
 
-            // a company lists its own faxes and its contacts', both ways, in the date range
+        /// <summary>The fax list of the entity, with the fax focused.</summary>
+        private static ctrlBaseTreeList<NewFaxEventArgs> Focused(EntityBase entity, FaxRecord fax)
+        {
+            Select(entity);
+            var list = Rows("Fax.ListPanel.Modules.ctrlFaxList");
+            Until(() => list.FindArgs(NewFaxEventArgs.GetId(fax.Id)) != null);
+            Focus(list, fax);
+            return list;
+        }
+
+        /// <summary>Copies the fax of the entity's list: its file comes down and goes to the clipboard.</summary>
+        private static FaxDragItem Copied(EntityBase entity, FaxRecord fax)
+        {
+            Focused(entity, fax);
+            Menu("Fax.ListPanel.Modules.ctrlFaxList", "m_mnuCopy");
+            return (FaxDragItem)Clipboard.GetDataObject().GetData(typeof(FaxDragItem));
+        }
+
+        [Fact]
+        public void ListsACompanysAndItsContactsFaxesOfBothDirectionsInTheDateRange()
+        {
+            CompanyFaxes(out EntityBase company, out _);
             Select(company);
             var list = Rows("Fax.ListPanel.Modules.ctrlFaxList");
             Until(() => list.FindAllArgs().Count == 2);
             Assert.Equal(new[] { "Order", "Quote" }, list.FindAllArgs().Select(a => a.Fax.Subject).OrderBy(s => s));
+            Close();
+        }
 
-            // a wider range from the date browser
+        [Fact]
+        public void TheDateBrowserWidensTheListsRange()
+        {
+            FaxRecord old = CompanyFaxes(out EntityBase company, out _)[2];
+            Select(company);
+            var list = Rows("Fax.ListPanel.Modules.ctrlFaxList");
             ModuleInfo browsers = ModuleInfoCollection.InstanceOf()["DateBrowser.Modules.ctrlDateBrowser"];
             Control dates = (Control)Enumerable.Range(0, browsers.NumItems).Select(i => browsers[i]).Single(m => m.ParentModule.ModuleInfo.Name == "Fax.ListPanel.Modules.ctrlFaxList");
             Ui.Get<DateTimePicker>(dates, "m_dtpFrom").Value = DateTime.Today.AddDays(-90);
             Click(Ui.Get<Button>(dates, "m_btnOk"));
-            Until(() => list.FindAllArgs().Count == 3);
+            Until(() => list.FindArgs(NewFaxEventArgs.GetId(old.Id)) != null);
+            Close();
+        }
 
-            // copy: the fax's file comes down and goes to the clipboard
-            Focus(list, order);
-            Menu("Fax.ListPanel.Modules.ctrlFaxList", "m_mnuCopy");
-            FaxDragItem copied = (FaxDragItem)Clipboard.GetDataObject().GetData(typeof(FaxDragItem));
-            Assert.True(File.Exists(copied.Faxes.Single().BinaryFilePath));
+        [Fact]
+        public void CopyPutsTheFaxsFileOnTheClipboard()
+        {
+            FaxRecord order = CompanyFaxes(out EntityBase company, out _)[0];
+            Assert.True(File.Exists(Copied(company, order).Faxes.Single().BinaryFilePath));
+            Close();
+        }
 
-            // drag it onto the contact's list: the fax log links it to the contact
-            Select(contact);
+        [Fact]
+        public void ACopiedFaxDroppedOnAContactsListIsLinkedToTheContact()
+        {
+            FaxRecord order = CompanyFaxes(out EntityBase company, out EntityBase contact)[0];
             DataObject drag = new DataObject();
-            drag.SetData(typeof(FaxDragItem), copied);
-            Answer(() => PELDEBEX.Client.DragDrop.Facade.doDropAction((Control)ModuleInfoCollection.InstanceOf()["Fax.ListPanel.Modules.ctrlFaxList"][0], drag, null), DialogResult.Yes);
+            drag.SetData(typeof(FaxDragItem), Copied(company, order));
             Select(contact);
-            Until(() => list.FindArgs(NewFaxEventArgs.GetId(order.Id)) != null);
-
-            // comments are licensed: refused
-            Focus(list, order);
-            Answer(() => Menu("Fax.ListPanel.Modules.ctrlFaxList", "m_mnuComment"), DialogResult.OK);
-
-            // delete: asked first, then the link to the contact goes
-            Answer(() => Menu("Fax.ListPanel.Modules.ctrlFaxList", "m_mnuRemove"), DialogResult.Yes);
-            Assert.Empty(list.FindAllArgs());
+            Answer(() => PELDEBEX.Client.DragDrop.Facade.doDropAction((Control)ModuleInfoCollection.InstanceOf()["Fax.ListPanel.Modules.ctrlFaxList"][0], drag, null), DialogResult.Yes);
             using (Access access = Access.NewAccess("tests"))
-                Assert.DoesNotContain(ItemRelationOps.LoadAll(access, ItemType.Fax, copied.Faxes[0].Fax.Id), r => r.LeftId == contact.Id);
+                Assert.Contains(ItemRelationOps.LoadAll(access, ItemType.Fax, order.Id), r => r.LeftId == contact.Id);
+            Close();
+        }
 
+        [Fact]
+        public void CommentsAreRefusedWithoutALicence()
+        {
+            FaxRecord order = CompanyFaxes(out EntityBase company, out _)[0];
+            Focused(company, order);
+            Answer(() => Menu("Fax.ListPanel.Modules.ctrlFaxList", "m_mnuComment"), DialogResult.OK);
+            Close();
+        }
+
+        [Fact]
+        public void DeleteUnlinksTheFaxFromTheEntityAfterAsking()
+        {
+            FaxRecord order = CompanyFaxes(out EntityBase company, out _)[0];
+            var list = Focused(company, order);
+            Answer(() => Menu("Fax.ListPanel.Modules.ctrlFaxList", "m_mnuRemove"), DialogResult.Yes);
+            Assert.Null(list.FindArgs(NewFaxEventArgs.GetId(order.Id)));
+            using (Access access = Access.NewAccess("tests"))
+                Assert.DoesNotContain(ItemRelationOps.LoadAll(access, ItemType.Fax, order.Id), r => r.LeftId == company.Id);
             Close();
         }
     }

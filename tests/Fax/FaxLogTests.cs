@@ -1,12 +1,12 @@
 using System;
-using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using FaxLine;
 using PELDEBEX.Client;
 using PELDEBEX.Client.Access.Cache.Shared;
 using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Fax.Action.EventArgs;
+using PELDEBEX.Library.BaseTreeList;
 using PELDEBEX.ServerCluster.Common;
 using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Entity;
@@ -25,63 +25,110 @@ namespace PELDEBEX.Tests.FaxJobs
                 return FaxOps.ReadItemNew(access, faxId);
         }
 
-        [Fact]
-        public void FaxLogShowsNewFaxesByDirectionAndKnownPreviewsMarksLinksRestartsAndDeletes()
+        private static Control LogPanel
         {
-            FaxRecord unknown = AddFax("From a stranger", ItemDirection.Incoming, DateTime.UtcNow);
-            using (Access access = PELDEBEX.Tests.Database.Db.Open())
-                EntityDao<ItemNew>.Insert(access, new ItemNew(Guid.Empty, ItemType.Fax, unknown.Id, ItemDirection.Incoming, false, false));
-            Form main = ClientStart.Start();
-            main.Show();
-            var log = Rows("Fax.LogPanel.Modules.ctrlFaxLog");
-            Until(() => log.FindArgs(NewFaxEventArgs.GetId(unknown.Id)) != null);
+            get { return (Control)ModuleInfoCollection.InstanceOf()["Fax.LogPanel.Modules.ctrlFaxLog"][0]; }
+        }
 
-            // the incoming, unknown view; focusing a fax shows it in the preview panel's viewer
-            var logPanel = (Control)ModuleInfoCollection.InstanceOf()["Fax.LogPanel.Modules.ctrlFaxLog"][0];
-            Ui.Get<Control>(logPanel, "m_lvwList"); // the list of the log
-            BarDown(logPanel, "m_mnuProcessedUnknown", true);
-            Assert.True(log.FindNode(Focus(log, unknown).UID).Visible);
+        /// <summary>An incoming fax, new for the user, focused in the log (of a started client) of its kind.</summary>
+        private static FaxRecord InLog(string subject, bool known, params EntityBase[] entities)
+        {
+            FaxRecord fax = AddFax(subject, ItemDirection.Incoming, DateTime.UtcNow, entities);
+            using (Access access = Database.Db.Open())
+                EntityDao<ItemNew>.Insert(access, new ItemNew(Guid.Empty, ItemType.Fax, fax.Id, ItemDirection.Incoming, known, false));
+            ClientStart.Start().Show();
+            var log = Rows("Fax.LogPanel.Modules.ctrlFaxLog");
+            Until(() => log.FindArgs(NewFaxEventArgs.GetId(fax.Id)) != null);
+            BarDown(LogPanel, "m_mnuProcessedUnknown", !known);
+            Focus(log, fax);
+            return fax;
+        }
+
+        /// <summary>The detailed states that the fax server reports on the fax while restart runs (null while the line sends).</summary>
+        internal static string[] Restarted(FaxRecord fax, System.Action restart)
+        {
+            List<string> reports = new List<string>();
+            Action<FaxClientRecord> report = r => { if (r.Fax.Id == fax.Id) reports.Add(r.Fax.DetailedStatus); };
+            FaxServer.Instance.StatusChanged += report;
+            try { restart(); }
+            finally { FaxServer.Instance.StatusChanged -= report; }
+            return reports.ToArray();
+        }
+
+        [Fact]
+        public void LogShowsAnUnknownFaxAndPreviewsIt()
+        {
+            FaxRecord unknown = InLog("From a stranger", false);
+            Assert.True(Rows("Fax.LogPanel.Modules.ctrlFaxLog").FindNode(NewFaxEventArgs.GetId(unknown.Id)).Visible);
             var viewer = (Control)ModuleInfoCollection.InstanceOf()["Fax.Viewer.Modules.ctrlFaxViewer"].PrimaryModule;
             Until(() => Ui.Get<Control>(viewer, "m_txtSender").Text == "555 0100");
             Assert.Equal("1", Ui.Get<Control>(viewer, "m_txtTotalPages").Text);
+            Close();
+        }
 
-            // read, then unread again
+        [Fact]
+        public void LogMarksAFaxReadThenUnread()
+        {
+            FaxRecord fax = InLog("Read me", false);
             Menu("Fax.LogPanel.Modules.ctrlFaxLog", "m_mnuMarkRead");
-            Assert.True(ItemNewOf(unknown.Id).IsRead);
+            Assert.True(ItemNewOf(fax.Id).IsRead);
             Menu("Fax.LogPanel.Modules.ctrlFaxLog", "m_mnuMarkUnread");
-            Assert.False(ItemNewOf(unknown.Id).IsRead);
+            Assert.False(ItemNewOf(fax.Id).IsRead);
+            Close();
+        }
 
-            // linked to a contact it becomes known
+        [Fact]
+        public void AnUnknownFaxLinkedToAContactBecomesKnown()
+        {
+            FaxRecord unknown = InLog("Link me", false);
             Guid contactId;
             using (Access access = Access.NewAccess("tests"))
                 contactId = EntityDao<Contact>.Insert(access, new Contact { FirstName = "Sue", LastName = "Sender", DateAdded = DateTime.Now, LastModifiedDate = DateTime.Now });
             var sue = CommonDB.GetEntityItem(new EntityBase(EntityType.Contact, contactId));
             Answer(() => Actions.PerformAction("Fax.LogPanel.Modules.ctrlFaxLog", "Fax.LogPanel.SupportedKeys.Associate", null,
-                new AssociateEventArgs("test", log.SelectionArgs.ToArray(), EntityType.Contact, sue, EntityType.Contact, null)), DialogResult.Yes);
+                new AssociateEventArgs("test", Rows("Fax.LogPanel.Modules.ctrlFaxLog").SelectionArgs.ToArray(), EntityType.Contact, sue, EntityType.Contact, null)), DialogResult.Yes);
             Assert.True(ItemNewOf(unknown.Id).IsKnown);
+            Close();
+        }
 
-            // an outgoing job that the line dropped is reported, and restarts
-            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
-            new System.Drawing.Bitmap(20, 20).Save(file);
-            FaxRecord sent = new FaxRecord { Subject = "Resend", Direction = ItemDirection.Outgoing, FaxDate = DateTime.UtcNow, Status = FaxStatus.Submitting,
-                JobId = FaxLineDevice.Instance.Submit("555 0300", new[] { file }).JobId };
-            using (Access access = Access.NewAccess("tests"))
-            {
-                FaxOps.Insert(access, sent);
-                EntityDao<ItemNew>.Insert(access, new ItemNew(Guid.Empty, ItemType.Fax, sent.Id, ItemDirection.Outgoing, true, true));
-            }
-            Assert.NotNull(FaxServer.Instance);
-            FaxLineDevice.Instance.Abort(sent.JobId);
-            BarDown(logPanel, "m_mnuProcessedUnknown", false);
-            BarDown(logPanel, "m_mnuIncomingOutgoing", true);
-            Focus(log, sent);
-            Menu("Fax.LogPanel.Modules.ctrlFaxLog", "m_mnuRestart");
-            Assert.Equal(FaxStatus.Uploaded, log.FindAllArgs().Single(a => a.Fax.Id == sent.Id).Fax.Status);
-
-            // deleted from the log (asked first)
+        [Fact]
+        public void LogDeletesAFaxAfterAsking()
+        {
+            FaxRecord fax = InLog("Delete me", false);
             Answer(() => Menu("Fax.LogPanel.Modules.ctrlFaxLog", "m_mnuRemove"), DialogResult.Yes);
-            Assert.Null(log.FindArgs(NewFaxEventArgs.GetId(sent.Id)));
-            Assert.True(ItemNewOf(sent.Id).IsRemoved);
+            Assert.Null(Rows("Fax.LogPanel.Modules.ctrlFaxLog").FindArgs(NewFaxEventArgs.GetId(fax.Id)));
+            Assert.True(ItemNewOf(fax.Id).IsRemoved);
+            Close();
+        }
+
+        [Fact]
+        public void AFaxToAnUnreachableNumberEndsAbortedAndTheLogRestartsIt()
+        {
+            ClientStart.Start().Show();
+            FaxRecord fax = Send("Resend", "generic", 1, Contact("Una", "555 0666666", Guid.Empty)).Single();
+            Assert.Equal(FaxStatus.Going, fax.Status);
+            Assert.Equal(FaxJobComStatus.FAX_COM_ABORTED.ToString(), fax.DetailedStatus);
+
+            // the log's outgoing view offers Restart for it; the restart dials it again (and the line drops it again)
+            var log = Rows("Fax.LogPanel.Modules.ctrlFaxLog");
+            BarDown(LogPanel, "m_mnuIncomingOutgoing", true);
+            Until(() => log.FindArgs(NewFaxEventArgs.GetId(fax.Id)).Fax.DetailedStatus != null);
+            Focus(log, fax);
+            Assert.True(((DevExpress.XtraBars.BarItem)LogPanel.GetType().GetField("m_mnuRestart", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(LogPanel)).Enabled);
+            Assert.Equal(new[] { null, FaxJobComStatus.FAX_COM_ABORTED.ToString() }, Restarted(fax, () => Menu("Fax.LogPanel.Modules.ctrlFaxLog", "m_mnuRestart")));
+            Close();
+        }
+
+        [Fact]
+        public void FindOnAFaxInTheLogShowsTheUsersOwnEntityFirst()
+        {
+            Guid shared = Contact("Sam", "555 0800800", Guid.NewGuid()), own = Contact("Oli", "555 0900900", Guid.Empty);
+            using (Access access = Database.Db.Open())
+                EntityDao<EntitySharing>.Insert(access, new EntitySharing { EntityType = EntityType.Contact, EntityId = shared, UserId = Guid.Empty });
+            InLog("Find me", true, new EntityBase(EntityType.Contact, shared), new EntityBase(EntityType.Contact, own));
+            Menu("Fax.LogPanel.Modules.ctrlFaxLog", "m_mnuFind");
+            var panel = (PELDEBEX.Client.Main.BusinessPanel.Modules.ctrlBusinessPanel)ModuleInfoCollection.InstanceOf()["Main.BusinessPanel.Modules.ctrlBusinessPanel"][0];
+            Assert.Equal(own, panel.Selection.Entities.Single().Id);
             Close();
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using FaxLine;
 using PELDEBEX.Client;
 using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Fax.Action.EventArgs;
@@ -20,31 +19,11 @@ namespace PELDEBEX.Tests.FaxJobs
 {
     public partial class FaxTests
     {
-        /// <summary>A fax sent through the fax line from two images (two pages), and then aborted by the line.</summary>
-        internal static FaxRecord AbortedFax(string subject)
-        {
-            string[] pages = { Path.GetTempFileName(), Path.GetTempFileName() };
-            foreach (string page in pages) new System.Drawing.Bitmap(20, 30).Save(page);
-            FaxRecord fax = new FaxRecord { Subject = subject, Direction = ItemDirection.Outgoing, From = "Me", To = "555 0300", FaxDate = DateTime.UtcNow,
-                Status = FaxStatus.Submitting, JobId = FaxLineDevice.Instance.Submit("555 0300", pages).JobId };
-            using (Access access = Database.Db.Open())
-            {
-                FaxOps.Insert(access, fax);
-                EntityDao<ItemNew>.Insert(access, new ItemNew(Guid.Empty, ItemType.Fax, fax.Id, ItemDirection.Outgoing, true, true));
-            }
-            Assert.NotNull(FaxServer.Instance);
-            FaxLineDevice.Instance.Abort(fax.JobId);
-            return fax;
-        }
-
         [Fact]
         public void ViewerShowsAFaxsPagesAndHeaderOrItsStatusWhenThereIsNoFile()
         {
             ClientStart.Start();
-            FaxRecord fax = AbortedFax("Pages");
-            FaxLineDevice.Instance.Start(fax.JobId);
-            using (Access access = Database.Db.Open())
-                fax = FaxOps.Read(access, fax.Id);
+            FaxRecord fax = Send("Pages", "generic", 1, Contact("Vic", "555 0300", Guid.Empty)).Single();
             Form viewer = (Form)ModuleInfoCollection.InstanceOf()["Fax.Viewer.Modules.frmFaxViewer"].CreateModule();
             viewer.Show();
             ((IModule)viewer).PerformAction("Fax.Viewer.SupportedKeys.LoadFaxFrm", null,
@@ -62,41 +41,57 @@ namespace PELDEBEX.Tests.FaxJobs
             Close();
         }
 
-        [Fact]
-        public void WorkstationListsTheStationsFaxesPreviewsRestartsAndDeletes()
+        /// <summary>The fax station's list of the started client, loaded in the view of the direction, with the fax focused.</summary>
+        private static void Station(ItemDirection direction, FaxRecord fax)
         {
-            ClientStart.Start().Show();
-            FaxRecord received = AddFax("Station in", ItemDirection.Incoming, DateTime.UtcNow);
-            FaxRecord aborted = AbortedFax("Station resend");
             var station = (PELDEBEX.Client.Workstation.FaxStation.Modules.ctrlFaxStation)ModuleInfoCollection.InstanceOf()["Workstation.FaxStation.Modules.ctrlFaxList"][0];
             var list = Ui.Get<ctrlBaseTreeList<NewFaxEventArgs>>(station, "m_lvwList");
             ((TabControl)station.Parent.Parent).SelectedTab = (TabPage)station.Parent; // the station's tab of the business panel
             station.PerformAction("Workstation.FaxStation.SupportedKeys.Load", null, EventArgs.Empty);
-            Until(() => list.FindArgs(NewFaxEventArgs.GetId(received.Id)) != null);
+            if (direction == ItemDirection.Outgoing)
+                StationMenu("m_mnuIncomingOutgoing");
+            Until(() => list.FindArgs(NewFaxEventArgs.GetId(fax.Id)) != null);
+            Until(() => Focus(list, fax) == list.FocusedArgs);
+        }
 
-            // focusing a fax previews it in the preview panel
-            Focus(list, received);
+        [Fact]
+        public void WorkstationListsTheStationsFaxesAndPreviewsTheFocusedOne()
+        {
+            ClientStart.Start().Show();
+            FaxRecord received = AddFax("Station in", ItemDirection.Incoming, DateTime.UtcNow);
+            Station(ItemDirection.Incoming, received);
             var viewer = (Control)ModuleInfoCollection.InstanceOf()["Fax.Viewer.Modules.ctrlFaxViewer"].PrimaryModule;
             Until(() => Ui.Get<Control>(viewer, "m_txtSender").Text == "555 0100");
-
-            // deleted from the station
-            StationMenu(station, "m_mnuRemove");
-            using (Access access = Database.Db.Open())
-                Assert.True(FaxOps.Read(access, received.Id) == null || FaxOps.Read(access, received.Id).IsRemoved);
-
-            // the outgoing view: the aborted job restarts
-            StationMenu(station, "m_mnuIncomingOutgoing");
-            Until(() => list.FindNode(NewFaxEventArgs.GetId(aborted.Id)) != null);
-            Until(() => Focus(list, aborted) == list.FocusedArgs);
-            StationMenu(station, "m_mnuRestart");
-            using (Access access = Database.Db.Open())
-                Assert.Equal(FaxStatus.Uploaded, FaxOps.Read(access, aborted.Id).Status);
             Close();
         }
 
-        private static void StationMenu(PELDEBEX.Client.Workstation.FaxStation.Modules.ctrlFaxStation station, string item)
+        [Fact]
+        public void WorkstationDeletesAFax()
         {
-            ((DevExpress.XtraBars.BarItem)station.List.GetType().GetField(item, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(station.List)).PerformClick();
+            ClientStart.Start().Show();
+            FaxRecord received = AddFax("Station delete", ItemDirection.Incoming, DateTime.UtcNow);
+            Station(ItemDirection.Incoming, received);
+            StationMenu("m_mnuRemove");
+            using (Access access = Database.Db.Open())
+                Assert.True(FaxOps.Read(access, received.Id) == null || FaxOps.Read(access, received.Id).IsRemoved);
+            Close();
+        }
+
+        [Fact]
+        public void WorkstationRestartsAnAbortedFax()
+        {
+            ClientStart.Start().Show();
+            FaxRecord aborted = Send("Station resend", "generic", 1, Contact("Ugo", "555 0666666", Guid.Empty)).Single();
+            Station(ItemDirection.Outgoing, aborted);
+            Assert.Equal(new[] { null, FaxJobComStatus.FAX_COM_ABORTED.ToString() }, Restarted(aborted, () => StationMenu("m_mnuRestart")));
+            Close();
+        }
+
+        private static void StationMenu(string item)
+        {
+            Control station = (Control)ModuleInfoCollection.InstanceOf()["Workstation.FaxStation.Modules.ctrlFaxList"][0];
+            var list = station.Controls.OfType<PELDEBEX.Client.Workstation.FaxStation.ctrlFaxList>().Single();
+            ((DevExpress.XtraBars.BarItem)list.GetType().GetField(item, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(list)).PerformClick();
         }
     }
 }

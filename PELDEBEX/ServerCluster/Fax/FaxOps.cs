@@ -48,22 +48,10 @@ namespace PELDEBEX.ServerCluster.Fax
             return LoadAll<FaxItemUser>(access, Queries.Fax.LoadAllFaxByUserQuery, parameters);
         }
 
-        /// <summary>The faxes that the fax server has not finished.</summary>
-        public static IList<Fax> ReadIncomplete(Access access)
-        {
-            return LoadAll(access, Queries.Fax.FaxReadIncompleteQuery);
-        }
-
         /// <summary>Marks one fax as indexed.</summary>
         public static void UpdateIndexField(Access access, Guid id)
         {
             SetIndexUpdate(access, id, DBIndexUpdateMethod.UpdatedInDB);
-        }
-
-        /// <summary>Marks one fax for a full index update.</summary>
-        public static void SetReIndexFlag(Access access, Guid id)
-        {
-            SetIndexUpdate(access, id, DBIndexUpdateMethod.RequireFullIndexUpdate);
         }
 
         private static void SetIndexUpdate(Access access, Guid id, DBIndexUpdateMethod indexUpdate)
@@ -89,14 +77,6 @@ namespace PELDEBEX.ServerCluster.Fax
             parameters.Add(StringCodec.DecodeBase64("QABpAG4AZABlAHgAVQBwAGQAYQB0AGUAMQA="), DBIndexUpdateMethod.UpdatedInDB.ToString());
             parameters.Add("@indexUpdate2", DBIndexUpdateMethod.RequireFullIndexUpdate.ToString());
             return LoadAll<Guid>(access, Queries.Fax.GetAllRequireIndexFaxIdsQuery, parameters);
-        }
-
-        /// <summary>The fax of a fax line job.</summary>
-        public static Fax ReadByJobId(Access access, string jobId)
-        {
-            Parameters parameters = new Parameters();
-            parameters.Add("@jobId", jobId);
-            return LoadAll(access, "SELECT * FROM Fax WHERE CVjobId=@jobId", parameters).FirstOrDefault();
         }
 
         /// <summary>The new-item row of a fax (the first user's).</summary>

@@ -64,12 +64,32 @@ namespace PELDEBEX.Client.Access.Proxy
     /// </summary>
     public class FaxDB : IFaxDB, IFaxUserDB, IWorkstationDB
     {
+        private readonly Dictionary<int, FaxClientRecord> m_previews = new Dictionary<int, FaxClientRecord>();
+        private ProgressEventDlg m_onProgress;
+
         public FaxDB()
         {
             FaxServer.Instance.StatusChanged += record => RaiseUpdate(record);
         }
 
-        public event ProgressEventDlg OnProgress;
+        /// <summary>
+        /// The progress of a call. A caller of PreviewFax lets go of it on its own thread once the call has
+        /// returned and the caller holds the message id: the preview's report follows then.
+        /// </summary>
+        public event ProgressEventDlg OnProgress
+        {
+            add { m_onProgress += value; }
+            remove
+            {
+                m_onProgress -= value;
+                FaxClientRecord preview;
+                lock (m_previews)
+                    if (m_previews.TryGetValue(Thread.CurrentThread.ManagedThreadId, out preview))
+                        m_previews.Remove(Thread.CurrentThread.ManagedThreadId);
+                if (preview != null)
+                    RaiseUpdate(preview);
+            }
+        }
 
         public void CancelFileUpload() { }
 
@@ -109,7 +129,7 @@ namespace PELDEBEX.Client.Access.Proxy
             string local = Path.Combine(Global.Global.TempPath, Guid.NewGuid().ToString("N") + Path.GetExtension(path));
             File.Copy(path, local);
             long length = new FileInfo(local).Length;
-            OnProgress?.Invoke(this, new FileTransferEventArgs(length, length, null) { IsCompleted = true });
+            m_onProgress?.Invoke(this, new FileTransferEventArgs(length, length, null) { IsCompleted = true });
             return local;
         }
 
@@ -118,6 +138,7 @@ namespace PELDEBEX.Client.Access.Proxy
             using (DbAccess access = DbAccess.NewAccess())
             {
                 FaxOps.Update(access, fax);
+                ServerProvider.Server.ItemNewDB.Update(itemNew);
                 return FaxOps.Read(access, fax.Id);
             }
         }
@@ -127,16 +148,13 @@ namespace PELDEBEX.Client.Access.Proxy
             return FaxServer.Instance.SendFax(request);
         }
 
-        /// <summary>Has the fax server render the pages; the result comes as a status report with the request's message id.</summary>
+        /// <summary>Has the fax server render the pages; the result comes as a status report with the request's message id (see OnProgress).</summary>
         public string PreviewFax(FaxSendRequest request)
         {
             string messageId = Guid.NewGuid().ToString();
             string path = FaxServer.Instance.PreviewFax(request);
-            new Thread(() =>
-            {
-                Thread.Sleep(300);
-                RaiseUpdate(new FaxClientRecord { MessageId = messageId, PreviewPath = path, PreviewStatus = path == null ? FaxStatus.SourceFilesNotFound : FaxStatus.PreviewSuccess });
-            }) { IsBackground = true }.Start();
+            lock (m_previews)
+                m_previews[Thread.CurrentThread.ManagedThreadId] = new FaxClientRecord { MessageId = messageId, PreviewPath = path, PreviewStatus = path == null ? FaxStatus.SourceFilesNotFound : FaxStatus.PreviewSuccess };
             return messageId;
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PELDEBEX.ServerCluster.Common;
 using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Entity;
 using DbAccess = PELDEBEX.ServerCluster.Database.Access;
 
 namespace PELDEBEX.Client.Access.Proxy
@@ -70,15 +71,22 @@ namespace PELDEBEX.Client.Access.Proxy
                 return ItemRelationOps.LoadAll(access, itemType, itemId);
         }
 
-        /// <summary>The item's links to the user's own entities: here every link (one user's database).</summary>
+        /// <summary>The item's links to entities that the user owns.</summary>
         public IList<ItemRelation> ListAll(Guid userId, ItemType itemType, Guid itemId)
         {
-            return ListAll(itemType, itemId);
+            using (DbAccess access = DbAccess.NewAccess())
+                return ItemRelationOps.LoadAll(access, itemType, itemId).Where(r =>
+                {
+                    ObjectBase entity = EntityDetailOps.Read(access, r.LeftType, r.LeftId);
+                    return entity != null && userId.Equals(entity.GetType().GetProperty("OwnerId").GetValue(entity, null));
+                }).ToList();
         }
 
+        /// <summary>The item's links to entities shared to the user.</summary>
         public IList<ItemRelation> ListAllShared(Guid userId, ItemType itemType, Guid itemId)
         {
-            return ListAll(itemType, itemId);
+            using (DbAccess access = DbAccess.NewAccess())
+                return ItemRelationOps.LoadAll(access, itemType, itemId).Where(r => EntitySharing.SharedUsers(access, r.LeftType, r.LeftId).Contains(userId)).ToList();
         }
 
         public bool Contains(EntityType leftType, Guid leftId, ItemType rightType, Guid rightId, ItemDirection direction)

@@ -23,8 +23,6 @@ namespace PELDEBEX.Client.Workstation.FaxStation.Modules
             m_list.PreviewItem += OnPreviewItem;
         }
 
-        public ctrlFaxList List { get { return m_list; } }
-
         public override void RegisterHandlers()
         {
             AddSupportedAction("Workstation.FaxStation.SupportedKeys.Load", (key, sender, e) => { m_list.LoadList(); return null; });
