@@ -107,12 +107,14 @@ namespace PELDEBEX.Tests.FaxJobs
             var log = Rows("Fax.LogPanel.Modules.ctrlFaxLog");
             Until(() => sent.All(f => log.FindArgs(NewFaxEventArgs.GetId(f.Id)).Fax.Status == FaxStatus.Done));
             var list = Rows("Fax.ListPanel.Modules.ctrlFaxList");
+            PELDEBEX.Client.Config.ItemList.Fax.ContactView = PELDEBEX.Client.Config.ItemListView.Outgoing; // the contacts' view of sent faxes
             foreach (Guid contact in new[] { ann, bob })
             {
                 FaxRecord fax = sent.Single(f => f.To == (contact == ann ? "555 0400400" : "555 0500500"));
                 Select(new EntityBase(EntityType.Contact, contact));
                 Until(() => list.FindArgs(NewFaxEventArgs.GetId(fax.Id)).Fax.Status == FaxStatus.Done);
             }
+            PELDEBEX.Client.Config.ItemList.Fax.ContactView = PELDEBEX.Client.Config.ItemListView.Incoming;
             Close();
         }
 
