@@ -102,6 +102,19 @@ namespace PELDEBEX.Tests.FaxJobs
         }
 
         [Fact]
+        public void ACommentSavedFromTheLogStoresTheFaxsReadState()
+        {
+            FaxRecord fax = InLog("Comment me", false);
+            var log = Rows("Fax.LogPanel.Modules.ctrlFaxLog");
+            // what the log's comment worker runs for a row once the licence check allowed it
+            var worker = new PELDEBEX.Client.Fax.LogPanel.CommentWorker(log);
+            worker.GetType().GetMethod("Update", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(worker, new object[] { log.FindArgs(NewFaxEventArgs.GetId(fax.Id)), new ItemNew(Guid.Empty, ItemType.Fax, fax.Id, ItemDirection.Incoming, false, true) });
+            Assert.True(ItemNewOf(fax.Id).IsRead);
+            Close();
+        }
+
+        [Fact]
         public void AFaxToAnUnreachableNumberEndsAbortedAndTheLogRestartsIt()
         {
             ClientStart.Start().Show();
