@@ -541,7 +541,7 @@ namespace DevExpress.XtraTreeList
         internal void RefreshView()
         {
             if (InvokeRequired) { m_viewPending = true; BeginInvoke(new MethodInvoker(RefreshView)); return; }
-            if (m_updateLock > 0 || !IsHandleCreated) { m_viewPending = true; return; }
+            if (m_updateLock > 0 || !IsHandleCreated || !Visible) { m_viewPending = true; return; }
             m_viewPending = false;
             Shown();
             List<TreeListColumn> cols = Columns.Shown();
@@ -601,6 +601,12 @@ namespace DevExpress.XtraTreeList
             base.OnHandleCreated(e);
             ApplyOptions();
             RefreshView();
+        }
+
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Visible && m_viewPending) RefreshView();
         }
 
         protected override void OnDrawColumnHeader(DrawListViewColumnHeaderEventArgs e)

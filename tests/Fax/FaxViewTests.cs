@@ -29,7 +29,7 @@ namespace PELDEBEX.Tests.FaxJobs
             ((IModule)viewer).PerformAction("Fax.Viewer.SupportedKeys.LoadFaxFrm", null,
                 new LoadFaxEventArgs(new NewFaxEventArgs(ItemDirection.Outgoing, fax) { BinaryFilePath = fax.TempLoc }, false));
             Assert.Contains("Pages", viewer.Text);
-            Assert.Equal(new[] { "Me", "555 0300", "2" }, new[] { "m_txtSender", "m_txtRecipient", "m_txtTotalPages" }.Select(n => Ui.Get<Control>(viewer, n).Text));
+            Assert.Equal(new[] { fax.From, "555 0300", "2" }, new[] { "m_txtSender", "m_txtRecipient", "m_txtTotalPages" }.Select(n => Ui.Get<Control>(viewer, n).Text));
             Assert.Equal(2, Ui.All(viewer).OfType<ctrlImageViewer>().Single().PageCount);
 
             // no file: the fax's status shows instead
