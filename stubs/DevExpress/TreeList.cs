@@ -537,7 +537,7 @@ namespace DevExpress.XtraTreeList
             }
         }
 
-        /// <summary>Rebuilds the list view's columns and rows from the nodes (deferred inside Begin/EndUpdate).</summary>
+        /// <summary>Rebuilds the list view's columns and rows from the nodes (deferred inside Begin/EndUpdate, and until it has a window and is shown).</summary>
         internal void RefreshView()
         {
             if (InvokeRequired) { m_viewPending = true; BeginInvoke(new MethodInvoker(RefreshView)); return; }
