@@ -537,11 +537,11 @@ namespace DevExpress.XtraTreeList
             }
         }
 
-        /// <summary>Rebuilds the list view's columns and rows from the nodes (deferred inside Begin/EndUpdate).</summary>
+        /// <summary>Rebuilds the list view's columns and rows from the nodes (deferred inside Begin/EndUpdate, and until it has a window and is shown).</summary>
         internal void RefreshView()
         {
             if (InvokeRequired) { m_viewPending = true; BeginInvoke(new MethodInvoker(RefreshView)); return; }
-            if (m_updateLock > 0 || !IsHandleCreated) { m_viewPending = true; return; }
+            if (m_updateLock > 0 || !IsHandleCreated || !Visible) { m_viewPending = true; return; }
             m_viewPending = false;
             Shown();
             List<TreeListColumn> cols = Columns.Shown();
@@ -601,6 +601,12 @@ namespace DevExpress.XtraTreeList
             base.OnHandleCreated(e);
             ApplyOptions();
             RefreshView();
+        }
+
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Visible && m_viewPending) RefreshView();
         }
 
         protected override void OnDrawColumnHeader(DrawListViewColumnHeaderEventArgs e)
