@@ -185,11 +185,13 @@ namespace PELDEBEX.Tests.FaxJobs
         }
 
         [Fact]
-        public void CommentsAreRefusedWithoutALicence()
+        public void CommentsStayHiddenWithoutALicence()
         {
             FaxRecord order = CompanyFaxes(out EntityBase company, out _)[0];
             Focused(company, order);
-            Answer(() => Menu("Fax.ListPanel.Modules.ctrlFaxList", "m_mnuComment"), DialogResult.OK);
+            object faxList = ModuleInfoCollection.InstanceOf()["Fax.ListPanel.Modules.ctrlFaxList"][0];
+            Assert.Equal(DevExpress.XtraBars.BarItemVisibility.Never, ((DevExpress.XtraBars.BarItem)faxList.GetType()
+                .GetField("m_mnuComment", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(faxList)).Visibility);
             Close();
         }
 
