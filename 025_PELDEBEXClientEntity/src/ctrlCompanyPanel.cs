@@ -359,9 +359,9 @@ namespace PELDEBEX.Client.Entity
                 // Nothing is linked while the list shows project history.
                 if (ParentRelation == EntityRelationType.ProjectHistory) return DragDropEffects.None;
 
-                // Both listed types are cast to the array type, so an EmailDragItem drop throws
-                // here; an empty array throws on args[0].
-                Framework.Email.Action.EventArgs.NewEmailEventArgs[] args = (Framework.Email.Action.EventArgs.NewEmailEventArgs[])dropObj;
+                // An EmailDragItem carries its e-mails; an empty array throws on args[0].
+                Framework.Email.Action.EventArgs.NewEmailEventArgs[] args = dropObj as Framework.Email.Action.EventArgs.NewEmailEventArgs[]
+                    ?? ((Framework.Email.Action.DragItems.EmailDragItem)dropObj).Emails;
                 // A known email dropped on a company is refused, while the same email dropped on
                 // empty space is linked.
                 if (args[0].IsKnown && destItem != null)

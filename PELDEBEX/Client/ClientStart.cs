@@ -23,6 +23,7 @@ namespace PELDEBEX.Client
             string userId = ConfigurationManager.AppSettings["LoginUserId"];
             Global.Global.LoginUserId = string.IsNullOrEmpty(userId) ? Guid.Empty : new Guid(userId);
             Global.Global.IfLineEnabled = "true".Equals(ConfigurationManager.AppSettings["LineEnabled"], StringComparison.OrdinalIgnoreCase);
+            Config.Settings.Read();
 
             ModuleInfoCollection.Init();
             ModuleInfoCollection.RegisterPlugins();

@@ -105,8 +105,26 @@ namespace Crownwood.DotNetMagic.Controls
         public new event NodeEventHandler AfterCheck;
         public new event CancelNodeEventHandler BeforeCheck;
 
+        private readonly Collection<Node> m_selectedNodes = new Collection<Node>();
+
         public new NodeCollection Nodes => new NodeCollection(base.Nodes);
-        public Collection<Node> SelectedNodes { get; } = new Collection<Node>();
+
+        /// <summary>The selected nodes that are still in the tree.</summary>
+        public Collection<Node> SelectedNodes
+        {
+            get
+            {
+                for (int i = m_selectedNodes.Count - 1; i >= 0; i--)
+                    if (!InTree(m_selectedNodes[i])) m_selectedNodes.RemoveAt(i);
+                return m_selectedNodes;
+            }
+        }
+
+        private bool InTree(TreeNode node)
+        {
+            while (node.Parent != null) node = node.Parent;
+            return base.Nodes.Contains(node);
+        }
         public SelectMode SelectMode { get; set; } = SelectMode.Single;
         public Node FocusNode { get; set; }
         public bool AutoEdit { get { return LabelEdit; } set { LabelEdit = value; } }
@@ -195,7 +213,15 @@ namespace Crownwood.DotNetMagic.Controls
             OnAfterSelect(node);
         }
 
-        protected override void OnBeforeCheck(TreeViewCancelEventArgs e)
+        /// <summary>A press on a node selects it, before the release (whose handlers read the selection).</summary>
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            TreeNode node = base.GetNodeAt(e.X, e.Y);
+            if (node != null && (e.Button == MouseButtons.Left || e.Button == MouseButtons.Right)) base.SelectedNode = node;
+            base.OnMouseDown(e);
+        }
+
+                protected override void OnBeforeCheck(TreeViewCancelEventArgs e)
         {
             if (e.Node is Node n && !OnBeforeCheck(n)) e.Cancel = true;
         }

@@ -1,9 +1,52 @@
+using System;
 using System.Collections.Generic;
+using System.Configuration;
 using PELDEBEX.ServerCluster.Common;
 
 namespace PELDEBEX.Client.Config
 {
-    /// <summary>The sort direction of each entity list (A-Z or Z-A), kept for the session.</summary>
+    /// <summary>
+    /// The client's settings: the appSettings of its configuration file (PELDEBEX.Client.exe.config),
+    /// read at start; SaveConfig writes the user's changes back there for the next start.
+    /// </summary>
+    public static class Settings
+    {
+        /// <summary>Reads every setting; one that is missing keeps its default.</summary>
+        public static void Read()
+        {
+            ConfigurationManager.RefreshSection("appSettings");
+            foreach (EntityType type in Enum.GetValues(typeof(EntityType)))
+                DisplaySort.IfArrangeAtoZ.Read(type);
+            Collaboration.instanceOf().Read();
+            foreach (Permission permission in Enum.GetValues(typeof(Permission)))
+                Administration.Permissions[permission].IsAllowed = Get("Administration." + permission, false);
+            ItemList.Fax.Read("ItemList.Fax.");
+        }
+
+        internal static string Get(string key) { return ConfigurationManager.AppSettings[key]; }
+
+        internal static bool Get(string key, bool defaultValue)
+        {
+            bool value;
+            return bool.TryParse(Get(key), out value) ? value : defaultValue;
+        }
+
+        /// <summary>Writes the values into the configuration file and reads it again.</summary>
+        internal static void Save(IDictionary<string, string> values)
+        {
+            ExeConfigurationFileMap map = new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile };
+            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
+            foreach (KeyValuePair<string, string> value in values)
+            {
+                config.AppSettings.Settings.Remove(value.Key);
+                config.AppSettings.Settings.Add(value.Key, value.Value);
+            }
+            config.Save(ConfigurationSaveMode.Modified);
+            ConfigurationManager.RefreshSection("appSettings");
+        }
+    }
+
+    /// <summary>The sort direction of each entity list (A-Z or Z-A) (settings DisplaySort.&lt;type&gt;.AtoZ).</summary>
     public class DisplaySort
     {
         private static readonly DisplaySort s_instance = new DisplaySort();
@@ -13,11 +56,25 @@ namespace PELDEBEX.Client.Config
 
         public static DisplaySort InstanceOf() { return s_instance; }
 
-        public void SaveConfig() { }
+        public void SaveConfig()
+        {
+            Dictionary<string, string> values = new Dictionary<string, string>();
+            foreach (KeyValuePair<EntityType, bool> value in IfArrangeAtoZ.Values)
+                values["DisplaySort." + value.Key + ".AtoZ"] = value.Value.ToString();
+            Settings.Save(values);
+        }
 
         public class SortDirections
         {
             private readonly Dictionary<EntityType, bool> m_values = new Dictionary<EntityType, bool>();
+
+            internal IDictionary<EntityType, bool> Values { get { return m_values; } }
+
+            internal void Read(EntityType type)
+            {
+                if (Settings.Get("DisplaySort." + type + ".AtoZ") != null)
+                    m_values[type] = Settings.Get("DisplaySort." + type + ".AtoZ", true);
+            }
 
             public bool this[EntityType type]
             {
@@ -27,7 +84,7 @@ namespace PELDEBEX.Client.Config
         }
     }
 
-    /// <summary>The collaboration accounts (Skype and the like) switched on for the user: none unless set.</summary>
+    /// <summary>The collaboration accounts (Skype and the like) switched on for the user (settings Collaboration.&lt;type&gt;): none unless set.</summary>
     public class Collaboration
     {
         private static readonly Collaboration s_instance = new Collaboration();
@@ -37,12 +94,16 @@ namespace PELDEBEX.Client.Config
 
         public bool getEnable(ServerCluster.IM.IMAccountType type) { bool value; return m_enabled.TryGetValue(type, out value) && value; }
 
-        public void setEnable(ServerCluster.IM.IMAccountType type, bool enable) { m_enabled[type] = enable; }
+        internal void Read()
+        {
+            foreach (ServerCluster.IM.IMAccountType type in Enum.GetValues(typeof(ServerCluster.IM.IMAccountType)))
+                m_enabled[type] = Settings.Get("Collaboration." + type, false);
+        }
     }
 
     public enum Permission { AllowDeleteEntity, AllowDeleteItems }
 
-    /// <summary>What the administrator allows the users: nothing unless granted.</summary>
+    /// <summary>What the administrator allows the users (settings Administration.&lt;permission&gt;): nothing unless granted.</summary>
     public static class Administration
     {
         public static readonly PermissionSet Permissions = new PermissionSet();

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 
 namespace PELDEBEX.Client.Config
 {
@@ -36,7 +38,7 @@ namespace PELDEBEX.Client.Config
         }
     }
 
-    /// <summary>The settings of the item lists, kept for the session.</summary>
+    /// <summary>The settings of the item lists (settings ItemList.Fax.CompanyView, .ContactView, .DateFrom, .DateTo).</summary>
     public class ItemList
     {
         private static readonly ItemList s_instance = new ItemList();
@@ -46,13 +48,39 @@ namespace PELDEBEX.Client.Config
 
         public static ItemList instanceOf() { return s_instance; }
 
-        public void SaveConfig() { }
+        public void SaveConfig()
+        {
+            Dictionary<string, string> values = new Dictionary<string, string>();
+            Fax.Write("ItemList.Fax.", values);
+            Settings.Save(values);
+        }
 
         public class ListSettings
         {
+            private const string DateFormat = "yyyy-MM-dd";
+
             public ItemListView CompanyView { get; set; } = ItemListView.All;
             public ItemListView ContactView { get; set; } = ItemListView.Incoming;
             public DateValue DateValue { get; set; } = DateValue.LastDays(30);
+
+            internal void Read(string prefix)
+            {
+                ItemListView view;
+                if (Enum.TryParse(Settings.Get(prefix + "CompanyView"), out view)) CompanyView = view;
+                if (Enum.TryParse(Settings.Get(prefix + "ContactView"), out view)) ContactView = view;
+                DateTime from, to;
+                if (DateTime.TryParseExact(Settings.Get(prefix + "DateFrom"), DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out from)
+                    && DateTime.TryParseExact(Settings.Get(prefix + "DateTo"), DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out to))
+                    DateValue = new DateValue(from, to);
+            }
+
+            internal void Write(string prefix, IDictionary<string, string> values)
+            {
+                values[prefix + "CompanyView"] = CompanyView.ToString();
+                values[prefix + "ContactView"] = ContactView.ToString();
+                values[prefix + "DateFrom"] = DateValue.From.ToString(DateFormat, CultureInfo.InvariantCulture);
+                values[prefix + "DateTo"] = DateValue.To.ToString(DateFormat, CultureInfo.InvariantCulture);
+            }
         }
     }
 

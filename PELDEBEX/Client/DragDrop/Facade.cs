@@ -54,22 +54,22 @@ namespace PELDEBEX.Client.DragDrop
 
         public static void removeSupportedDrop(Control control) { s_drops.Remove(control); }
 
-        public static DragDropEffects getDropEffect(Control control, DragEventArgs e, IBaseParam param)
+        public static DragDropEffects getDropEffect(Control control, DragEventArgs e, IBaseParam param, DropType dropType = DropType.Drop)
         {
             object obj;
-            Entry entry = Find(control, e == null ? null : e.Data, out obj);
+            Entry entry = Find(control, e == null ? null : e.Data, dropType, out obj);
             return entry == null || entry.Effect == null ? DragDropEffects.None : entry.Effect(obj, param);
         }
 
-        public static void doDropAction(Control control, DragEventArgs e, IBaseParam param)
+        public static void doDropAction(Control control, DragEventArgs e, IBaseParam param, DropType dropType = DropType.Drop)
         {
-            doDropAction(control, e == null ? null : e.Data, param);
+            doDropAction(control, e == null ? null : e.Data, param, dropType);
         }
 
-        public static void doDropAction(Control control, IDataObject data, IBaseParam param)
+        public static void doDropAction(Control control, IDataObject data, IBaseParam param, DropType dropType = DropType.Drop)
         {
             object obj;
-            Entry entry = Find(control, data, out obj);
+            Entry entry = Find(control, data, dropType, out obj);
             if (entry != null && entry.Action != null && entry.Effect(obj, param) != DragDropEffects.None)
                 entry.Action(obj, param);
         }
@@ -84,16 +84,17 @@ namespace PELDEBEX.Client.DragDrop
         public static string getPasteText(Control control, IBaseParam param)
         {
             object obj;
-            return Find(control, Clipboard.GetDataObject(), out obj) == null ? null : PELDEBEX.Client.Language.LanguageService.GetString("Common.Button.Paste");
+            return Find(control, Clipboard.GetDataObject(), DropType.Drop, out obj) == null ? null : PELDEBEX.Client.Language.LanguageService.GetString("Common.Button.Paste");
         }
 
-        private static Entry Find(Control control, IDataObject data, out object obj)
+        /// <summary>The handler of the control for the dragged data's type and the drop type.</summary>
+        private static Entry Find(Control control, IDataObject data, DropType dropType, out object obj)
         {
             obj = null;
             List<Entry> entries;
             if (data == null || !s_drops.TryGetValue(control, out entries)) return null;
             foreach (Entry entry in entries)
-                if (data.GetDataPresent(entry.Type))
+                if (entry.DropType == dropType && data.GetDataPresent(entry.Type))
                 {
                     obj = data.GetData(entry.Type);
                     return entry;

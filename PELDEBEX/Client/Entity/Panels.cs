@@ -33,6 +33,7 @@ namespace PELDEBEX.Client.Entity
         EntityRelationType ChildPanelDefaultRelationType { get; }
         PanelMenus PanelMenus { get; }
         void LoadItems(IEntityItem parentEntity, EntityRelationType parentRelation);
+        void SelectItems(IEntityItem[] entities);
         void RaiseSelectedEntitiesChanged();
         event MultiEntityEventHandler SelectedEntitiesChanged;
     }
@@ -107,19 +108,6 @@ namespace PELDEBEX.Client.Entity
             RootItem = new ItemTreeNode(root);
             IndexNode = indexNode;
             IndexOpen = indexOpen;
-        }
-
-        /// <summary>The entity with its related entities of the given types below it.</summary>
-        public static ItemTree FromEntity(IEntityItem root, EntityRelationType relation, params EntityType[] childTypes)
-        {
-            var tree = new ItemTree(root, Icon.ControlIconList.Category, Icon.ControlIconList.Open);
-            foreach (EntityType type in childTypes)
-                foreach (Guid id in Access.Cache.Shared.EntityRelationDB.ListAllIds(root.EntityType, root.Id, type, relation))
-                {
-                    IEntityItem child = Access.Cache.Shared.CommonDB.GetEntityItem(new EntityBase(type, id));
-                    if (child != null) tree.AddItem(new ItemTreeNode(child), null);
-                }
-            return tree;
         }
 
         public Node RootItem { get; private set; }

@@ -41,21 +41,21 @@ namespace PELDEBEX.Client.Entity
 namespace PELDEBEX.Client.Common
 {
     /// <summary>Marks the namespace that the social network editors import.</summary>
-    internal static class Namespace { }
+    internal static class NamespaceMarker { }
 }
 
-namespace PELDEBEX.Client.Library.ResourceLibrary { internal static class Namespace { } }
-namespace PELDEBEX.Client.Library.ResourceItem { internal static class Namespace { } }
-namespace PELDEBEX.Client.Library.ResourceHelper { internal static class Namespace { } }
-namespace PELDEBEX.Client.Library.CommonLibrary { internal static class Namespace { } }
-namespace PELDEBEX.Client.Entity.Controls { internal static class Namespace { } }
-namespace PELDEBEX.Client.Framework.Entity.Manager { internal static class Namespace { } }
-namespace PELDEBEX.Client.Framework.Interface { internal static class Namespace { } }
-namespace PELDEBEX.Framework.Interface { internal static class Namespace { } }
-namespace PELDEBEX.Container { internal static class Namespace { } }
-namespace PELDEBEX.Client.Base.BaseEntity { internal static class Namespace { } }
+namespace PELDEBEX.Client.Library.ResourceLibrary { internal static class NamespaceMarker { } }
+namespace PELDEBEX.Client.Library.ResourceItem { internal static class NamespaceMarker { } }
+namespace PELDEBEX.Client.Library.ResourceHelper { internal static class NamespaceMarker { } }
+namespace PELDEBEX.Client.Library.CommonLibrary { internal static class NamespaceMarker { } }
+namespace PELDEBEX.Client.Entity.Controls { internal static class NamespaceMarker { } }
+namespace PELDEBEX.Client.Framework.Entity.Manager { internal static class NamespaceMarker { } }
+namespace PELDEBEX.Client.Framework.Interface { internal static class NamespaceMarker { } }
+namespace PELDEBEX.Framework.Interface { internal static class NamespaceMarker { } }
+namespace PELDEBEX.Container { internal static class NamespaceMarker { } }
+namespace PELDEBEX.Client.Base.BaseEntity { internal static class NamespaceMarker { } }
 
-namespace PELDEBEX.Client.MetaData { internal static class Namespace { } }
+namespace PELDEBEX.Client.MetaData { internal static class NamespaceMarker { } }
 
 namespace PELDEBEX.Client.Entity
 {

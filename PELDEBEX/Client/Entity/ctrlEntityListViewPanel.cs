@@ -1,22 +1,46 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
+using PELDEBEX.Client.Access.Proxy;
 using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Business;
+using PELDEBEX.Client.Framework.Email.Action.DragItems;
+using PELDEBEX.Client.Framework.Email.Action.EventArgs;
+using PELDEBEX.Client.Framework.Entity.EntityDetail.EventArgs;
 using PELDEBEX.Client.Framework.Entity.EntityPanel.Types;
+using PELDEBEX.Client.Framework.Fax.Action.DragItems;
+using PELDEBEX.Client.Framework.Fax.Action.EventArgs;
+using PELDEBEX.Client.Framework.Main.BusinessPanel.DragItems;
+using PELDEBEX.Client.Framework.Main.BusinessPanel.EventArgs;
+using PELDEBEX.Client.Framework.Phone.Action.EventArgs;
+using PELDEBEX.Client.Framework.Skype.EventArgs;
+using PELDEBEX.Client.Language;
 using PELDEBEX.ServerCluster.Common;
 
 namespace PELDEBEX.Client.Entity
 {
     /// <summary>
     /// A panel that lists the entities of one type under a parent entity in a list view: sorted A-Z
-    /// or Z-A by the panel's comparer, with the menus and drops the panel allows.
+    /// or Z-A by the panel's comparer, with the menus and drops the panel allows. Its context menu
+    /// shows the items that _GetPanelMenus turns on (double click edits); a drop or paste that
+    /// _GetDropEffect takes as Link links the dropped entities, faxes, e-mails or calls to the entity
+    /// they fall on, or to the list's parent entity.
     /// </summary>
     public abstract class ctrlEntityListViewPanel<T> : UserControlEx, ISinglePanel where T : class, IEntityItem
     {
+        /// <summary>The dragged objects that the panel can link, in the order they are looked for.</summary>
+        private static readonly Type[] s_dropTypes =
+        {
+            typeof(EntityDragItem), typeof(EntityFromProjectDragItem), typeof(ProjectToEntityDragItem),
+            typeof(FaxDragItem), typeof(NewFaxEventArgs[]), typeof(EmailDragItem), typeof(NewEmailEventArgs[]), typeof(NewPhoneEventArgs[])
+        };
+
         private readonly IMultiPanel m_parent;
         private readonly ListView m_lvwList = new ListView { Dock = DockStyle.Fill, View = View.List, HideSelection = false, AllowDrop = true };
+        private readonly ContextMenuStrip m_menu = new ContextMenuStrip();
+        private readonly Dictionary<ToolStripItem, Func<PanelMenus, bool>> m_menuItems = new Dictionary<ToolStripItem, Func<PanelMenus, bool>>();
         private PanelMenus m_panelMenus;
         private IList<ItemType> m_panelItems;
         private IDictionary<EntityType, IList<EntityRelationType>> m_relations;
@@ -27,7 +51,37 @@ namespace PELDEBEX.Client.Entity
             m_lvwList.SmallImageList = Icon.ControlIconList.ImageList;
             Controls.Add(m_lvwList);
             m_lvwList.SelectedIndexChanged += (s, e) => RaiseSelectedEntitiesChanged();
-            m_lvwList.DragOver += (s, e) => e.Effect = _GetDropEffect(DraggedObject(e.Data), ItemAt(e.X, e.Y));
+            m_lvwList.DragOver += (s, e) => e.Effect = DropEffect(e.Data, ItemAt(e.X, e.Y));
+            m_lvwList.DragDrop += (s, e) => Drop(e.Data, ItemAt(e.X, e.Y));
+            m_lvwList.DoubleClick += (s, e) => { if (Menus().Edit) EditEntity(); };
+            m_lvwList.ContextMenuStrip = m_menu;
+            m_menu.Opening += (s, e) =>
+            {
+                PanelMenus menus = Menus();
+                foreach (var item in m_menuItems)
+                    item.Key.Visible = item.Value(menus);
+                e.Cancel = !m_menuItems.Keys.Any(i => i.Visible);
+            };
+
+            AddMenu("Add", m => m.Add, AddEntity);
+            AddMenu("Edit", m => m.Edit, EditEntity);
+            AddMenu("Delete", m => m.Delete, DeleteEntities);
+            ToolStripMenuItem enableDisable = AddMenu("EnableDisable", m => m.EnableDisable, null);
+            enableDisable.DropDownItems.Add(new ToolStripMenuItem(LanguageService.GetString("Enable"), null, (s, e) => EnableDisable(PanelEntityType, Ids(), false)) { Name = "Enable" });
+            enableDisable.DropDownItems.Add(new ToolStripMenuItem(LanguageService.GetString("Disable"), null, (s, e) => EnableDisable(PanelEntityType, Ids(), true)) { Name = "Disable" });
+            AddMenu("Cut", m => m.Cut, CopyEntities);
+            AddMenu("Copy", m => m.Copy, CopyEntities);
+            AddMenu("Paste", m => m.Paste, () => Drop(Clipboard.GetDataObject(), SelectedEntities.Length == 1 ? SelectedEntities[0] : null));
+            AddMenu("CopyEmailAddress", m => m.CopyEmailAddress, CopyEmailAddresses);
+            AddMenu("NewFax", m => m.NewFax, () => OpenModule("Fax.Detail.Modules.frmFaxOut", "Fax.Detail.SupportedKeys.Load"));
+            AddMenu("NewRecording", m => m.NewRecording, () => OpenModule("Recording.Capture.Modules.frmCapture", "Recording.Capture.SupportedKeys.Load"));
+            AddMenu("NewSkypeCall", m => m.NewSkypeCall, () => Actions.PerformAction("Skype.Modules.SkypeClient", "Skype.SupportedKeys.StartAudio", this, new StartAudioArgs(new[] { SelectedEntities[0].Skype })));
+            AddMenu("NewSkypeIM", m => m.NewSkypeIM, () => Actions.PerformAction("Skype.Modules.SkypeClient", "Skype.SupportedKeys.StartIM", this, new StartIMArgs(SelectedEntities[0].Skype)));
+            AddMenu("Facebook", m => m.Facebook, () => Process.Start(SelectedEntities[0].Facebook));
+            AddMenu("Twitter", m => m.Twitter, () => Process.Start(SelectedEntities[0].Twitter));
+            AddMenu("LinkedIn", m => m.LinkedIn, () => Process.Start(SelectedEntities[0].LinkedIn));
+            AddMenu("GooglePlus", m => m.GooglePlus, () => Process.Start(SelectedEntities[0].GooglePlus));
+            AddMenu("ShowWebsite", m => m.ShowWebsite, () => Process.Start(SelectedEntities[0].Website));
         }
 
         public ListView ListView { get { return m_lvwList; } }
@@ -128,6 +182,123 @@ namespace PELDEBEX.Client.Entity
 
         public event MultiEntityEventHandler SelectedEntitiesChanged;
 
+        private PanelMenus Menus()
+        {
+            return m_panelMenus = _GetPanelMenus(ParentEntity, ParentRelation, SelectedEntities);
+        }
+
+        private ToolStripMenuItem AddMenu(string name, Func<PanelMenus, bool> shown, System.Action action)
+        {
+            ToolStripMenuItem item = new ToolStripMenuItem(LanguageService.GetString(name)) { Name = name };
+            if (action != null) item.Click += (s, e) => action();
+            m_menu.Items.Add(item);
+            m_menuItems[item] = shown;
+            return item;
+        }
+
+        private IList<Guid> Ids() { return SelectedEntities.Select(e => e.Id).ToList(); }
+
+        /// <summary>Opens the detail window of a new entity of the panel's type.</summary>
+        private void AddEntity()
+        {
+            Actions.PerformAction("Entity.EntityDetail.Modules.FormManager", "Entity.EntityDetail.SupportedKeys.NewForm", this, new NewFormArgs(PanelEntityType));
+            WatchSave(ParentEntity);
+        }
+
+        /// <summary>Opens the detail window of the focused entity.</summary>
+        private void EditEntity()
+        {
+            EntityListViewItem focused = (m_lvwList.FocusedItem ?? m_lvwList.SelectedItems.Cast<ListViewItem>().FirstOrDefault()) as EntityListViewItem;
+            if (focused == null) return;
+            Actions.PerformAction("Entity.EntityDetail.Modules.FormManager", "Entity.EntityDetail.SupportedKeys.EditForm", this, new LoadFormArgs(focused.ListViewBindItem.Item.Entity));
+            WatchSave(null);
+        }
+
+        /// <summary>After each save in the detail window just opened the list shows the saved entity, a new one linked to the list's parent.</summary>
+        private void WatchSave(IEntityItem linkTo)
+        {
+            frmEntityDetail form = Application.OpenForms.OfType<frmEntityDetail>().LastOrDefault();
+            if (form == null) return;
+            form.Saved += (s, e) =>
+            {
+                EntityBase saved = new EntityBase(form.Detail.EntityType, form.Detail.Entity.Id);
+                if (linkTo != null)
+                    ServerProvider.Server.EntityRelationDB.Insert(linkTo.Entity, saved, LinkRelation());
+                linkTo = null;
+                LoadItems(ParentEntity, ParentRelation);
+                SelectItems(new IEntityItem[] { new EntityItem(saved.EntityType, saved.Id, null) });
+            };
+        }
+
+        private void DeleteEntities()
+        {
+            foreach (IEntityItem entity in SelectedEntities)
+                DeleteItem(entity);
+            LoadItems(ParentEntity, ParentRelation);
+        }
+
+        /// <summary>Puts the selected entities on the clipboard as the entity drag item that drops read.</summary>
+        private void CopyEntities()
+        {
+            DataObject data = new DataObject();
+            data.SetData(typeof(EntityDragItem), new EntityDragItem(PanelEntityType, SelectedEntities));
+            Clipboard.SetDataObject(data);
+        }
+
+        private void CopyEmailAddresses()
+        {
+            string addresses = string.Join("; ", SelectedEntities.SelectMany(e => ServerProvider.Server.EntityDB.Load(e.EntityType, e.Id).Emails).Select(a => a.Address));
+            if (addresses.Length > 0) Clipboard.SetText(addresses);
+        }
+
+        /// <summary>Opens a module's window for the selected entities.</summary>
+        private void OpenModule(string moduleName, string loadKey)
+        {
+            IModule module = ModuleInfoCollection.InstanceOf()[moduleName].CreateModule();
+            module.PerformAction(loadKey, this, new MultiEntityArgs(PanelEntityType, SelectedEntities));
+            module.ShowUI(false, null);
+        }
+
+        /// <summary>The relation a link into the list gets: the list's own, or a plain link where the list shows every relation.</summary>
+        private EntityRelationType LinkRelation()
+        {
+            return ParentRelation == EntityRelationType.All || ParentRelation == EntityRelationType.Empty ? EntityRelationType.Link : ParentRelation;
+        }
+
+        /// <summary>The effect of a drop: none when it carries nothing the panel links, or there is no entity to link to.</summary>
+        private DragDropEffects DropEffect(IDataObject data, IEntityItem destItem)
+        {
+            object dropObj = DraggedObject(data);
+            if (dropObj == null || (destItem ?? ParentEntity) == null) return DragDropEffects.None;
+            return _GetDropEffect(dropObj, destItem);
+        }
+
+        /// <summary>Links what a drop or paste carries to the entity it falls on, or into the list.</summary>
+        private void Drop(IDataObject data, IEntityItem destItem)
+        {
+            if (DropEffect(data, destItem) != DragDropEffects.Link) return;
+            object dropObj = DraggedObject(data);
+            IEntityItem target = destItem ?? ParentEntity;
+            if (dropObj is EntityDragItem)
+            {
+                EntityDragItem drag = (EntityDragItem)dropObj;
+                EntityRelationType relation = destItem == null ? LinkRelation() : ChildPanelRelations[drag.EntityType][0];
+                foreach (IEntityItem entity in drag.Entities.Where(e => !e.Entity.Equals(target.Entity)))
+                    ServerProvider.Server.EntityRelationDB.Insert(target.Entity, entity.Entity, relation);
+                if (destItem == null) LoadItems(ParentEntity, ParentRelation);
+                return;
+            }
+            if (dropObj is FaxDragItem) dropObj = ((FaxDragItem)dropObj).Faxes;
+            if (dropObj is EmailDragItem) dropObj = ((EmailDragItem)dropObj).Emails;
+            IEnumerable<ItemRelation> links =
+                dropObj is NewFaxEventArgs[] ? ((NewFaxEventArgs[])dropObj).Select(f => new ItemRelation(target.EntityType, target.Id, ItemType.Fax, f.Fax.Id, f.ItemDirection))
+                : dropObj is NewEmailEventArgs[] ? ((NewEmailEventArgs[])dropObj).Select(m => new ItemRelation(target.EntityType, target.Id, ItemType.Email, m.Email.Id, m.ItemDirection))
+                : ((NewPhoneEventArgs[])dropObj).Select(p => new ItemRelation(target.EntityType, target.Id, ItemType.Phone, p.Phone.Id, p.ItemDirection));
+            foreach (ItemRelation link in links)
+                if (!ServerProvider.Server.ItemRelationDB.Contains(link.LeftType, link.LeftId, link.RightType, link.RightId, link.Direction))
+                    ServerProvider.Server.ItemRelationDB.Insert(link);
+        }
+
         private IEntityItem ItemAt(int screenX, int screenY)
         {
             var point = m_lvwList.PointToClient(new System.Drawing.Point(screenX, screenY));
@@ -137,8 +308,8 @@ namespace PELDEBEX.Client.Entity
 
         private static object DraggedObject(IDataObject data)
         {
-            string format = data == null ? null : data.GetFormats().FirstOrDefault();
-            return format == null ? null : data.GetData(format);
+            Type type = data == null ? null : s_dropTypes.FirstOrDefault(t => data.GetDataPresent(t));
+            return type == null ? null : data.GetData(type);
         }
     }
 
@@ -154,6 +325,18 @@ namespace PELDEBEX.Client.Entity
         public override EntityComparer _GetEntityComparer() { return new NameComparer(); }
 
         public override IListViewBindItem _NewBindItem() { return new EntityBindItem<IEntityItem>(); }
+
+        protected override PanelMenus _GetPanelMenus(IEntityItem parentEntity, EntityRelationType parentRelation, IEntityItem[] selectedItems)
+        {
+            return new PanelMenus
+            {
+                Add = true,
+                Edit = selectedItems.Length != 0,
+                Delete = selectedItems.Length != 0 && (Config.Administration.IsAllowed(Config.Permission.AllowDeleteEntity) || Global.Global.IsAdministrator)
+            };
+        }
+
+        public override void DeleteItem(IEntityItem entity) { Access.Cache.Shared.CommonDB.Delete(entity.Entity); }
 
         protected override IList<IEntityItem> _LoadEntities(IEntityItem entityItem, EntityRelationType relationType)
         {

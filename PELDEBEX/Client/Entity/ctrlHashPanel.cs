@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using PELDEBEX.Client.Framework;
@@ -7,13 +8,13 @@ using PELDEBEX.ServerCluster.Common;
 namespace PELDEBEX.Client.Entity.HashPanel
 {
     /// <summary>Marks the namespace of the panel hosts.</summary>
-    internal static class Namespace { }
+    internal static class NamespaceMarker { }
 }
 
 namespace PELDEBEX.Client.Entity.IPanel
 {
     /// <summary>Marks the namespace of the panel contracts.</summary>
-    internal static class Namespace { }
+    internal static class NamespaceMarker { }
 }
 
 namespace PELDEBEX.Client.Entity
@@ -48,6 +49,8 @@ namespace PELDEBEX.Client.Entity
 
         protected void LoadLeftPanel(EntityType type)
         {
+            // the fill goes to the front, so that it fills what the host's bars leave
+            m_split.BringToFront();
             LeftPanel = Panel(type, PanelLocation.Left);
             Show(m_split.Panel1, LeftPanel);
             LeftPanel.SelectedEntitiesChanged += LeftPanel_SelectedEntitiesChanged;
@@ -63,6 +66,23 @@ namespace PELDEBEX.Client.Entity
         }
 
         protected void ShowRightPanel(bool show) { m_split.Panel2Collapsed = !show; }
+
+        /// <summary>
+        /// Lists the left panel's entities related to the entity and, where the right panel shows its
+        /// type, shows it there, selected, beside the first of them.
+        /// </summary>
+        public void ShowRelated(IEntityItem entity)
+        {
+            LeftPanel.LoadItems(entity, EntityRelationType.All);
+            Guid[] ids = Access.Cache.Shared.EntityRelationDB.ListAllIds(entity.EntityType, entity.Id, LeftPanel.PanelEntityType, EntityRelationType.All);
+            IList<EntityRelationType> relations;
+            if (ids.Length == 0 || !LeftPanel.ChildPanelRelations.TryGetValue(entity.EntityType, out relations) || relations.Count == 0)
+                return;
+            LeftPanel.SelectItems(new IEntityItem[] { new EntityItem(LeftPanel.PanelEntityType, ids[0], null) });
+            ShowRightPanel(true);
+            LoadRightPanel(entity.EntityType, relations[0]);
+            RightPanel.SelectItems(new[] { entity });
+        }
 
         private void LeftPanel_SelectedEntitiesChanged(object sender, ISinglePanel panel, IEntityItem[] entities, IEntityItem parentEntity)
         {

@@ -65,6 +65,9 @@ namespace PELDEBEX.Client.Entity
         /// <summary>The entity as last loaded or saved.</summary>
         public EntityDetail Detail { get { return m_detail; } }
 
+        /// <summary>Raised after each save.</summary>
+        public event EventHandler Saved;
+
         public override void RegisterHandlers()
         {
             // the key names the type in its own spelling: an alias of the enum value may print instead
@@ -135,6 +138,7 @@ namespace PELDEBEX.Client.Entity
             m_detail.IMAccount = im;
             Guid id = ServerProvider.Server.EntityDB.Save(m_detail);
             Show(ServerProvider.Server.EntityDB.Load(m_type, id));
+            if (Saved != null) Saved(this, EventArgs.Empty);
             return id;
         }
     }

@@ -52,6 +52,19 @@ namespace PELDEBEX.Client.Access.Cache.Shared
                 return EntityDetailOps.LoadAll(access, type).Select(e => GetEntityItem(new EntityBase(type, e.Id))).Where(i => i != null).ToList();
         }
 
+        /// <summary>Marks the contact, company, category or project removed.</summary>
+        public static void Delete(EntityBase entity)
+        {
+            using (DbAccess access = DbAccess.NewAccess("CommonDB"))
+                switch (entity.EntityType)
+                {
+                    case EntityType.Contact: EntityDao<Contact>.Delete(access, entity.Id); break;
+                    case EntityType.Company: EntityDao<Company>.Delete(access, entity.Id); break;
+                    case EntityType.Category: EntityDao<Category>.Delete(access, entity.Id); break;
+                    case EntityType.Project: EntityDao<Project>.Delete(access, entity.Id); break;
+                }
+        }
+
         internal static EntityItem ToItem(EntityDetail detail)
         {
             ObjectBase e = detail.Entity;

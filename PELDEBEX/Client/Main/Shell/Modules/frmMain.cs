@@ -2,11 +2,16 @@ using System.Drawing;
 using System.Windows.Forms;
 using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Attributes;
+using PELDEBEX.Client.Framework.Main.Shell.EventArgs;
+using PELDEBEX.Client.Framework.Main.Shell.Types;
 using PELDEBEX.Client.Language;
 
 namespace PELDEBEX.Client.Main.Shell.Modules
 {
-    /// <summary>The main window: the business panel (the list panels' tabs) beside the preview panel.</summary>
+    /// <summary>
+    /// The main window: the business panel (the list panels' tabs) beside the preview panel, and the
+    /// module that opens the entities' detail windows.
+    /// </summary>
     [Module("Main.Shell.Modules.frmMain")]
     public class frmMain : BaseForm
     {
@@ -20,8 +25,28 @@ namespace PELDEBEX.Client.Main.Shell.Modules
             Controls.Add(m_split);
         }
 
+        public override void RegisterHandlers()
+        {
+            base.RegisterHandlers();
+            AddSupportedAction("Main.Shell.SupportedKeys.ShowNavBarItem", OnShowNavBarItem);
+        }
+
+        /// <summary>Brings the pane's tab to the front: contacts show in the company tab; the other panes have none here.</summary>
+        private System.EventArgs OnShowNavBarItem(string key, object sender, System.EventArgs e)
+        {
+            if (((ShowNavBarItemArgs)e).Type != NavBarItemType.Contacts)
+                return null;
+            Control tab = (Control)ModuleInfoCollection.InstanceOf()["Entity.Panel.Modules.ctrlCompanyPanel"].PrimaryModule;
+            TabPage page = tab == null ? null : tab.Parent as TabPage;
+            if (page != null)
+                ((TabControl)page.Parent).SelectedTab = page;
+            return null;
+        }
+
         public override void Initialize()
         {
+            if (ModuleInfoCollection.InstanceOf()["Entity.EntityDetail.Modules.FormManager"].NumItems == 0)
+                ModuleInfoCollection.InstanceOf()["Entity.EntityDetail.Modules.FormManager"].CreateModule(this, true);
             ShowPanel("Main.BusinessPanel.Modules.ctrlBusinessPanel", m_split.Panel1);
             ShowPanel("Main.PreviewPanel.Modules.ctrlPreview", m_split.Panel2);
             // the bridge to the Skype client, when the user switched Skype on
