@@ -45,5 +45,39 @@ namespace PELDEBEX.Tests.Client
             PELDEBEX.Client.Global.Global.FrmMain = null;
             Assert.Equal(0, ModuleInfoCollection.CountAllModules());
         }
+
+        [Fact]
+        public void KeepsTheFaxListsDateRangeAndViewAcrossARestart()
+        {
+            var company = new EntityBase(EntityType.Company, PELDEBEX.Client.Access.Proxy.ServerProvider.Server.EntityDB.Save(new PELDEBEX.ServerCluster.Entity.EntityDetail
+                { EntityType = EntityType.Company, Entity = new PELDEBEX.ServerCluster.Entity.Company { CompanyName = "Kept", CreatedOn = DateTime.Now, ModifiedOn = DateTime.Now } }));
+            ClientStart.Start().Show();
+            try
+            {
+                // the company's faxes shown outgoing, from 90 days back
+                PELDEBEX.Tests.FaxJobs.FaxTests.Select(company);
+                PELDEBEX.Tests.FaxJobs.FaxTests.Menu("Fax.ListPanel.Modules.ctrlFaxList", "m_mnuOutgoing");
+                ModuleInfo browsers = ModuleInfoCollection.InstanceOf()["DateBrowser.Modules.ctrlDateBrowser"];
+                Control dates = (Control)System.Linq.Enumerable.Single(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, browsers.NumItems), i => browsers[i]), m => m.ParentModule.ModuleInfo.Name == "Fax.ListPanel.Modules.ctrlFaxList");
+                PELDEBEX.Tests.UI.Ui.Get<DateTimePicker>(dates, "m_dtpFrom").Value = DateTime.Today.AddDays(-90);
+                PELDEBEX.Tests.FaxJobs.FaxTests.Click(PELDEBEX.Tests.UI.Ui.Get<Button>(dates, "m_btnOk"));
+                PELDEBEX.Tests.FaxJobs.FaxTests.Close();
+
+                // a new program starts with the defaults, and reads the settings
+                PELDEBEX.Client.Config.ItemList.Fax.CompanyView = PELDEBEX.Client.Config.ItemListView.All;
+                PELDEBEX.Client.Config.ItemList.Fax.DateValue = PELDEBEX.Client.Config.DateValue.LastDays(30);
+                ClientStart.Start().Show();
+                Assert.Equal(PELDEBEX.Client.Config.ItemListView.Outgoing, PELDEBEX.Client.Config.ItemList.Fax.CompanyView);
+                Assert.Equal(DateTime.Today.AddDays(-90), PELDEBEX.Client.Config.ItemList.Fax.DateValue.From);
+            }
+            finally
+            {
+                foreach (string key in new[] { "CompanyView", "ContactView", "DateFrom", "DateTo" })
+                    PELDEBEX.Tests.Entity.CompanyTabTests.Setting("ItemList.Fax." + key, null);
+                PELDEBEX.Client.Config.ItemList.Fax.CompanyView = PELDEBEX.Client.Config.ItemListView.All;
+                PELDEBEX.Client.Config.ItemList.Fax.DateValue = PELDEBEX.Client.Config.DateValue.LastDays(30);
+                PELDEBEX.Tests.FaxJobs.FaxTests.Close();
+            }
+        }
     }
 }

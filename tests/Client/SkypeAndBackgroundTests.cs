@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using PELDEBEX.Client;
+using PELDEBEX.Client.Access.Proxy;
 using PELDEBEX.Client.Background.Modules;
 using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Background.EventArgs;
@@ -12,7 +13,8 @@ using PELDEBEX.Client.Framework.Skype.EventArgs;
 using PELDEBEX.Client.Framework.Skype.Types;
 using PELDEBEX.Client.Skype;
 using PELDEBEX.ServerCluster.Common;
-using PELDEBEX.ServerCluster.IM;
+using PELDEBEX.ServerCluster.Entity;
+using PELDEBEX.ServerCluster.Property;
 using Xunit;
 
 namespace PELDEBEX.Tests.Client
@@ -20,21 +22,27 @@ namespace PELDEBEX.Tests.Client
     public class SkypeAndBackgroundTests
     {
         [Fact]
-        public void SkypeBridgeListsFriendsStartsACallAndAChatAndReportsTheSignInStatus()
+        public void WithSkypeSwitchedOnCallsAndChatsToAContactsSkypeNameFromTheCompanyTab()
         {
-            PELDEBEX.Client.Config.Collaboration.instanceOf().setEnable(IMAccountType.Skype, true);
+            PELDEBEX.Tests.Entity.CompanyTabTests.Setting("Collaboration.Skype", "true");
             try
             {
+                string run = Guid.NewGuid().ToString("N").Substring(0, 6);
+                Guid company = ServerProvider.Server.EntityDB.Save(new EntityDetail { EntityType = EntityType.Company, Entity = new Company { CompanyName = "Skyped " + run, CreatedOn = DateTime.Now, ModifiedOn = DateTime.Now },
+                    IMAccount = new IMAccount { Skype = "ann.caller" } });
                 ClientStart.Start();
                 SkypeUserStatusArgs status = null;
                 Events.AddSupportedEvent("Skype.Modules.SkypeClient", "Skype.EventKeys.UserStatusChanged", (key, sender, e) => { status = (SkypeUserStatusArgs)e; return null; });
                 var skype = SkypeClientApp.Instance.SkypeInstance;
                 skype.Friends.Add("ann.caller");
-
                 var friends = (FriendListArgs)Actions.PerformAction("Skype.Modules.SkypeClient", "Skype.SupportedKeys.GetFriendList", null, null);
                 Assert.Equal(new[] { "ann.caller" }, friends.Handles);
-                Actions.PerformAction("Skype.Modules.SkypeClient", "Skype.SupportedKeys.StartAudio", null, new StartAudioArgs(new[] { "ann.caller" }));
-                Actions.PerformAction("Skype.Modules.SkypeClient", "Skype.SupportedKeys.StartIM", null, new StartIMArgs("ann.caller"));
+
+                // the company's Skype name called and written to from its menu
+                var tab = PELDEBEX.Tests.Entity.CompanyTabTests.Tab();
+                PELDEBEX.Tests.Entity.CompanyTabTests.Pick(tab.EntityList.LeftPanel, company);
+                Assert.True(PELDEBEX.Tests.Entity.CompanyTabTests.Menu(tab.EntityList.LeftPanel, "NewSkypeCall"));
+                Assert.True(PELDEBEX.Tests.Entity.CompanyTabTests.Menu(tab.EntityList.LeftPanel, "NewSkypeIM"));
                 for (int i = 0; i < 100 && (status == null || skype.Calls.Count == 0); i++) { Thread.Sleep(50); Application.DoEvents(); }
 
                 Assert.Equal("ann.caller", skype.Calls.Single().PartnerHandle);
@@ -44,7 +52,7 @@ namespace PELDEBEX.Tests.Client
             }
             finally
             {
-                PELDEBEX.Client.Config.Collaboration.instanceOf().setEnable(IMAccountType.Skype, false);
+                PELDEBEX.Tests.Entity.CompanyTabTests.Setting("Collaboration.Skype", null);
                 ModuleInfoCollection.CloseAllModules();
                 PELDEBEX.Client.Global.Global.FrmMain = null;
             }

@@ -22,13 +22,16 @@ namespace PELDEBEX.Tests.Entity
     public class EntityDetailTests
     {
         [Fact]
-        public void CreatesAndEditsContactsCompaniesCategoriesAndProjects()
+        public void CreatesAContactWithItsDetails()
         {
             string field = "Birthplace" + Guid.NewGuid().ToString("N").Substring(0, 6);
             using (var access = Db.Open())
             {
                 access.ExecuteCommand("ALTER TABLE ContactExtension ADD " + field + " nvarchar(50)");
-                access.ExecuteCommand("INSERT INTO ContactMeta (CVid, CVversion, CVisRemoved, CVname, CVdataType, CVdescription, CVcolumnLength) VALUES ('" + Guid.NewGuid() + "', 1, 0, '" + field + "', 'String', 'Birthplace', 50)");
+                var parameters = new PELDEBEX.ServerCluster.Database.Parameters();
+                parameters.Add("@id", Guid.NewGuid());
+                parameters.Add("@name", field);
+                access.ExecuteCommand("INSERT INTO ContactMeta (CVid, CVversion, CVisRemoved, CVname, CVdataType, CVdescription, CVcolumnLength) VALUES (@id, 1, 0, @name, 'String', 'Birthplace', 50)", parameters);
             }
             ClientStart.Start().Show();
             try
@@ -65,34 +68,67 @@ namespace PELDEBEX.Tests.Entity
                 Assert.Equal("First programmer", ((Contact)saved.Entity).Comment);
                 Assert.Equal("London", saved.Extension.Extensions[field]);
                 Assert.Equal(new[] { "@ada", "ada.l" }, new[] { saved.IMAccount.Twitter, saved.IMAccount.Skype });
+                form.Close();
+            }
+            finally
+            {
+                ModuleInfoCollection.CloseAllModules();
+                PELDEBEX.Client.Global.Global.FrmMain = null;
+            }
+        }
+
+        [Fact]
+        public void OpensASavedContactChangesItAndSavesIt()
+        {
+            ClientStart.Start().Show();
+            try
+            {
+                var form = (frmContact)Views.ShowContactForm();
+                Actions.PerformAction(form, "Entity.ContactDetail.SupportedKeys.NewContact", null, EventArgs.Empty);
+                Ui.Get<Control>(form, "m_txtFirstName").Text = "Ada";
+                Ui.Get<Control>(form, "m_txtLastName").Text = "Lovelace";
+                Edit(form, "m_ctrlPhones", "+44 20 7946000 x 12");
+                Click(Ui.Get<Control>(form, "m_ctrlBusinessCards"), "m_cmdNew");
+                Ui.All(form).OfType<CtrlBusinessCard>().Single().m_picCard.Image = new Bitmap(40, 20);
+                Guid id = form.Save();
+                form.Close();
 
                 // edited again from the database
-                form.Close();
                 form = (frmContact)Views.ShowContactForm(id);
                 Assert.Equal("+44 (20) 7946000 x 12", Ui.Get<Control>(Ui.Get<Control>(form, "m_ctrlPhones"), "m_txtContent").Text);
                 Ui.Get<Control>(form, "m_txtFirstName").Text = "Augusta Ada";
                 Click(Ui.All(form).OfType<CtrlBusinessCard>().Single(), "m_cmdDelete");
                 form.Save();
-                saved = ServerProvider.Server.EntityDB.Load(EntityType.Contact, id);
+                EntityDetail saved = ServerProvider.Server.EntityDB.Load(EntityType.Contact, id);
                 Assert.Equal("Augusta Ada Lovelace", saved.Entity.ToString());
                 Assert.Empty(saved.BusinessCards);
-                Assert.Equal("London", saved.Extension.Extensions[field]);
                 form.Close();
+            }
+            finally
+            {
+                ModuleInfoCollection.CloseAllModules();
+                PELDEBEX.Client.Global.Global.FrmMain = null;
+            }
+        }
 
-                // a company, a category and a project through the form manager
-                ModuleInfoCollection.InstanceOf()["Entity.EntityDetail.Modules.FormManager"].CreateModule(true);
+        [Fact]
+        public void CreatesAndOpensCompaniesCategoriesAndProjectsThroughTheFormManager()
+        {
+            ClientStart.Start().Show();
+            try
+            {
                 foreach (var type in new[] { EntityType.Company, EntityType.Category, EntityType.Project })
                 {
                     Actions.PerformAction("Entity.EntityDetail.Modules.FormManager", "Entity.EntityDetail.SupportedKeys.NewForm", null, new NewFormArgs(type));
                     var detail = Application.OpenForms.OfType<frmEntityDetail>().Last();
                     Ui.All(detail).OfType<DevExpress.XtraEditors.TextEdit>().First().Text = type + " One";
-                    Edit(detail, "m_ctrlEmails", "info@" + type + ".com");
+                    Edit(detail, "m_ctrlEmails", "info@" + type + ".example.com");
                     Guid entityId = detail.Save();
                     detail.Close();
                     Actions.PerformAction("Entity.EntityDetail.Modules.FormManager", "Entity.EntityDetail.SupportedKeys.EditForm", null, new LoadFormArgs(new EntityBase(type, entityId)));
                     detail = Application.OpenForms.OfType<frmEntityDetail>().Last();
                     Assert.Equal(type + " One", Ui.All(detail).OfType<DevExpress.XtraEditors.TextEdit>().First().Text);
-                    Assert.Equal("info@" + type + ".com", detail.Detail.Emails.Single().Address);
+                    Assert.Equal("info@" + type + ".example.com", detail.Detail.Emails.Single().Address);
                     detail.Close();
                 }
             }

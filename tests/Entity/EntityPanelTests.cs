@@ -36,7 +36,10 @@ namespace PELDEBEX.Tests.Entity
             public IEntityItem Root, PreChecked;
             protected override IItemTree _loadItems(IEntityItem parentEntity)
             {
-                return ItemTree.FromEntity(parentEntity, EntityRelationType.CommonUsing, EntityType.Contact);
+                var tree = new ItemTree(parentEntity, 0, 0);
+                foreach (Guid id in PELDEBEX.Client.Access.Cache.Shared.EntityRelationDB.ListAllIds(parentEntity.EntityType, parentEntity.Id, EntityType.Contact, EntityRelationType.CommonUsing))
+                    tree.AddItem(new ItemTreeNode(PELDEBEX.Client.Access.Cache.Shared.CommonDB.GetEntityItem(new EntityBase(EntityType.Contact, id))), null);
+                return tree;
             }
             protected override IEntityItem[] _checkItems(IEntityItem parentEntity, out bool ifCheck, out bool ifEnabled)
             {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
+using DevExpress.XtraTreeList.Nodes;
 using PELDEBEX.Client.Access.Proxy;
 using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Business;
@@ -17,6 +18,7 @@ using PELDEBEX.Client.Framework.Main.BusinessPanel.EventArgs;
 using PELDEBEX.Client.Framework.Phone.Action.EventArgs;
 using PELDEBEX.Client.Framework.Skype.EventArgs;
 using PELDEBEX.Client.Language;
+using PELDEBEX.Library.BaseTreeList;
 using PELDEBEX.ServerCluster.Common;
 
 namespace PELDEBEX.Client.Entity
@@ -308,7 +310,14 @@ namespace PELDEBEX.Client.Entity
 
         private static object DraggedObject(IDataObject data)
         {
-            Type type = data == null ? null : s_dropTypes.FirstOrDefault(t => data.GetDataPresent(t));
+            if (data == null) return null;
+            // rows dragged out of a fax or e-mail list: its selected rows, as the list's drag item
+            TreeListNode node = data.GetData(typeof(TreeListNode)) as TreeListNode;
+            if (node != null && node.TreeList is ctrlBaseTreeList<NewFaxEventArgs>)
+                return new FaxDragItem(null, ((ctrlBaseTreeList<NewFaxEventArgs>)node.TreeList).SelectionArgs.ToArray());
+            if (node != null && node.TreeList is ctrlBaseTreeList<NewEmailEventArgs>)
+                return new EmailDragItem(null, ((ctrlBaseTreeList<NewEmailEventArgs>)node.TreeList).SelectionArgs.ToArray());
+            Type type = s_dropTypes.FirstOrDefault(t => data.GetDataPresent(t));
             return type == null ? null : data.GetData(type);
         }
     }
