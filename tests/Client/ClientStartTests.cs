@@ -49,6 +49,7 @@ namespace PELDEBEX.Tests.Client
         [Fact]
         public void KeepsTheFaxListsDateRangeAndViewAcrossARestart()
         {
+            PELDEBEX.Tests.Database.Db.Open().Dispose();
             var company = new EntityBase(EntityType.Company, PELDEBEX.Client.Access.Proxy.ServerProvider.Server.EntityDB.Save(new PELDEBEX.ServerCluster.Entity.EntityDetail
                 { EntityType = EntityType.Company, Entity = new PELDEBEX.ServerCluster.Entity.Company { CompanyName = "Kept", CreatedOn = DateTime.Now, ModifiedOn = DateTime.Now } }));
             ClientStart.Start().Show();
@@ -61,7 +62,7 @@ namespace PELDEBEX.Tests.Client
                 Control dates = (Control)System.Linq.Enumerable.Single(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, browsers.NumItems), i => browsers[i]), m => m.ParentModule.ModuleInfo.Name == "Fax.ListPanel.Modules.ctrlFaxList");
                 PELDEBEX.Tests.UI.Ui.Get<DateTimePicker>(dates, "m_dtpFrom").Value = DateTime.Today.AddDays(-90);
                 PELDEBEX.Tests.FaxJobs.FaxTests.Click(PELDEBEX.Tests.UI.Ui.Get<Button>(dates, "m_btnOk"));
-                PELDEBEX.Tests.FaxJobs.FaxTests.Close();
+                PELDEBEX.Tests.Entity.CompanyTabTests.Finish();
 
                 // a new program starts with the defaults, and reads the settings
                 PELDEBEX.Client.Config.ItemList.Fax.CompanyView = PELDEBEX.Client.Config.ItemListView.All;

@@ -28,6 +28,7 @@ namespace PELDEBEX.Tests.Client
             try
             {
                 string run = Guid.NewGuid().ToString("N").Substring(0, 6);
+                PELDEBEX.Tests.Database.Db.Open().Dispose();
                 Guid company = ServerProvider.Server.EntityDB.Save(new EntityDetail { EntityType = EntityType.Company, Entity = new Company { CompanyName = "Skyped " + run, CreatedOn = DateTime.Now, ModifiedOn = DateTime.Now },
                     IMAccount = new IMAccount { Skype = "ann.caller" } });
                 ClientStart.Start();
@@ -53,8 +54,7 @@ namespace PELDEBEX.Tests.Client
             finally
             {
                 PELDEBEX.Tests.Entity.CompanyTabTests.Setting("Collaboration.Skype", null);
-                ModuleInfoCollection.CloseAllModules();
-                PELDEBEX.Client.Global.Global.FrmMain = null;
+                PELDEBEX.Tests.Entity.CompanyTabTests.Finish();
             }
         }
 

@@ -32,7 +32,13 @@ namespace PELDEBEX.Tests.Entity
             config.AppSettings.Settings.Remove(key);
             if (value != null) config.AppSettings.Settings.Add(key, value);
             config.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection("appSettings");
+        }
+
+        /// <summary>Lets the lists that a selection reloads in the background finish, then closes the client.</summary>
+        internal static void Finish()
+        {
+            for (int i = 0; i < 30; i++) { System.Threading.Thread.Sleep(50); Application.DoEvents(); }
+            Close();
         }
 
         internal static ctrlCompanyPanelModule Tab()
@@ -77,6 +83,7 @@ namespace PELDEBEX.Tests.Entity
         {
             foreach (var date in entity.GetType().GetProperties().Where(p => p.PropertyType == typeof(DateTime)))
                 date.SetValue(entity, DateTime.Now);
+            PELDEBEX.Tests.Database.Db.Open().Dispose();
             return new EntityBase(type, ServerProvider.Server.EntityDB.Save(new EntityDetail { EntityType = type, Entity = entity, IMAccount = new PELDEBEX.ServerCluster.Property.IMAccount() }));
         }
 
@@ -115,7 +122,7 @@ namespace PELDEBEX.Tests.Entity
                 // without the delete permission Delete is not offered; with it, the company goes
                 Pick(companies, acme.Id);
                 Assert.False(Menu(companies, "Delete"));
-                Close();
+                Finish();
                 Setting("Administration.AllowDeleteEntity", "true");
                 ClientStart.Start().Show();
                 companies = (ctrlCompanyPanel)Tab().EntityList.LeftPanel;
@@ -127,7 +134,7 @@ namespace PELDEBEX.Tests.Entity
             finally
             {
                 Setting("Administration.AllowDeleteEntity", null);
-                Close();
+                Finish();
             }
         }
 
@@ -163,7 +170,7 @@ namespace PELDEBEX.Tests.Entity
             }
             finally
             {
-                Close();
+                Finish();
             }
         }
 
@@ -209,7 +216,7 @@ namespace PELDEBEX.Tests.Entity
             }
             finally
             {
-                Close();
+                Finish();
             }
         }
     }

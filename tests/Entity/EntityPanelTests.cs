@@ -102,8 +102,7 @@ namespace PELDEBEX.Tests.Entity
             }
             finally
             {
-                ModuleInfoCollection.CloseAllModules();
-                PELDEBEX.Client.Global.Global.FrmMain = null;
+                CompanyTabTests.Finish();
             }
         }
 

@@ -11,10 +11,12 @@ namespace PELDEBEX.Client.Config
     /// </summary>
     public static class Settings
     {
+        private static KeyValueConfigurationCollection s_values;
+
         /// <summary>Reads every setting; one that is missing keeps its default.</summary>
         public static void Read()
         {
-            ConfigurationManager.RefreshSection("appSettings");
+            s_values = Open().AppSettings.Settings;
             foreach (EntityType type in Enum.GetValues(typeof(EntityType)))
                 DisplaySort.IfArrangeAtoZ.Read(type);
             Collaboration.instanceOf().Read();
@@ -23,7 +25,11 @@ namespace PELDEBEX.Client.Config
             ItemList.Fax.Read("ItemList.Fax.");
         }
 
-        internal static string Get(string key) { return ConfigurationManager.AppSettings[key]; }
+        internal static string Get(string key)
+        {
+            KeyValueConfigurationElement value = s_values == null ? null : s_values[key];
+            return value == null ? null : value.Value;
+        }
 
         internal static bool Get(string key, bool defaultValue)
         {
@@ -31,18 +37,24 @@ namespace PELDEBEX.Client.Config
             return bool.TryParse(Get(key), out value) ? value : defaultValue;
         }
 
-        /// <summary>Writes the values into the configuration file and reads it again.</summary>
+        /// <summary>Writes the values into the configuration file.</summary>
         internal static void Save(IDictionary<string, string> values)
         {
-            ExeConfigurationFileMap map = new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile };
-            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
+            Configuration config = Open();
             foreach (KeyValuePair<string, string> value in values)
             {
                 config.AppSettings.Settings.Remove(value.Key);
                 config.AppSettings.Settings.Add(value.Key, value.Value);
             }
             config.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection("appSettings");
+            s_values = config.AppSettings.Settings;
+        }
+
+        /// <summary>The configuration file as it is now (ConfigurationManager.AppSettings keeps what it read first).</summary>
+        private static Configuration Open()
+        {
+            ExeConfigurationFileMap map = new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile };
+            return ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
         }
     }
 

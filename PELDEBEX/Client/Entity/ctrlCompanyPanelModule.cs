@@ -61,7 +61,8 @@ namespace PELDEBEX.Client.Entity
 
         public void OnSelectedEntitiesChanged(ISinglePanel panel, IEntityItem[] entities)
         {
-            if (m_selecting) return;
+            // until the tab is in a business panel there is none to hand the selection to
+            if (m_selecting || ParentModule == null) return;
             m_selecting = true;
             try
             {

@@ -210,7 +210,7 @@ namespace PELDEBEX.Client.Entity
         /// <summary>Opens the detail window of the focused entity.</summary>
         private void EditEntity()
         {
-            EntityListViewItem focused = (m_lvwList.FocusedItem ?? m_lvwList.SelectedItems.Cast<ListViewItem>().FirstOrDefault()) as EntityListViewItem;
+            EntityListViewItem focused = (m_lvwList.FocusedItem ?? m_lvwList.Items.Cast<ListViewItem>().FirstOrDefault(i => i.Selected)) as EntityListViewItem;
             if (focused == null) return;
             Actions.PerformAction("Entity.EntityDetail.Modules.FormManager", "Entity.EntityDetail.SupportedKeys.EditForm", this, new LoadFormArgs(focused.ListViewBindItem.Item.Entity));
             WatchSave(null);
