@@ -5,6 +5,8 @@ cd "$(dirname "$0")/.."
 if ! command -v mono >/dev/null || ! command -v Xvfb >/dev/null || [ ! -f /usr/lib/mono/4.5/Mono.Data.Sqlite.dll ]; then
   apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-complete xvfb >/dev/null
 fi
+# the client's settings that tests save go into the tests' configuration file: each run starts from App.config
+rm -f tests/bin/Debug/net48/PELDEBEX.Tests.dll.config
 if ! dotnet build PELDEBEX.sln -c Debug -v q -nologo > tests/build.log 2>&1; then grep -E " error " tests/build.log | sort -u | head -40; echo "0 passed, 1 failed (build)"; exit 1; fi
 export MONO_IOMAP=all DISPLAY=:99
 if ! xdpyinfo -display :99 >/dev/null 2>&1; then (Xvfb :99 -screen 0 1280x1024x24 >/dev/null 2>&1 &); sleep 1; fi

@@ -150,16 +150,21 @@ namespace PELDEBEX.Tests.Entity
             ClientStart.Start().Show();
             try
             {
+                // the station's tab looked at once, then the company picked in the company tab
+                var stationTab = (Control)ModuleInfoCollection.InstanceOf()["Workstation.FaxStation.Modules.ctrlFaxList"][0];
+                TabPage page = (TabPage)Tab().Parent;
+                ((TabControl)page.Parent).SelectedTab = (TabPage)stationTab.Parent;
+                Application.DoEvents();
+                ((TabControl)page.Parent).SelectedTab = page;
                 var companies = (ctrlCompanyPanel)Tab().EntityList.LeftPanel;
                 Pick(companies, company.Id);
                 var faxes = Rows("Fax.ListPanel.Modules.ctrlFaxList");
-                var station = Ui.Get<ctrlBaseTreeList<NewFaxEventArgs>>((Control)ModuleInfoCollection.InstanceOf()["Workstation.FaxStation.Modules.ctrlFaxList"][0], "m_lvwList");
+                var station = Ui.Get<ctrlBaseTreeList<NewFaxEventArgs>>(stationTab, "m_lvwList");
                 Until(() => faxes.FindArgs(NewFaxEventArgs.GetId(order.Id)) != null);
                 Until(() => station.FindArgs(NewFaxEventArgs.GetId(loose.Id)) != null);
 
                 // Find on an e-mail of the contact: the company tab comes to the front with the contact beside its company
-                TabPage page = (TabPage)Tab().Parent;
-                ((TabControl)page.Parent).SelectedIndex = ((TabControl)page.Parent).TabPages.Count - 1;
+                ((TabControl)page.Parent).SelectedTab = (TabPage)stationTab.Parent;
                 Actions.PerformAction("Main.Shell.Modules.frmMain", "Main.Shell.SupportedKeys.ShowNavBarItem", null,
                     new PELDEBEX.Client.Framework.Main.Shell.EventArgs.ShowNavBarItemArgs(PELDEBEX.Client.Framework.Main.Shell.Types.NavBarItemType.Contacts));
                 ModuleInfoCollection.InstanceOf()["Main.BusinessPanel.Modules.ctrlBusinessPanel"].PrimaryModule.PerformAction("Main.BusinessPanel.SupportedKeys.SelectItems", null,

@@ -33,6 +33,8 @@ namespace PELDEBEX.Tests.Entity
                 parameters.Add("@name", field);
                 access.ExecuteCommand("INSERT INTO ContactMeta (CVid, CVversion, CVisRemoved, CVname, CVdataType, CVdescription, CVcolumnLength) VALUES (@id, 1, 0, @name, 'String', 'Birthplace', 50)", parameters);
             }
+            // as the tool that adds a custom field does: the extension tables' columns are read again
+            PELDEBEX.ServerCluster.Extension.ExtensionDaoFactory.Reset();
             ClientStart.Start().Show();
             try
             {
