@@ -95,6 +95,9 @@ namespace PELDEBEX.Tests.Entity
             ClientStart.Start().Show();
             try
             {
+                // the lists lie below the tab's toolbar (their first row shows)
+                Assert.True(Tab().EntityList.Controls.OfType<SplitContainer>().Single().Top > 0);
+
                 // a company: Add, typed in and saved; the list shows it, selected
                 var companies = (ctrlCompanyPanel)Tab().EntityList.LeftPanel;
                 Assert.True(Menu(companies, "Add"));
