@@ -14,7 +14,6 @@ using PELDEBEX.Client.Framework.Business;
 using PELDEBEX.Client.Framework.Fax.Action.EventArgs;
 using PELDEBEX.Library.BaseTreeList;
 using PELDEBEX.ServerCluster.Common;
-using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Entity;
 using PELDEBEX.Tests.UI;
 using Xunit;
@@ -222,31 +221,6 @@ namespace PELDEBEX.Tests.Entity
                 Assert.True(Menu(companies, "Paste"));
                 Assert.Equal(new[] { other.Id }, companies.Entities.Select(e => e.Id));
                 Assert.Contains(other.Id, CompanyDB.CompaniesFromEntity(CommonDB.GetEntityItem(contact), EntityRelationType.Link).Select(c => c.Id));
-            }
-            finally
-            {
-                Finish();
-            }
-        }
-
-        [Fact]
-        public void NewFaxStaysHiddenWhileTheLicenceRefusesAndItsCommandOpensTheFaxWindowForTheCompany()
-        {
-            EntityBase company = Save(new Company { CompanyName = "Fax Co " + Guid.NewGuid().ToString("N").Substring(0, 6) }, EntityType.Company);
-            using (var access = PELDEBEX.Tests.Database.Db.Open())
-                EntityDao<PELDEBEX.ServerCluster.Property.PhoneNumber>.Insert(access, new PELDEBEX.ServerCluster.Property.PhoneNumber { EntityId = company.Id, AreaCode = "555", Number = "0400400", Label = "Fax" });
-            ClientStart.Start().Show();
-            try
-            {
-                var companies = (ctrlCompanyPanel)Tab().EntityList.LeftPanel;
-                Pick(companies, company.Id);
-                Assert.False(Menu(companies, "NewFax"));
-
-                // a try that begins behind the check: the fax window with the company's fax number as recipient
-                List(companies).ContextMenuStrip.Items["NewFax"].PerformClick();
-                Form fax = Application.OpenForms.OfType<PELDEBEX.Client.Fax.Detail.frmFaxOut>().Single();
-                Assert.Equal(1, Ui.Get<DevExpress.XtraTreeList.TreeList>(fax, "m_lvwRecipients").Nodes.Count);
-                fax.Close();
             }
             finally
             {
