@@ -1,11 +1,14 @@
 // Stand-in for SKYPE4COMLib and its ActiveX wrapper AxSKYPE4COMLib (Skype4COM, outside code no
 // registry serves). Skype is a host program that is not here: a local stand-in client that runs
-// signed in as the current user, with an (empty) friends list; calls and chat messages are
-// recorded, not sent. Only the members the callers use.
+// signed in as the current user. Its profile is a folder of the user's application data
+// (Skype/<user name>): its contacts are the Skype names of friends.txt, one a line; calls and chat
+// messages are not sent, each is written to the profile's history.txt. Only the members the callers use.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace SKYPE4COMLib
@@ -30,24 +33,18 @@ namespace SKYPE4COMLib
 
     public class UserCollection : IEnumerable
     {
-        internal readonly List<User> Items = new List<User>();
+        internal readonly List<User> Items;
+        internal UserCollection(IEnumerable<string> handles) { Items = handles.Select(h => new User(h)).ToList(); }
         public int Count => Items.Count;
-        /// <summary>Adds a contact to the stand-in client's list, as its user would.</summary>
-        public void Add(string handle) { Items.Add(new User(handle)); }
         public IEnumerator GetEnumerator() => Items.GetEnumerator();
     }
 
     public class Call
     {
-        public Call(string partnerHandle) { PartnerHandle = partnerHandle; }
-        public string PartnerHandle { get; }
     }
 
     public class ChatMessage
     {
-        public ChatMessage(string to, string body) { To = to; Body = body; }
-        public string To { get; }
-        public string Body { get; }
     }
 
     public class Client
@@ -70,13 +67,27 @@ namespace SKYPE4COMLib
     public class SkypeClass : Skype
     {
         private TUserStatus m_status = TUserStatus.cusOnline;
-        internal readonly List<Call> Calls = new List<Call>();
-        internal readonly List<ChatMessage> Messages = new List<ChatMessage>();
         internal event Action<TUserStatus> StatusChanged;
+
+        /// <summary>The client's profile folder.</summary>
+        internal static string Profile => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Skype", Environment.UserName);
 
         public Client Client { get; } = new Client();
         public string CurrentUserHandle => Environment.UserName;
-        public UserCollection Friends { get; } = new UserCollection();
+        public UserCollection Friends
+        {
+            get
+            {
+                string file = Path.Combine(Profile, "friends.txt");
+                return new UserCollection(File.Exists(file) ? File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0) : new string[0]);
+            }
+        }
+
+        private static void History(string line)
+        {
+            Directory.CreateDirectory(Profile);
+            File.AppendAllText(Path.Combine(Profile, "history.txt"), DateTime.Now.ToString("s") + " " + line + Environment.NewLine);
+        }
 
         public TUserStatus CurrentUserStatus
         {
@@ -87,17 +98,15 @@ namespace SKYPE4COMLib
         public Call PlaceCall(string target)
         {
             if (string.IsNullOrEmpty(target)) throw new ArgumentException("target");
-            Call call = new Call(target);
-            Calls.Add(call);
-            return call;
+            History("call " + target);
+            return new Call();
         }
 
         public ChatMessage SendMessage(string username, string text)
         {
             if (string.IsNullOrEmpty(username)) throw new ArgumentException("username");
-            ChatMessage msg = new ChatMessage(username, text);
-            Messages.Add(msg);
-            return msg;
+            History("chat " + username + ": " + text);
+            return new ChatMessage();
         }
     }
 }
@@ -144,9 +153,6 @@ namespace AxSKYPE4COMLib
         public string CurrentUserHandle => m_skype.CurrentUserHandle;
         public TUserStatus CurrentUserStatus { get { return m_skype.CurrentUserStatus; } set { m_skype.CurrentUserStatus = value; } }
         public UserCollection Friends => m_skype.Friends;
-        /// <summary>The calls placed and chat messages sent through the stand-in client.</summary>
-        public IList<Call> Calls => m_skype.Calls;
-        public IList<ChatMessage> Messages => m_skype.Messages;
         public Call PlaceCall(string target) => m_skype.PlaceCall(target);
         public ChatMessage SendMessage(string username, string text) => m_skype.SendMessage(username, text);
 

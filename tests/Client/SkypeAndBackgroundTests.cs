@@ -1,51 +1,93 @@
 using System;
-using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using PELDEBEX.Client;
-using PELDEBEX.Client.Background.Modules;
+using PELDEBEX.Client.Access.Proxy;
 using PELDEBEX.Client.Framework;
-using PELDEBEX.Client.Framework.Background.EventArgs;
-using PELDEBEX.Client.Framework.Background.Types;
 using PELDEBEX.Client.Framework.Skype.EventArgs;
 using PELDEBEX.Client.Framework.Skype.Types;
 using PELDEBEX.Client.Skype;
 using PELDEBEX.ServerCluster.Common;
+using PELDEBEX.ServerCluster.Entity;
 using PELDEBEX.ServerCluster.IM;
+using PELDEBEX.ServerCluster.Property;
 using Xunit;
 
 namespace PELDEBEX.Tests.Client
 {
     public class SkypeAndBackgroundTests
     {
-        [Fact]
-        public void SkypeBridgeListsFriendsReportsTheSignInStatusAndRefusesAChatWhenSignedOut()
+        /// <summary>The Skype client's profile on this machine: its contacts and its history.</summary>
+        private static readonly string Profile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Skype", Environment.UserName);
+
+        /// <summary>Starts the client with Skype switched on in the settings and ann.caller among the Skype client's contacts.</summary>
+        private static SkypeUserStatusArgs StartWithSkype()
         {
-            PELDEBEX.Client.Config.Collaboration.instanceOf().setEnable(IMAccountType.Skype, true);
+            PELDEBEX.Tests.Entity.CompanyTabTests.Setting("Collaboration.Skype", "true");
+            Directory.CreateDirectory(Profile);
+            File.WriteAllText(Path.Combine(Profile, "friends.txt"), "ann.caller" + Environment.NewLine);
+            File.Delete(Path.Combine(Profile, "history.txt"));
+            ClientStart.Start();
+            SkypeUserStatusArgs status = null;
+            Events.AddSupportedEvent("Skype.Modules.SkypeClient", "Skype.EventKeys.UserStatusChanged", (key, sender, e) => { status = (SkypeUserStatusArgs)e; return null; });
+            for (int i = 0; i < 100 && status == null; i++) { Thread.Sleep(50); Application.DoEvents(); }
+            return status;
+        }
+
+        private static void Finish()
+        {
+            PELDEBEX.Tests.Entity.CompanyTabTests.Setting("Collaboration.Skype", null);
+            Directory.Delete(Profile, true);
+            PELDEBEX.Tests.Entity.CompanyTabTests.Finish();
+        }
+
+        [Fact]
+        public void WithSkypeSwitchedOnCallsAndChatsToAContactsSkypeNameFromTheCompanyTab()
+        {
             try
             {
-                ClientStart.Start();
-                SkypeUserStatusArgs status = null;
-                Events.AddSupportedEvent("Skype.Modules.SkypeClient", "Skype.EventKeys.UserStatusChanged", (key, sender, e) => { status = (SkypeUserStatusArgs)e; return null; });
-                var skype = SkypeClientApp.Instance.SkypeInstance;
-                skype.Friends.Add("ann.caller");
-
-                var friends = (FriendListArgs)Actions.PerformAction("Skype.Modules.SkypeClient", "Skype.SupportedKeys.GetFriendList", null, null);
-                Assert.Equal(new[] { "ann.caller" }, friends.Handles);
-                for (int i = 0; i < 100 && status == null; i++) { Thread.Sleep(50); Application.DoEvents(); }
+                string run = Guid.NewGuid().ToString("N").Substring(0, 6);
+                PELDEBEX.Tests.Database.Db.Open().Dispose();
+                Guid company = ServerProvider.Server.EntityDB.Save(new EntityDetail { EntityType = EntityType.Company, Entity = new Company { CompanyName = "Skyped " + run, CreatedOn = DateTime.Now, ModifiedOn = DateTime.Now },
+                    IMAccount = new IMAccount { Skype = "ann.caller" } });
+                SkypeUserStatusArgs status = StartWithSkype();
                 Assert.Equal(SkypeUserStatus.Online, status.Status);
                 Assert.Equal(Environment.UserName, status.SkypeId);
 
-                // signed out, a chat is refused with a warning
-                skype.CurrentUserStatus = SKYPE4COMLib.TUserStatus.cusOffline;
-                PELDEBEX.Tests.FaxJobs.FaxTests.Answer(() => Actions.PerformAction("Skype.Modules.SkypeClient", "Skype.SupportedKeys.StartIM", null, new StartIMArgs("ann.caller")), DialogResult.OK);
+                // the company's Skype name called and written to from its menu
+                var tab = PELDEBEX.Tests.Entity.CompanyTabTests.Tab();
+                PELDEBEX.Tests.Entity.CompanyTabTests.Pick(tab.EntityList.LeftPanel, company);
+                Assert.True(PELDEBEX.Tests.Entity.CompanyTabTests.Menu(tab.EntityList.LeftPanel, "NewSkypeCall"));
+                Assert.True(PELDEBEX.Tests.Entity.CompanyTabTests.Menu(tab.EntityList.LeftPanel, "NewSkypeIM"));
+                string[] history = File.ReadAllLines(Path.Combine(Profile, "history.txt"));
+                Assert.Contains(history, line => line.EndsWith(" call ann.caller"));
+                Assert.Contains(history, line => line.Contains(" chat ann.caller: "));
             }
             finally
             {
-                PELDEBEX.Client.Config.Collaboration.instanceOf().setEnable(IMAccountType.Skype, false);
-                ModuleInfoCollection.CloseAllModules();
-                PELDEBEX.Client.Global.Global.FrmMain = null;
+                Finish();
+            }
+        }
+
+        [Fact]
+        public void SkypeBridgeListsTheClientsContactsAndRefusesAChatWhenSignedOut()
+        {
+            try
+            {
+                StartWithSkype();
+                var friends = (FriendListArgs)Actions.PerformAction("Skype.Modules.SkypeClient", "Skype.SupportedKeys.GetFriendList", null, null);
+                Assert.Equal(new[] { "ann.caller" }, friends.Handles);
+
+                // signed out, a chat is refused with a warning and nothing is sent
+                SkypeClientApp.Instance.SkypeInstance.CurrentUserStatus = SKYPE4COMLib.TUserStatus.cusOffline;
+                PELDEBEX.Tests.FaxJobs.FaxTests.Answer(() => Actions.PerformAction("Skype.Modules.SkypeClient", "Skype.SupportedKeys.StartIM", null, new StartIMArgs("ann.caller")), DialogResult.OK);
+                Assert.False(File.Exists(Path.Combine(Profile, "history.txt")));
+            }
+            finally
+            {
+                Finish();
             }
         }
     }
