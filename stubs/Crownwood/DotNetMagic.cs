@@ -125,6 +125,7 @@ namespace Crownwood.DotNetMagic.Controls
             while (node.Parent != null) node = node.Parent;
             return base.Nodes.Contains(node);
         }
+
         public SelectMode SelectMode { get; set; } = SelectMode.Single;
         public Node FocusNode { get; set; }
         public bool AutoEdit { get { return LabelEdit; } set { LabelEdit = value; } }
@@ -221,7 +222,7 @@ namespace Crownwood.DotNetMagic.Controls
             base.OnMouseDown(e);
         }
 
-                protected override void OnBeforeCheck(TreeViewCancelEventArgs e)
+        protected override void OnBeforeCheck(TreeViewCancelEventArgs e)
         {
             if (e.Node is Node n && !OnBeforeCheck(n)) e.Cancel = true;
         }

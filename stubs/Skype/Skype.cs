@@ -35,7 +35,6 @@ namespace SKYPE4COMLib
     {
         internal readonly List<User> Items;
         internal UserCollection(IEnumerable<string> handles) { Items = handles.Select(h => new User(h)).ToList(); }
-        public int Count => Items.Count;
         public IEnumerator GetEnumerator() => Items.GetEnumerator();
     }
 

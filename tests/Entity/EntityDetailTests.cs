@@ -35,15 +35,10 @@ namespace PELDEBEX.Tests.Entity
             }
             // as the tool that adds a custom field does: the extension tables' columns are read again
             PELDEBEX.ServerCluster.Extension.ExtensionDaoFactory.Reset();
-            ClientStart.Start().Show();
-            try
+            InClient(() =>
             {
                 // a new contact, filled in the way a user does
-                var form = (frmContact)Views.ShowContactForm();
-                Actions.PerformAction(form, "Entity.ContactDetail.SupportedKeys.NewContact", null, EventArgs.Empty);
-                Ui.Get<Control>(form, "m_txtFirstName").Text = "Ada";
-                Ui.Get<Control>(form, "m_txtLastName").Text = "Lovelace";
-                Edit(form, "m_ctrlPhones", "+44 20 7946000 x 12");
+                var form = NewContact();
                 Edit(form, "m_ctrlEmails", "ada@example.org");
                 Edit(form, "m_ctrlAddresses", "12 St James Sq\r\nLondon, ON N6A 1B2\r\nCanada");
                 var photo = Ui.All(form).OfType<CtrlPhoto>().Single();
@@ -72,25 +67,15 @@ namespace PELDEBEX.Tests.Entity
                 Assert.Equal("London", saved.Extension.Extensions[field]);
                 Assert.Equal(new[] { "@ada", "ada.l" }, new[] { saved.IMAccount.Twitter, saved.IMAccount.Skype });
                 form.Close();
-            }
-            finally
-            {
-                ModuleInfoCollection.CloseAllModules();
-                PELDEBEX.Client.Global.Global.FrmMain = null;
-            }
+            });
         }
 
         [Fact]
         public void OpensASavedContactChangesItAndSavesIt()
         {
-            ClientStart.Start().Show();
-            try
+            InClient(() =>
             {
-                var form = (frmContact)Views.ShowContactForm();
-                Actions.PerformAction(form, "Entity.ContactDetail.SupportedKeys.NewContact", null, EventArgs.Empty);
-                Ui.Get<Control>(form, "m_txtFirstName").Text = "Ada";
-                Ui.Get<Control>(form, "m_txtLastName").Text = "Lovelace";
-                Edit(form, "m_ctrlPhones", "+44 20 7946000 x 12");
+                var form = NewContact();
                 Click(Ui.Get<Control>(form, "m_ctrlBusinessCards"), "m_cmdNew");
                 Ui.All(form).OfType<CtrlBusinessCard>().Single().m_picCard.Image = new Bitmap(40, 20);
                 Guid id = form.Save();
@@ -106,19 +91,13 @@ namespace PELDEBEX.Tests.Entity
                 Assert.Equal("Augusta Ada Lovelace", saved.Entity.ToString());
                 Assert.Empty(saved.BusinessCards);
                 form.Close();
-            }
-            finally
-            {
-                ModuleInfoCollection.CloseAllModules();
-                PELDEBEX.Client.Global.Global.FrmMain = null;
-            }
+            });
         }
 
         [Fact]
         public void CreatesAndOpensCompaniesCategoriesAndProjectsThroughTheFormManager()
         {
-            ClientStart.Start().Show();
-            try
+            InClient(() =>
             {
                 foreach (var type in new[] { EntityType.Company, EntityType.Category, EntityType.Project })
                 {
@@ -134,12 +113,33 @@ namespace PELDEBEX.Tests.Entity
                     Assert.Equal("info@" + type + ".example.com", detail.Detail.Emails.Single().Address);
                     detail.Close();
                 }
+            });
+        }
+
+        /// <summary>Runs the test in the started client and closes it after.</summary>
+        private static void InClient(System.Action test)
+        {
+            ClientStart.Start().Show();
+            try
+            {
+                test();
             }
             finally
             {
                 ModuleInfoCollection.CloseAllModules();
                 PELDEBEX.Client.Global.Global.FrmMain = null;
             }
+        }
+
+        /// <summary>A new contact's window with the name and a phone number typed in.</summary>
+        private static frmContact NewContact()
+        {
+            var form = (frmContact)Views.ShowContactForm();
+            Actions.PerformAction(form, "Entity.ContactDetail.SupportedKeys.NewContact", null, EventArgs.Empty);
+            Ui.Get<Control>(form, "m_txtFirstName").Text = "Ada";
+            Ui.Get<Control>(form, "m_txtLastName").Text = "Lovelace";
+            Edit(form, "m_ctrlPhones", "+44 20 7946000 x 12");
+            return form;
         }
 
         /// <summary>Adds a row to an editor list and types the text into it, leaving the field so that it is parsed.</summary>
