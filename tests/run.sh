@@ -9,6 +9,8 @@ fi
 rm -f tests/bin/Debug/net48/PELDEBEX.Tests.dll.config
 if ! dotnet build PELDEBEX.sln -c Debug -v q -nologo > tests/build.log 2>&1; then grep -E " error " tests/build.log | sort -u | head -40; echo "0 passed, 1 failed (build)"; exit 1; fi
 export MONO_IOMAP=all DISPLAY=:99
+# the tests' application data (Mono reads XDG_CONFIG_HOME): a folder of their own, nothing of the user's
+export XDG_CONFIG_HOME=$(mktemp -d)
 if ! xdpyinfo -display :99 >/dev/null 2>&1; then (Xvfb :99 -screen 0 1280x1024x24 >/dev/null 2>&1 &); sleep 1; fi
 # the SQL Server stand-in, on a new database made from the schema (port as tests/App.config names it)
 db=$(mktemp -d)/peldebex.db
@@ -26,7 +28,8 @@ set +e
 mono "$runner" "$out/PELDEBEX.Tests.dll" -noshadow -parallel none -teamcity "$@" > tests/last-run.txt 2>&1 &
 runpid=$!
 # Mono's WinForms may hang the runner while it unloads the test domain after the last test: once the
-# assembly's suite has finished, the runner gets 30 s to exit by itself
+# assembly's suite has finished, the runner gets 30 s to exit by itself; a test that never ends stops
+# the run when the loop's time is over
 for i in $(seq 1 1800); do
   kill -0 $runpid 2>/dev/null || break
   if grep -q "##teamcity\[testSuiteFinished.*PELDEBEX.Tests.dll" tests/last-run.txt; then
@@ -36,10 +39,14 @@ for i in $(seq 1 1800); do
   fi
   sleep 1
 done
+kill -9 $runpid 2>/dev/null
 wait $runpid
 rc=$?
 set -e
 grep -E "testFailed|\[FAIL\]" tests/last-run.txt | sed -E "s/.*name='([^']*)'.*/\1 [FAIL]/" | head -40 || true
+# a test started and never finished
+comm -23 <(grep "##teamcity\[testStarted" tests/last-run.txt | sed -E "s/.*name='([^']*)'.*/\1/" | sort) \
+  <(grep "##teamcity\[testFinished" tests/last-run.txt | sed -E "s/.*name='([^']*)'.*/\1/" | sort) | sed "s/$/ [NOT FINISHED]/"
 # counted from the runner's per-test (TeamCity) messages: Mono's WinForms may crash the runner while it
 # unloads the test domain after the last test, before it prints its summary
 started=$(grep -c "##teamcity\[testStarted" tests/last-run.txt || true)

@@ -82,10 +82,16 @@ namespace SKYPE4COMLib
             }
         }
 
+        private static readonly object HistoryLock = new object();
+
+        /// <summary>Writes one line of the history; a call and a chat from two threads each get theirs.</summary>
         private static void History(string line)
         {
-            Directory.CreateDirectory(Profile);
-            File.AppendAllText(Path.Combine(Profile, "history.txt"), DateTime.Now.ToString("s") + " " + line + Environment.NewLine);
+            lock (HistoryLock)
+            {
+                Directory.CreateDirectory(Profile);
+                File.AppendAllText(Path.Combine(Profile, "history.txt"), DateTime.Now.ToString("s") + " " + line + Environment.NewLine);
+            }
         }
 
         public TUserStatus CurrentUserStatus

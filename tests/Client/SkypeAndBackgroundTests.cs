@@ -61,9 +61,10 @@ namespace PELDEBEX.Tests.Client
                 PELDEBEX.Tests.Entity.CompanyTabTests.Pick(tab.EntityList.LeftPanel, company);
                 Assert.True(PELDEBEX.Tests.Entity.CompanyTabTests.Menu(tab.EntityList.LeftPanel, "NewSkypeCall"));
                 Assert.True(PELDEBEX.Tests.Entity.CompanyTabTests.Menu(tab.EntityList.LeftPanel, "NewSkypeIM"));
-                string[] history = File.ReadAllLines(Path.Combine(Profile, "history.txt"));
-                Assert.Contains(history, line => line.EndsWith(" call ann.caller"));
-                Assert.Contains(history, line => line.Contains(" chat ann.caller: "));
+                // the call is placed on a thread of its own
+                string file = Path.Combine(Profile, "history.txt");
+                PELDEBEX.Tests.FaxJobs.FaxTests.Until(() => File.Exists(file) && File.ReadAllLines(file).Any(line => line.EndsWith(" call ann.caller")));
+                Assert.Contains(File.ReadAllLines(file), line => line.Contains(" chat ann.caller: "));
             }
             finally
             {
