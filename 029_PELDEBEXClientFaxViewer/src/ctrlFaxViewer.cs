@@ -119,6 +119,8 @@ namespace PELDEBEX.Client.Fax.Viewer
 			{
 				m_pnlImageViewer.Visible = true;
 				m_pnlStatus.Visible = false;
+				// the viewer of the fax being previewed shows in front of the panel's other viewers
+				BringToFront();
 				// loadFax must run before m_lastFax is replaced, because it reads m_lastFax to
 				// decide whether the previous image must be unloaded. If it throws, the flag,
 				// m_lastFax and the timestamp all keep their previous values.
@@ -141,6 +143,7 @@ namespace PELDEBEX.Client.Fax.Viewer
 			LoadingFaxlEventArgs largs = (LoadingFaxlEventArgs)e;
 			try
 			{
+				BringToFront();
 				m_ctrlImageViewer.loading((int)largs.TotalSize, (int)largs.CurrentSize);
 			}
 			catch(Exception ex)

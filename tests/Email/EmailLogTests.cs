@@ -228,9 +228,23 @@ namespace PELDEBEX.Tests.Email
             string t = Guid.NewGuid().ToString("N").Substring(0, 6);
             var list = StartWith("Hi again " + t, "dan" + t + "@example.org", false);
             // an unknown sender becomes a contact (in a new company), and the e-mail known
-            Ui.Drive(() => { Menu(Log, "m_mnuPopulate"); return 0; }, () => Ui.Get<Button>(Ui.Top<PELDEBEX.Client.Email.LogPanel.frmUnknown>(), "m_cmdOK").PerformClick());
+            string company = null;
+            Ui.Drive(() => { Menu(Log, "m_mnuPopulate"); return 0; }, () =>
+            {
+                var form = Ui.Top<PELDEBEX.Client.Email.LogPanel.frmUnknown>();
+                company = Ui.Get<Control>(form, "m_txtCompanyName").Text = "Dan's firm " + t;
+                Ui.Get<Button>(form, "m_cmdOK").PerformClick();
+            });
             Assert.True(list.FindAllArgs().Single(a => a.Email.Subject == "Hi again " + t).IsKnown);
-            Assert.Equal(EntityType.Contact, PELDEBEX.Client.Access.Cache.Shared.CommonDB.GetEntityFromEmailAddress(Guid.Empty, "dan" + t + "@example.org").EntityType);
+            EntityBase contact = PELDEBEX.Client.Access.Cache.Shared.CommonDB.GetEntityFromEmailAddress(Guid.Empty, "dan" + t + "@example.org");
+            Assert.Equal(EntityType.Contact, contact.EntityType);
+
+            // the company tab lists the contact beside its company
+            var tab = PELDEBEX.Tests.Entity.CompanyTabTests.Tab();
+            tab.PerformAction("Entity.Panel.SupportedKeys.Load", null, new PELDEBEX.Client.Framework.Main.BusinessPanel.EventArgs.MultiEntityArgs(EntityType.Company, new PELDEBEX.Client.Framework.Business.IEntityItem[0]));
+            PELDEBEX.Tests.Entity.CompanyTabTests.Pick(tab.EntityList.LeftPanel, ((PELDEBEX.Client.Entity.ctrlCompanyPanel)tab.EntityList.LeftPanel).Entities.Single(e => e.Name == company).Id);
+            Ui.Click((DevExpress.XtraBars.BarButtonItem)typeof(PELDEBEX.Client.Entity.ctrlEntityList).GetField("m_mnuShowContact", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(tab.EntityList));
+            Assert.Contains(contact.Id, ((PELDEBEX.Client.Entity.ctrlRelatedEntityPanel)tab.EntityList.RightPanel).Entities.Select(e => e.Id));
             Close();
         }
 

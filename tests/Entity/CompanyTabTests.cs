@@ -51,15 +51,16 @@ namespace PELDEBEX.Tests.Entity
             return (ListView)panel.GetType().GetProperty("ListView").GetValue(panel);
         }
 
-        /// <summary>Opens the list's context menu as a right click does and clicks the item; false when the menu does not offer it.</summary>
-        internal static bool Menu(object panel, string item)
+        /// <summary>Opens the list's context menu as a right click does and clicks the item (or the item of its submenu); false when the menu does not open with it.</summary>
+        internal static bool Menu(object panel, string item, string subItem = null)
         {
             ContextMenuStrip menu = List(panel).ContextMenuStrip;
-            typeof(ToolStripDropDown).GetMethod("OnOpening", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, new object[] { new CancelEventArgs() });
+            menu.Show(List(panel), new System.Drawing.Point(5, 5));
             ToolStripItem found = menu.Items[item];
-            if (!found.Available) return false;
-            found.PerformClick();
-            return true;
+            bool offered = menu.Visible && found.Available;
+            menu.Close();
+            if (offered) (subItem == null ? found : ((ToolStripMenuItem)found).DropDownItems[subItem]).PerformClick();
+            return offered;
         }
 
         /// <summary>Selects the rows of the entities as a click does.</summary>
@@ -121,6 +122,19 @@ namespace PELDEBEX.Tests.Entity
                 Assert.Equal("Acme " + run, Ui.Get<Control>(Ui.Top<frmEntityDetail>(), "m_txtCompanyName").Text);
                 SaveDetail("m_txtCompanyName", "Acme Corp " + run);
                 Assert.Equal(new[] { "Acme Corp " + run }, companies.Entities.Where(e => e.Id == acme.Id).Select(e => e.Name));
+
+                // disabled and enabled again, its e-mail address copied, from the menu
+                EntityDetail detail = ServerProvider.Server.EntityDB.Load(EntityType.Company, acme.Id);
+                detail.Emails.Add(new PELDEBEX.ServerCluster.Property.EmailAddress { Address = "info@acme.example.com" });
+                ServerProvider.Server.EntityDB.Save(detail);
+                Pick(companies, acme.Id);
+                Func<bool> disabled = () => ((Company)ServerProvider.Server.EntityDB.Load(EntityType.Company, acme.Id).Entity).IsDisabled;
+                Assert.True(Menu(companies, "EnableDisable", "Disable"));
+                Assert.True(disabled());
+                Assert.True(Menu(companies, "EnableDisable", "Enable"));
+                Assert.False(disabled());
+                Assert.True(Menu(companies, "CopyEmailAddress"));
+                Assert.Equal("info@acme.example.com", Clipboard.GetText());
 
                 // without the delete permission Delete is not offered; with it, the company goes
                 Pick(companies, acme.Id);

@@ -106,6 +106,18 @@ namespace PELDEBEX.Tests.Entity
             }
         }
 
+        [Fact]
+        public void ANodeDraggedInATreeViewShowsItsTextBesideThePointer()
+        {
+            var tree = new ctrlTreeView();
+            var node = new Crownwood.DotNetMagic.Controls.Node("Acme Corporation");
+            tree.Nodes.Add(node);
+            int text = TextRenderer.MeasureText(node.Text, Control.DefaultFont).Width;
+            foreach (bool allow in new[] { true, false })
+                Assert.True(PELDEBEX.Client.DragDrop.ImageCursorDrag.drawDragCursor(node, System.Drawing.Point.Empty, allow).Size.Width >= 32 + text);
+            tree.Dispose();
+        }
+
         public class Row : IBaseWorkerArgs, IBaseTreeListArgs
         {
             public Guid FaxId = Guid.NewGuid();

@@ -66,6 +66,29 @@ namespace PELDEBEX.Tests.FaxJobs
         }
 
         [Fact]
+        public void ThePreviewPanelShowsTheViewerOfTheItemPreviewedInFront()
+        {
+            string t = Guid.NewGuid().ToString("N").Substring(0, 6);
+            Guid ann = PELDEBEX.Tests.Email.EmailLogTests.AddContact("Ann", "ann" + t + "@example.com");
+            foreach (string subject in new[] { "First " + t, "Last " + t })
+                PELDEBEX.Tests.Email.EmailLogTests.AddEmail(subject, "ann" + t + "@example.com", ItemDirection.Incoming, ann);
+            FaxRecord fax = AddFax("Between " + t, ItemDirection.Incoming, DateTime.UtcNow);
+            var emails = PELDEBEX.Tests.Email.EmailLogTests.Start("First " + t, "Last " + t);
+            var preview = (PELDEBEX.Client.Email.Preview.ctrlEmailPreview)ModuleInfoCollection.InstanceOf()["Email.Preview.Modules.ctrlEmailPreview"][0];
+            var viewer = (Control)ModuleInfoCollection.InstanceOf()["Fax.Viewer.Modules.ctrlFaxViewer"].PrimaryModule;
+            Func<Control> front = () => preview.Parent.Controls[0];
+
+            // an e-mail, then a fax, then an e-mail again: each shows in front
+            PELDEBEX.Tests.Email.EmailLogTests.Focus(emails, "First " + t);
+            Until(() => front() == preview && preview.Email.Email.Subject == "First " + t);
+            Station(ItemDirection.Incoming, fax);
+            Until(() => front() == viewer && Ui.Get<Control>(viewer, "m_txtTotalPages").Text == "1");
+            PELDEBEX.Tests.Email.EmailLogTests.Focus(emails, "Last " + t);
+            Until(() => front() == preview && preview.Email.Email.Subject == "Last " + t);
+            Close();
+        }
+
+        [Fact]
         public void WorkstationDeletesAFax()
         {
             ClientStart.Start().Show();

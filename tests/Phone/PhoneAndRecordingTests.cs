@@ -102,25 +102,34 @@ namespace PELDEBEX.Tests.PhoneLog
         }
 
         [Fact]
-        public void TheViewerFindsTheSameContactForANumberWithItsPartsAndForItsDigitsOnly()
+        public void TheViewerFindsTheUsersOwnOrSharedContactForANumberWithItsPartsOrItsDigitsOnly()
         {
             Form main = ClientStart.Start();
             main.Show();
+            string run = new Random().Next(1000000, 9999999).ToString();
+            Guid other = Guid.NewGuid();
             using (Access access = Access.NewAccess("tests"))
             {
-                Guid contactId = EntityDao<Contact>.Insert(access, new Contact { FirstName = "Dan", LastName = "Digits", DateAdded = DateTime.UtcNow, LastModifiedDate = DateTime.UtcNow });
-                EntityDao<PhoneNumber>.Insert(access, new PhoneNumber("1", "416", null, "5550101", null, true) { EntityId = contactId });
+                // the login user's contact; another user's, shared with the login user; another user's, not shared
+                foreach (var contact in new[] { new { Name = "Dan", Owner = Guid.Empty, Area = "416" }, new { Name = "Sam", Owner = other, Area = "417" }, new { Name = "Una", Owner = other, Area = "418" } })
+                {
+                    Guid contactId = EntityDao<Contact>.Insert(access, new Contact { FirstName = contact.Name, LastName = "Digits", OwnerId = contact.Owner, DateAdded = DateTime.UtcNow, LastModifiedDate = DateTime.UtcNow });
+                    EntityDao<PhoneNumber>.Insert(access, new PhoneNumber("1", contact.Area, null, run, null, true) { EntityId = contactId });
+                    if (contact.Name == "Sam")
+                        EntityDao<EntitySharing>.Insert(access, new EntitySharing { EntityType = EntityType.Contact, EntityId = contactId, UserId = Guid.Empty });
+                }
             }
-            foreach (string number in new[] { "+1 416 5550101", "4165550101" })
+            foreach (string[] call in new[] { new[] { "+1 416 " + run, "+1 (416) " + run, "Dan Digits" }, new[] { "416" + run, "416" + run, "Dan Digits" },
+                new[] { "+1 417 " + run, "+1 (417) " + run, "Sam Digits" }, new[] { "+1 418 " + run, "+1 (418) " + run, "" } })
             {
                 IModule viewer = ModuleInfoCollection.InstanceOf()["Phone.Viewer.Modules.frmPhoneLineViewer"].CreateModule();
                 viewer.PerformAction("Phone.Viewer.SupportedKeys.Load", null, new NewPhoneEventArgs(new PhoneRecord
-                    { Direction = ItemDirection.Incoming, CallerNumber = number, StartTime = DateTime.UtcNow, EndTime = DateTime.UtcNow }));
+                    { Direction = ItemDirection.Incoming, CallerNumber = call[0], StartTime = DateTime.UtcNow, EndTime = DateTime.UtcNow }));
                 viewer.ShowUI(false, null);
                 Form form = (Form)viewer;
                 Application.DoEvents();
-                Assert.Equal("Dan Digits", Ui.Get<Control>(form, "m_lnkClient").Text);
-                Assert.Equal(number == "4165550101" ? number : "+1 (416) 5550101", Ui.Get<Control>(form, "m_txtNumber").Text);
+                Assert.Equal(call[2], Ui.Get<Control>(form, "m_lnkClient").Text);
+                Assert.Equal(call[1], Ui.Get<Control>(form, "m_txtNumber").Text);
                 form.Close();
             }
             ModuleInfoCollection.CloseAllModules();

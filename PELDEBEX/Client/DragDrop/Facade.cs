@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Crownwood.DotNetMagic.Controls;
@@ -106,9 +107,29 @@ namespace PELDEBEX.Client.DragDrop
     /// <summary>The cursor shown while a node is dragged: its text beside the pointer.</summary>
     public static class ImageCursorDrag
     {
+        /// <summary>The pointer (the arrow for an allowed drop, else the no-drop sign) with the node's text on its right.</summary>
         public static Cursor drawDragCursor(Node node, Point position, bool allow)
         {
-            return allow ? Cursors.Default : Cursors.No;
+            Cursor pointer = allow ? Cursors.Default : Cursors.No;
+            Size text = TextRenderer.MeasureText(node.Text, Control.DefaultFont);
+            // a cursor's rows are whole 32-bit words
+            using (Bitmap image = new Bitmap((32 + text.Width + 31) / 32 * 32, Math.Max(32, text.Height)))
+            {
+                using (Graphics g = Graphics.FromImage(image))
+                {
+                    pointer.Draw(g, new Rectangle(0, 0, 32, 32));
+                    TextRenderer.DrawText(g, node.Text, Control.DefaultFont, new Point(32, (image.Height - text.Height) / 2), SystemColors.ControlText);
+                }
+                // the image as a cursor file: an icon file whose header says cursor, with the pointer's hot spot
+                MemoryStream file = new MemoryStream();
+                using (System.Drawing.Icon icon = System.Drawing.Icon.FromHandle(image.GetHicon()))
+                    icon.Save(file);
+                byte[] bytes = file.ToArray();
+                bytes[2] = 2;
+                BitConverter.GetBytes((ushort)pointer.HotSpot.X).CopyTo(bytes, 10);
+                BitConverter.GetBytes((ushort)pointer.HotSpot.Y).CopyTo(bytes, 12);
+                return new Cursor(new MemoryStream(bytes));
+            }
         }
     }
 }

@@ -62,7 +62,7 @@ namespace PELDEBEX.Client.Entity
                 PanelMenus menus = Menus();
                 foreach (var item in m_menuItems)
                     item.Key.Visible = item.Value(menus);
-                e.Cancel = !m_menuItems.Keys.Any(i => i.Visible);
+                e.Cancel = !m_menuItems.Keys.Any(i => i.Available);
             };
 
             AddMenu("Add", m => m.Add, AddEntity);

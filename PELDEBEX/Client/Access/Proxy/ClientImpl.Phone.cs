@@ -83,7 +83,10 @@ namespace PELDEBEX.Client.Access.Proxy
                 return EntityDao<PhoneNumber>.LoadAll(access, "SELECT * FROM PhoneNumber WHERE CVentityId=@entityId AND CVisRemoved=0", parameters);
         }
 
-        /// <summary>The contacts and companies that have a phone number of the same digits, with or without its country code.</summary>
+        /// <summary>
+        /// The contacts and companies, owned by the user or shared with the user and not removed, that have a
+        /// phone number of the same digits, with or without its country code.
+        /// </summary>
         public IList<EntityBase> FindCallers(Guid userId, PhoneNumber number)
         {
             string[] digits = Digits(number);
@@ -94,10 +97,15 @@ namespace PELDEBEX.Client.Access.Proxy
                 {
                     if (digits[0].Length == 0 || !Digits(found).Intersect(digits).Any())
                         continue;
-                    if (EntityDao<Contact>.Read(access, found.EntityId) != null)
-                        callers.Add(new EntityBase(EntityType.Contact, found.EntityId));
-                    else if (EntityDao<Company>.Read(access, found.EntityId) != null)
-                        callers.Add(new EntityBase(EntityType.Company, found.EntityId));
+                    Contact contact = EntityDao<Contact>.Read(access, found.EntityId);
+                    Company company = contact == null ? EntityDao<Company>.Read(access, found.EntityId) : null;
+                    ObjectBase entity = (ObjectBase)contact ?? company;
+                    if (entity == null || entity.IsRemoved)
+                        continue;
+                    EntityType type = contact != null ? EntityType.Contact : EntityType.Company;
+                    Guid owner = contact != null ? contact.OwnerId : company.OwnerId;
+                    if (owner == userId || EntitySharing.SharedUsers(access, type, found.EntityId).Contains(userId))
+                        callers.Add(new EntityBase(type, found.EntityId));
                 }
             }
             return callers;

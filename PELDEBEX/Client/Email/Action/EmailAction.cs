@@ -113,7 +113,7 @@ namespace PELDEBEX.Client.Email.Action
             if (form.IfContactValid)
                 contact = Save(EntityType.Contact, new Contact { FirstName = form.FirstName, LastName = form.LastName, OwnerId = Global.Global.LoginUserId, DateAdded = DateTime.UtcNow, LastModifiedDate = DateTime.UtcNow }, form);
             if (company != null && contact != null)
-                m_server.EntityRelationDB.Insert(contact, company, EntityRelationType.Primary);
+                m_server.EntityRelationDB.Insert(company, contact, EntityRelationType.CommonUsing);
             return contact ?? company;
         }
 
