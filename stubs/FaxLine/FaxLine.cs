@@ -1,8 +1,12 @@
 // Stand-in for the fax line (a fax modem/board and its fax service, driven by the fax server; a
 // device, not code a registry serves). It takes a job, keeps the job's files as the fax (its own
-// cover page, then the image attachments, become the pages of one TIFF) and reports the job's
+// cover page, then every page of the image attachments, and for each attachment that it cannot
+// draw, a PDF say, a plain page naming it, become the pages of one TIFF) and reports the job's
 // status; it dials nothing: a job to a number that the setting FaxLineUnreachable names (numbers
-// separated by ';', compared by their digits) ends aborted, any other completes.
+// separated by ';', compared by their digits) ends aborted, any other completes. Each job is kept
+// in its own folder (the fax and job.txt: number, pages, status), so that the service knows it
+// again after a restart. It receives a fax when a TIFF is put into its Inbox folder, named by the
+// calling number ("555 0100100.tif").
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -43,15 +47,30 @@ namespace FaxLine
     public class FaxLineDevice
     {
         private static readonly FaxLineDevice instance = new FaxLineDevice();
-        private readonly Dictionary<string, FaxLineJob> m_jobs = new Dictionary<string, FaxLineJob>();
+        private readonly System.Threading.Timer m_inbox;
+
+        private FaxLineDevice()
+        {
+            m_inbox = new System.Threading.Timer(state =>
+            {
+                try { Receive(); }
+                finally { m_inbox.Change(1000, System.Threading.Timeout.Infinite); }
+            }, null, 1000, System.Threading.Timeout.Infinite);
+        }
 
         public static FaxLineDevice Instance { get { return instance; } }
 
         /// <summary>Where the jobs' files are kept.</summary>
         public string Folder { get; set; } = Path.Combine(Path.GetTempPath(), "FaxLine");
 
+        /// <summary>Where a fax comes in: a TIFF named by the calling number.</summary>
+        public string Inbox { get { return Path.Combine(Folder, "Inbox"); } }
+
         /// <summary>Raised when a job's status changes.</summary>
         public event Action<FaxLineJob> StatusChanged;
+
+        /// <summary>Raised when a fax has come in (a completed job of the calling number).</summary>
+        public event Action<FaxLineJob> Received;
 
         /// <summary>Takes a job to the number (sent by Start); the fax is the cover page (when given) and the files (images as TIFF pages).</summary>
         public FaxLineJob Submit(string number, string[] files, FaxLineCoverPage cover)
@@ -60,9 +79,29 @@ namespace FaxLine
             string folder = Directory.CreateDirectory(Path.Combine(Folder, job.JobId)).FullName;
             job.FaxFile = Render(files, cover, Path.Combine(folder, "fax.tif"), out int pages);
             job.Pages = pages;
-            lock (m_jobs) m_jobs[job.JobId] = job;
             SetStatus(job, FaxLineStatus.Pending);
             return job;
+        }
+
+        /// <summary>Takes each fax of the inbox that is fully written, while someone listens.</summary>
+        private void Receive()
+        {
+            if (Received == null || !Directory.Exists(Inbox)) return;
+            foreach (string file in Directory.GetFiles(Inbox, "*.tif"))
+            {
+                FaxLineJob job = new FaxLineJob { JobId = Guid.NewGuid().ToString("N"), Number = Path.GetFileNameWithoutExtension(file) };
+                string fax = Path.Combine(Directory.CreateDirectory(Path.Combine(Folder, job.JobId)).FullName, "fax.tif");
+                try
+                {
+                    File.Move(file, fax);
+                    using (Image image = Image.FromFile(fax))
+                        job.Pages = image.GetFrameCount(FrameDimension.Page);
+                }
+                catch (Exception) { continue; }
+                job.FaxFile = fax;
+                SetStatus(job, FaxLineStatus.Completed);
+                Received?.Invoke(job);
+            }
         }
 
         /// <summary>The pages that a job of these files would send, without sending.</summary>
@@ -72,9 +111,17 @@ namespace FaxLine
             return Render(files, cover, Path.Combine(folder, Guid.NewGuid().ToString("N") + ".tif"), out _);
         }
 
+        /// <summary>The job as its folder keeps it, or null.</summary>
         public FaxLineJob GetJob(string jobId)
         {
-            lock (m_jobs) return m_jobs.TryGetValue(jobId ?? "", out FaxLineJob job) ? job : null;
+            string folder = Path.Combine(Folder, jobId ?? "");
+            if (string.IsNullOrEmpty(jobId) || !File.Exists(Path.Combine(folder, "job.txt"))) return null;
+            string[] kept = File.ReadAllLines(Path.Combine(folder, "job.txt"));
+            return new FaxLineJob
+            {
+                JobId = jobId, Number = kept[0], Pages = int.Parse(kept[1]), Status = (FaxLineStatus)Enum.Parse(typeof(FaxLineStatus), kept[2]),
+                FaxFile = Directory.GetFiles(folder, "fax.*").FirstOrDefault()
+            };
         }
 
         /// <summary>Stops a job (as a dropped line does).</summary>
@@ -104,6 +151,7 @@ namespace FaxLine
         private void SetStatus(FaxLineJob job, FaxLineStatus status)
         {
             job.Status = status;
+            File.WriteAllLines(Path.Combine(Folder, job.JobId, "job.txt"), new[] { job.Number, job.Pages.ToString(), status.ToString() });
             StatusChanged?.Invoke(job);
         }
 
@@ -155,21 +203,31 @@ namespace FaxLine
             return page;
         }
 
-        /// <summary>The cover page and the image files become the pages of one TIFF; otherwise the first file is kept as it is.</summary>
+        /// <summary>A plain page that names a file which the line cannot draw.</summary>
+        private static Image Name(string file)
+        {
+            return Draw(new FaxLineCoverPage { Name = Path.GetFileName(file), Note = "This document could not be printed to fax pages." });
+        }
+
+        /// <summary>The cover page, every page of the image files and a page naming each other file become the pages of one TIFF; null when there is none.</summary>
         private static string Render(string[] files, FaxLineCoverPage cover, string tiff, out int pages)
         {
             List<Image> images = new List<Image>();
             if (cover != null) images.Add(Draw(cover));
             foreach (string file in files)
-                try { images.Add(Image.FromFile(file)); } catch (Exception) { }
-            pages = Math.Max(images.Count, files.Length == 0 ? 0 : 1);
-            if (images.Count == 0)
             {
-                if (files.Length == 0) return null;
-                string copy = Path.ChangeExtension(tiff, Path.GetExtension(files[0]));
-                File.Copy(files[0], copy, true);
-                return copy;
+                Image image;
+                try { image = Image.FromFile(file); }
+                catch (Exception) { images.Add(Name(file)); continue; }
+                using (image)
+                    for (int frame = 0; frame < image.GetFrameCount(FrameDimension.Page); frame++)
+                    {
+                        image.SelectActiveFrame(FrameDimension.Page, frame);
+                        images.Add(new Bitmap(image));
+                    }
             }
+            pages = images.Count;
+            if (images.Count == 0) return null;
             using (BinaryWriter w = new BinaryWriter(File.Create(tiff)))
             {
                 w.Write(new byte[] { 73, 73, 42, 0 });

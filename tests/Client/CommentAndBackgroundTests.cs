@@ -11,6 +11,7 @@ using PELDEBEX.Library.Comment;
 using PELDEBEX.Library.ImageViewer;
 using PELDEBEX.ServerCluster.Common;
 using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Entity;
 using PELDEBEX.ServerCluster.Fax;
 using PELDEBEX.Tests.UI;
 using Xunit;
@@ -107,23 +108,40 @@ namespace PELDEBEX.Tests.Client
             Close();
         }
 
-        [Fact]
-        public void ANewFaxAndANewEmailAreFetchedInTheBackgroundAndPreviewFromTheirFiles()
+        /// <summary>Puts a TIFF of the pages (20 x 30) into the fax line's inbox, named by the calling number, as a fax coming in.</summary>
+        private static void Receive(string number, int pages)
         {
-            string t = Guid.NewGuid().ToString("N").Substring(0, 6);
+            string[] images = Enumerable.Range(0, pages).Select(i => Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png")).ToArray();
+            foreach (string image in images)
+                new System.Drawing.Bitmap(20, 30).Save(image);
+            string tiff = FaxLine.FaxLineDevice.Instance.Preview(images, null);
+            Directory.CreateDirectory(FaxLine.FaxLineDevice.Instance.Inbox);
+            File.Move(tiff, Path.Combine(FaxLine.FaxLineDevice.Instance.Inbox, number + ".tif"));
+        }
+
+        [Fact]
+        public void AFaxComingInAndANewEmailAreListedFetchedInTheBackgroundAndPreviewFromTheirFiles()
+        {
+            string t = Guid.NewGuid().ToString("N").Substring(0, 6), run = new Random().Next(1000000, 9999999).ToString();
+            Guid vic = Contact("Vic", "556 " + run, Guid.Empty);
+            using (Access access = Database.Db.Open())
+                EntityDao<FaxUser>.Insert(access, new FaxUser { UserId = Guid.Empty, FullName = "Me", FaxNumber = "555 0999" });
             var mails = EmailLog.Start();
             Until(() => mails.IfLoaded);
             ShowTab(FaxLog);
             var faxes = Rows(FaxLog);
             Until(() => faxes.IfLoaded);
 
-            // the fax server reports a received fax; the e-mail reaches the user's log
-            FaxRecord fax = AddFax("Fetched fax " + t, ItemDirection.Incoming, DateTime.UtcNow);
-            fax.Status = FaxStatus.FAXSTAT_SUCCESS;
-            ModuleInfoCollection.DefaultModule.RaiseSupportedEvent("Fax.Action.EventKeys.UpdateStatus", null, new UpdateFaxEventArgs(new FaxClientRecord
-                { Fax = fax, ItemNew = new ItemNew(Guid.Empty, ItemType.Fax, fax.Id, ItemDirection.Incoming, true, false) { Timestamp = DateTime.UtcNow } }));
+            // a two-page fax comes in from the contact's number, one from a number that no contact has; the e-mail reaches the user's log
+            Receive("556 " + run, 2);
+            Receive("557 " + run, 1);
             EmailLog.AddEmail("Fetched mail " + t, "ann@example.com", ItemDirection.Incoming, Guid.Empty);
-            Until(() => File.Exists(faxes.FindArgs(NewFaxEventArgs.GetId(fax.Id)).BinaryFilePath));
+            Func<string, NewFaxEventArgs> row = number => faxes.FindAllArgs().SingleOrDefault(a => a.Fax.From == number);
+            Until(() => row("556 " + run) != null && row("557 " + run) != null);
+            FaxRecord fax = row("556 " + run).Fax;
+            Assert.True(row("556 " + run).IsKnown && !row("557 " + run).IsKnown);
+            Assert.True(ServerProvider.Server.ItemRelationDB.Contains(EntityType.Contact, vic, ItemType.Fax, fax.Id, ItemDirection.Incoming));
+            Until(() => File.Exists(row("556 " + run).BinaryFilePath));
             Until(() => File.Exists(mails.FindAllArgs().FirstOrDefault(a => a.Email.Subject == "Fetched mail " + t)?.BinaryFilePath));
 
             ShowTab(EmailLogPanel);
@@ -135,7 +153,7 @@ namespace PELDEBEX.Tests.Client
             ShowTab(FaxLog);
             Focus(faxes, fax);
             var viewer = (Control)ModuleInfoCollection.InstanceOf()["Fax.Viewer.Modules.ctrlFaxViewer"].PrimaryModule;
-            Until(() => Ui.All(viewer).OfType<ctrlImageViewer>().Single().PageCount == 1);
+            Until(() => Ui.All(viewer).OfType<ctrlImageViewer>().Single().PageCount == 2);
             Close();
         }
     }

@@ -115,15 +115,21 @@ namespace PELDEBEX.Tests.FaxJobs
         }
 
         [Fact]
-        public void AFaxToAnUnreachableNumberEndsAbortedAndTheLogRestartsIt()
+        public void AFaxToAnUnreachableNumberEndsAbortedAndTheLogRestartsItAfterTheClientStartsAgain()
         {
             ClientStart.Start().Show();
             FaxRecord fax = Send("Resend", "generic", 1, Contact("Una", "555 0666666", Guid.Empty)).Single();
             Assert.Equal(FaxStatus.Going, fax.Status);
             Assert.Equal(FaxJobComStatus.FAX_COM_ABORTED.ToString(), fax.DetailedStatus);
 
+            // the client (with its fax server) closed and started again: its job list starts empty
+            Close();
+            FaxJobList.instanceOf().removeFaxJob(fax.JobId);
+            ClientStart.Start().Show();
+
             // the log's outgoing view offers Restart for it; the restart dials it again (and the line drops it again)
             var log = Rows("Fax.LogPanel.Modules.ctrlFaxLog");
+            Until(() => log.IfLoaded);
             BarDown(LogPanel, "m_mnuIncomingOutgoing", true);
             Until(() => log.FindArgs(NewFaxEventArgs.GetId(fax.Id)).Fax.DetailedStatus != null);
             Focus(log, fax);

@@ -119,6 +119,33 @@ namespace PELDEBEX.Tests.FaxJobs
         }
 
         [Fact]
+        public void SendsTheCoverPageEveryPageOfATiffAndAPageNamingAPdf()
+        {
+            ClientStart.Start().Show();
+            string[] images = { Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png"), Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png") };
+            foreach (string image in images)
+                new Bitmap(20, 30).Save(image);
+            string tiff = FaxLine.FaxLineDevice.Instance.Preview(images, null), pdf = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf");
+            File.WriteAllText(pdf, "%PDF-1.4\n%%EOF\n");
+            Form form = FaxWindow("Scan and terms", "generic", 0, Contact("Tia", "555 0900901", Guid.Empty));
+            foreach (string file in new[] { tiff, pdf })
+                form.GetType().GetMethod("AddAttachment", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { Path.GetFileName(file), file });
+            Click(Ui.Get<Control>(form, "m_cmdSend"));
+            FaxRecord fax;
+            using (Access access = Database.Db.Open())
+                fax = FaxOps.ReadAll(access, ItemDirection.Outgoing, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddHours(1)).Last(f => f.Subject == "Scan and terms");
+
+            // the cover page, the TIFF's two pages, a page naming the PDF
+            Assert.Equal(4, fax.Pages);
+            using (Image image = Image.FromFile(fax.TempLoc))
+            {
+                Assert.Equal(4, image.GetFrameCount(FrameDimension.Page));
+                Assert.Equal(new[] { false, true, true, false }, Enumerable.Range(0, 4).Select(p => { image.SelectActiveFrame(FrameDimension.Page, p); return image.Size == new Size(20, 30); }));
+            }
+            Close();
+        }
+
+        [Fact]
         public void PreviewShowsTheCoverPageFirstThenTheAttachments()
         {
             Form main = ClientStart.Start();

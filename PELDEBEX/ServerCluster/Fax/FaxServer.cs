@@ -12,6 +12,8 @@ namespace PELDEBEX.ServerCluster.Fax
     /// The fax server over the fax line: a send request becomes one job (kept in FaxJobList until it
     /// completes) and one Fax row per recipient, related to the recipient's entity and new for the
     /// sender; the line's status reports are written to the rows and handed on through StatusChanged.
+    /// A fax that the line receives becomes an incoming Fax row, related to the caller's entities and
+    /// new for each user with a fax profile, and is handed on, one report per user.
     /// </summary>
     public class FaxServer : IFaxServer, IFaxCoverPage
     {
@@ -20,6 +22,7 @@ namespace PELDEBEX.ServerCluster.Fax
         private FaxServer()
         {
             FaxLineDevice.Instance.StatusChanged += OnLineStatus;
+            FaxLineDevice.Instance.Received += OnLineReceived;
         }
 
         public static FaxServer Instance { get { return instance; } }
@@ -81,10 +84,20 @@ namespace PELDEBEX.ServerCluster.Fax
             };
         }
 
-        /// <summary>Sends a job of the job list again.</summary>
+        /// <summary>Sends a job of the job list again; a job that the list lost (kept by the line from before a restart) goes back into it first.</summary>
         public void RestartFax(string jobId)
         {
             FaxJob job = FaxJobList.instanceOf().findFaxJob(jobId);
+            if (job == null && FaxLineDevice.Instance.GetJob(jobId) != null)
+            {
+                Parameters parameters = new Parameters();
+                parameters.Add("@jobId", jobId);
+                Fax fax;
+                using (Access access = Access.NewAccess())
+                    fax = FaxOps.LoadAll(access, "SELECT * FROM Fax WHERE CVjobId=@jobId", parameters).FirstOrDefault();
+                if (fax != null)
+                    job = FaxJobList.instanceOf().addFaxJob(jobId, fax.Direction, FaxRequestType.Send, fax);
+            }
             if (job == null) throw new ArgumentException("No fax job " + jobId);
             FaxJobList.instanceOf().addFaxJob(jobId, job.Direction, FaxRequestType.Restart, null);
             FaxLineDevice.Instance.Start(jobId);
@@ -94,6 +107,32 @@ namespace PELDEBEX.ServerCluster.Fax
         {
             return Directory.GetFiles(getFaxServerCoverPageDirectory())
                 .Select(f => new FaxCoverPage { Name = Path.GetFileNameWithoutExtension(f), Path = f }).ToList();
+        }
+
+        /// <summary>Stores a received fax as new for each user with a fax profile (known where the number is one of the user's entities) and reports it.</summary>
+        private void OnLineReceived(FaxLineJob job)
+        {
+            List<FaxClientRecord> records = new List<FaxClientRecord>();
+            using (Access access = Access.NewAccess())
+            {
+                Fax fax = new Fax
+                {
+                    Direction = ItemDirection.Incoming, JobId = job.JobId, From = job.Number, FaxDate = DateTime.UtcNow, Status = FaxStatus.FAXSTAT_SUCCESS,
+                    IsComplete = true, TempLoc = job.FaxFile, Pages = job.Pages
+                };
+                FaxOps.Insert(access, fax);
+                HashSet<EntityBase> related = new HashSet<EntityBase>();
+                foreach (Guid userId in EntityDao<FaxUser>.LoadAll(access, "SELECT * FROM FaxUser WHERE CVisRemoved=0", new Parameters()).Select(u => u.UserId).Distinct())
+                {
+                    IList<EntityBase> callers = new PELDEBEX.Client.Access.Proxy.PhoneNumberDB().FindCallers(userId, new Property.PhoneNumber { Number = job.Number });
+                    foreach (EntityBase caller in callers.Where(related.Add))
+                        EntityDao<ItemRelation>.Insert(access, new ItemRelation(caller.EntityType, caller.Id, ItemType.Fax, fax.Id, ItemDirection.Incoming));
+                    ItemNew itemNew = new ItemNew(userId, ItemType.Fax, fax.Id, ItemDirection.Incoming, callers.Count != 0, false);
+                    EntityDao<ItemNew>.Insert(access, itemNew);
+                    records.Add(new FaxClientRecord { Fax = FaxOps.Read(access, fax.Id), ItemNew = itemNew });
+                }
+            }
+            records.ForEach(r => StatusChanged?.Invoke(r));
         }
 
         /// <summary>Writes the line's report on a job of the job list to its fax and hands it on; a completed job leaves the list.</summary>

@@ -69,7 +69,8 @@ namespace PELDEBEX.Client.Access.Proxy
 
         public FaxDB()
         {
-            FaxServer.Instance.StatusChanged += record => RaiseUpdate(record);
+            // the fax server reports a received fax once for each user: the login user's report is this client's
+            FaxServer.Instance.StatusChanged += record => { if (record.ItemNew == null || record.ItemNew.UserId == Global.Global.LoginUserId) RaiseUpdate(record); };
         }
 
         /// <summary>
