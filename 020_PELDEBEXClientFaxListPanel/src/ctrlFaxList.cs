@@ -862,7 +862,7 @@ namespace PELDEBEX.Client.Fax.ListPanel
                 else
                 {
                     if (PELDEBEXMessageBox.Show(this,
-                                           string.Format(LanguageService.GetString("Message.Fax.27"), selections.Count),
+                                           LanguageService.GetString("Message.Fax.27"),
                                            LanguageService.GetString("Message.Fax.28"),
                                            MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                         return;

@@ -759,9 +759,9 @@ namespace PELDEBEX.Client.Fax.LogPanel
                         if (args.Fax.Status != FaxStatus.FAXSTAT_SUCCESS)
                             ifView = false;
                         // Restart is offered only when every selected fax is outgoing, has status
-                        // Going, and has a detailed status of FAX_COM_ABORTED.
+                        // Incoming, and has a detailed status of FAX_COM_ABORTED.
                         if (!(args.Fax.Direction == ItemDirection.Outgoing &&
-                              args.Fax.Status == FaxStatus.Going &&
+                              args.Fax.Status == FaxStatus.Incoming &&
                               (args.Fax.DetailedStatus == FaxJobComStatus.FAX_COM_ABORTED.ToString())))
                             ifRestart = false;
                     }

@@ -159,10 +159,11 @@ namespace PELDEBEX.ServerCluster.Fax
         Pending = InMSMQ,
 
         /// <summary>
-        /// Coming in: the client's name for Receiving.
+        /// The client's name for Submitted, the state in which the fax server leaves an outgoing fax
+        /// whose job the line aborted (to be restarted).
         /// </summary>
-        [System.ComponentModel.Description("Enum.FaxStatus.Receiving")]
-        Incoming = Receiving,
+        [System.ComponentModel.Description("Enum.FaxStatus.Submitted")]
+        Incoming = Submitted,
 
         /// <summary>
         /// The preview was made.

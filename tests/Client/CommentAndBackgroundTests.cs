@@ -88,8 +88,10 @@ namespace PELDEBEX.Tests.Client
             var faxes = Rows(FaxLog);
             Until(() => faxes.FindArgs(NewFaxEventArgs.GetId(fax.Id)) != null);
 
-            Focus(faxes, fax);
+            // the row read: the comment stores the fax's new-item row with its read state
+            Focus(faxes, fax).IsRead = true;
             Assert.Equal("", Comment(FaxLog, "Call the sender " + t));
+            Assert.True(ItemNewOf(fax.Id).IsRead);
             Guid faxComment = StoredCommentId<FaxRecord>(fax.Id);
             Assert.Contains("Call the sender " + t, ServerProvider.Server.CommentDB.GetComment(faxComment).HtmlText);
             Assert.Equal(faxComment, faxes.FindArgs(NewFaxEventArgs.GetId(fax.Id)).CommentId);

@@ -36,7 +36,7 @@ namespace PELDEBEX.Tests.Deploy
                     Directory.CreateDirectory(Path.GetDirectoryName(file.Replace('\\', '/')));
                     File.WriteAllText(file.Replace('\\', '/'), file);
                 }
-                // no company given: the install stamps none (its connection is a LocalDB one that SqlClient can't open here)
+                // no company given: the install stamps none
                 var installer = new InitDatabaseInstaller { Context = InstallerDomain.Context("POSCODE=", Name("RABJAFIA") + "=" + dir) };
                 installer.Install(new Hashtable());
                 string[] copies = { Name("SQBuAGYAbwBGAGwAbwAuAG0AZABmAA=="), Name("SQBuAGYAbwBGAGwAbwBfAGwAbwBnAC4AbABkAGYA") };

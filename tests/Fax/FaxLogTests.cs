@@ -19,7 +19,7 @@ namespace PELDEBEX.Tests.FaxJobs
 {
     public partial class FaxTests
     {
-        private static ItemNew ItemNewOf(Guid faxId)
+        internal static ItemNew ItemNewOf(Guid faxId)
         {
             using (Access access = Access.NewAccess("tests"))
                 return FaxOps.ReadItemNew(access, faxId);
@@ -98,19 +98,6 @@ namespace PELDEBEX.Tests.FaxJobs
             Answer(() => Menu("Fax.LogPanel.Modules.ctrlFaxLog", "m_mnuRemove"), DialogResult.Yes);
             Assert.Null(Rows("Fax.LogPanel.Modules.ctrlFaxLog").FindArgs(NewFaxEventArgs.GetId(fax.Id)));
             Assert.True(ItemNewOf(fax.Id).IsRemoved);
-            Close();
-        }
-
-        [Fact]
-        public void ACommentSavedFromTheLogStoresTheFaxsReadState()
-        {
-            FaxRecord fax = InLog("Comment me", false);
-            var log = Rows("Fax.LogPanel.Modules.ctrlFaxLog");
-            // what the log's comment worker runs for a row once the licence check allowed it
-            var worker = new PELDEBEX.Client.Fax.LogPanel.CommentWorker(log);
-            worker.GetType().GetMethod("Update", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(worker, new object[] { log.FindArgs(NewFaxEventArgs.GetId(fax.Id)), new ItemNew(Guid.Empty, ItemType.Fax, fax.Id, ItemDirection.Incoming, false, true) });
-            Assert.True(ItemNewOf(fax.Id).IsRead);
             Close();
         }
 

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace PELDEBEX.Tests.Client
 {
-    public class SkypeAndBackgroundTests
+    public class SkypeTests
     {
         /// <summary>The Skype client's profile on this machine: its contacts and its history.</summary>
         private static readonly string Profile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Skype", Environment.UserName);
