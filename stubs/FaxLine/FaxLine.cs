@@ -83,7 +83,7 @@ namespace FaxLine
             return job;
         }
 
-        /// <summary>Takes each fax of the inbox that is fully written, while someone listens.</summary>
+        /// <summary>Takes each fax put (moved, whole) into the inbox, while someone listens.</summary>
         private void Receive()
         {
             if (Received == null || !Directory.Exists(Inbox)) return;
@@ -120,7 +120,7 @@ namespace FaxLine
             return new FaxLineJob
             {
                 JobId = jobId, Number = kept[0], Pages = int.Parse(kept[1]), Status = (FaxLineStatus)Enum.Parse(typeof(FaxLineStatus), kept[2]),
-                FaxFile = Directory.GetFiles(folder, "fax.*").FirstOrDefault()
+                FaxFile = File.Exists(Path.Combine(folder, "fax.tif")) ? Path.Combine(folder, "fax.tif") : null
             };
         }
 

@@ -113,10 +113,7 @@ namespace PELDEBEX.Tests.Client
         /// <summary>Puts a TIFF of the pages (20 x 30) into the fax line's inbox, named by the calling number, as a fax coming in.</summary>
         private static void Receive(string number, int pages)
         {
-            string[] images = Enumerable.Range(0, pages).Select(i => Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png")).ToArray();
-            foreach (string image in images)
-                new System.Drawing.Bitmap(20, 30).Save(image);
-            string tiff = FaxLine.FaxLineDevice.Instance.Preview(images, null);
+            string tiff = Tiff(pages);
             Directory.CreateDirectory(FaxLine.FaxLineDevice.Instance.Inbox);
             File.Move(tiff, Path.Combine(FaxLine.FaxLineDevice.Instance.Inbox, number + ".tif"));
         }

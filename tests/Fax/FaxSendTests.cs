@@ -69,6 +69,15 @@ namespace PELDEBEX.Tests.FaxJobs
                 return FaxOps.ReadAll(access, ItemDirection.Outgoing, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddHours(1)).Where(f => f.Subject == subject).ToArray();
         }
 
+        /// <summary>A TIFF of the pages (20 x 30), as the fax line renders it.</summary>
+        internal static string Tiff(int pages)
+        {
+            string[] images = Enumerable.Range(0, pages).Select(i => Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png")).ToArray();
+            foreach (string image in images)
+                new Bitmap(20, 30).Save(image);
+            return FaxLine.FaxLineDevice.Instance.Preview(images, null);
+        }
+
         /// <summary>The fax file begins with the cover page, then holds the attachments (20 x 30).</summary>
         internal static void AssertCoverFirst(string tiff, int attachments)
         {
@@ -122,10 +131,7 @@ namespace PELDEBEX.Tests.FaxJobs
         public void SendsTheCoverPageEveryPageOfATiffAndAPageNamingAPdf()
         {
             ClientStart.Start().Show();
-            string[] images = { Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png"), Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png") };
-            foreach (string image in images)
-                new Bitmap(20, 30).Save(image);
-            string tiff = FaxLine.FaxLineDevice.Instance.Preview(images, null), pdf = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf");
+            string tiff = Tiff(2), pdf = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf");
             File.WriteAllText(pdf, "%PDF-1.4\n%%EOF\n");
             Form form = FaxWindow("Scan and terms", "generic", 0, Contact("Tia", "555 0900901", Guid.Empty));
             foreach (string file in new[] { tiff, pdf })
