@@ -5,8 +5,8 @@
 // status; it dials nothing: a job to a number that the setting FaxLineUnreachable names (numbers
 // separated by ';', compared by their digits) ends aborted, any other completes. Each job is kept
 // in its own folder (the fax and job.txt: number, pages, status), so that the service knows it
-// again after a restart. It receives a fax when a TIFF is put into its Inbox folder, named by the
-// calling number ("555 0100100.tif").
+// again after a restart. It receives a fax when a TIFF is put into its Inbox folder (made when the
+// fax server listens), named by the calling number ("555 0100100.tif").
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -83,11 +83,11 @@ namespace FaxLine
             return job;
         }
 
-        /// <summary>Takes each fax put (moved, whole) into the inbox, while someone listens.</summary>
+        /// <summary>Takes each fax put (moved, whole) into the inbox, made when someone listens.</summary>
         private void Receive()
         {
-            if (Received == null || !Directory.Exists(Inbox)) return;
-            foreach (string file in Directory.GetFiles(Inbox, "*.tif"))
+            if (Received == null) return;
+            foreach (string file in Directory.GetFiles(Directory.CreateDirectory(Inbox).FullName, "*.tif"))
             {
                 FaxLineJob job = new FaxLineJob { JobId = Guid.NewGuid().ToString("N"), Number = Path.GetFileNameWithoutExtension(file) };
                 string fax = Path.Combine(Directory.CreateDirectory(Path.Combine(Folder, job.JobId)).FullName, "fax.tif");

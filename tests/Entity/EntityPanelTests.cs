@@ -115,6 +115,8 @@ namespace PELDEBEX.Tests.Entity
             int text = TextRenderer.MeasureText(node.Text, Control.DefaultFont).Width;
             foreach (bool allow in new[] { true, false })
                 Assert.True(PELDEBEX.Client.DragDrop.ImageCursorDrag.drawDragCursor(node, System.Drawing.Point.Empty, allow).Size.Width >= 32 + text);
+            // a long name is cut where a cursor file's width ends
+            Assert.Equal(224, PELDEBEX.Client.DragDrop.ImageCursorDrag.drawDragCursor(new Crownwood.DotNetMagic.Controls.Node(new string('W', 80)), System.Drawing.Point.Empty, true).Size.Width);
             tree.Dispose();
         }
 

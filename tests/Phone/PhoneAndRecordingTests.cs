@@ -102,7 +102,7 @@ namespace PELDEBEX.Tests.PhoneLog
         }
 
         [Fact]
-        public void TheViewerFindsTheUsersOwnOrSharedContactForANumberWithItsPartsOrItsDigitsOnly()
+        public void TheViewerFindsTheUsersOwnOrSharedContactForANumberWithItsPartsOrItsDigitsOnlyNotForAnotherCountryCode()
         {
             Form main = ClientStart.Start();
             main.Show();
@@ -120,6 +120,7 @@ namespace PELDEBEX.Tests.PhoneLog
                 }
             }
             foreach (string[] call in new[] { new[] { "+1 416 " + run, "+1 (416) " + run, "Dan Digits" }, new[] { "416" + run, "416" + run, "Dan Digits" },
+                new[] { "(416) " + run, "(416) " + run, "Dan Digits" }, new[] { "+44 416 " + run, "+44 (416) " + run, "" },
                 new[] { "+1 417 " + run, "+1 (417) " + run, "Sam Digits" }, new[] { "+1 418 " + run, "+1 (418) " + run, "" } })
             {
                 IModule viewer = ModuleInfoCollection.InstanceOf()["Phone.Viewer.Modules.frmPhoneLineViewer"].CreateModule();

@@ -112,8 +112,8 @@ namespace PELDEBEX.Client.DragDrop
         {
             Cursor pointer = allow ? Cursors.Default : Cursors.No;
             Size text = TextRenderer.MeasureText(node.Text, Control.DefaultFont);
-            // a cursor's rows are whole 32-bit words
-            using (Bitmap image = new Bitmap((32 + text.Width + 31) / 32 * 32, Math.Max(32, text.Height)))
+            // a cursor's rows are whole 32-bit words, and a cursor file's width is one byte: a long text is cut
+            using (Bitmap image = new Bitmap(Math.Min(224, (32 + text.Width + 31) / 32 * 32), Math.Max(32, text.Height)))
             {
                 using (Graphics g = Graphics.FromImage(image))
                 {

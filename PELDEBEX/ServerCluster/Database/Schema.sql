@@ -180,11 +180,6 @@ CREATE TABLE EntityRelation (
     CVtype nvarchar(50) -- offline sync (023)
 );
 
-CREATE TABLE EntitySharing (
-    CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
-    CVentityType nvarchar(50), CVentityId uniqueidentifier, CVuserId uniqueidentifier
-);
-
 CREATE TABLE PostAddress (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
     CVentityId uniqueidentifier, CVstreet nvarchar(255), CVcity nvarchar(255), CVprovince nvarchar(255),
@@ -229,6 +224,7 @@ CREATE TABLE ProjectMeta (
 );
 
 -- Offline sync (023): the tables that its per-user header queries read.
+-- SharedEntity: users that an entity is shared to (also the search index, callers and relations).
 CREATE TABLE SharedEntity (
     CVid uniqueidentifier NOT NULL PRIMARY KEY, CVversion int, CVtimestamp datetime, CVisRemoved bit,
     CVentityType nvarchar(50), CVentityId uniqueidentifier, CVuserId uniqueidentifier

@@ -155,9 +155,9 @@ namespace PELDEBEX.ServerCluster.Entity
         }
     }
 
-    /// <summary>Users that an entity is shared to (table EntitySharing).</summary>
+    /// <summary>Users that an entity is shared to (table SharedEntity, which the offline sync (023) reads too).</summary>
     [Serializable]
-    [Item("EntitySharing")]
+    [Item("SharedEntity")]
     public class EntitySharing : ObjectBase<EntitySharing>
     {
         [Field("CVentityType")] private string entityType;
@@ -171,7 +171,7 @@ namespace PELDEBEX.ServerCluster.Entity
             parameters.Add("@entityType", entityType.ToString());
             parameters.Add("@entityId", entityId);
             return EntityDao.LoadAll<Guid>(access,
-                "SELECT CVuserId FROM EntitySharing WHERE CVentityType=@entityType AND CVentityId=@entityId AND CVisRemoved=0", parameters);
+                "SELECT CVuserId FROM SharedEntity WHERE CVentityType=@entityType AND CVentityId=@entityId AND CVisRemoved=0", parameters);
         }
     }
 

@@ -85,7 +85,7 @@ namespace PELDEBEX.Client.Access.Proxy
 
         /// <summary>
         /// The contacts and companies, owned by the user or shared with the user and not removed, that have a
-        /// phone number of the same digits, with or without its country code.
+        /// phone number of the same area code and number digits, of the same country code or with none on one side.
         /// </summary>
         public IList<EntityBase> FindCallers(Guid userId, PhoneNumber number)
         {
@@ -95,7 +95,10 @@ namespace PELDEBEX.Client.Access.Proxy
             {
                 foreach (PhoneNumber found in EntityDao<PhoneNumber>.LoadAll(access, "SELECT * FROM PhoneNumber WHERE CVisRemoved=0", new Parameters()))
                 {
-                    if (digits[0].Length == 0 || !Digits(found).Intersect(digits).Any())
+                    string[] other = Digits(found);
+                    // with a country code on both sides the codes are the same too
+                    if (digits[0].Length == 0 || (digits[0] != digits[1] && other[0] != other[1]
+                        ? digits[0] != other[0] || digits[1] != other[1] : !other.Intersect(digits).Any()))
                         continue;
                     Contact contact = EntityDao<Contact>.Read(access, found.EntityId);
                     Company company = contact == null ? EntityDao<Company>.Read(access, found.EntityId) : null;
