@@ -155,7 +155,7 @@ namespace PELDEBEX.Client.Entity
                 // Reads the text box rather than str, so a call from the Data setter validates the
                 // box just filled with value.Address.
                 Match m = Regex.Match(m_txtContent.Text, @"([a-zA-Z0-9._-]+)@(?:[a-zA-Z0-9-]+\.)+([a-zA-Z]{2,4})");
-                if (m != null && m.Success)
+                if (m != null && m.Success && m.Value == m_txtContent.Text.Trim())
                 {
                     isValidated = true;
                     return m.Result("$0");
