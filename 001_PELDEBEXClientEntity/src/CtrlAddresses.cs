@@ -130,6 +130,8 @@ namespace PELDEBEX.Client.Entity
             while (row < m_tableLayoutPanel.RowStyles.Count)
             {
                 Control toMove = m_tableLayoutPanel.GetControlFromPosition(0, row);
+                if (toMove == null && m_tableLayoutPanel.GetCellPosition(m_cmdNew).Row == row)
+                    toMove = m_cmdNew;
                 m_tableLayoutPanel.SetCellPosition(toMove, new TableLayoutPanelCellPosition(0, row - 1));
                 row += 1;
             }

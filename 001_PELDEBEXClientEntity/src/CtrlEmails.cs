@@ -208,6 +208,8 @@ namespace PELDEBEX.Client.Entity
             for (int i = position.Row + 1; i < m_tableLayoutPanel.RowStyles.Count; i++)
             {
                 Control ctrl = m_tableLayoutPanel.GetControlFromPosition(0, i);
+                if (ctrl == null && m_tableLayoutPanel.GetCellPosition(m_cmdNew).Row == i)
+                    ctrl = m_cmdNew;
                 m_tableLayoutPanel.SetCellPosition(ctrl, new TableLayoutPanelCellPosition(0, i-1));
             }
 

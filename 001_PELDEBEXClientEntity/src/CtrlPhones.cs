@@ -227,6 +227,8 @@ namespace PELDEBEX.Client.Entity
             for (index = position.Row + 1; index < m_tableLayoutPanel.RowStyles.Count; index++)
             {
                 ctrl = m_tableLayoutPanel.GetControlFromPosition(0, index);
+                if (ctrl == null && m_tableLayoutPanel.GetCellPosition(m_cmdNew).Row == index)
+                    ctrl = m_cmdNew;
                 m_tableLayoutPanel.SetCellPosition(ctrl, new TableLayoutPanelCellPosition(0, index - 1));
             }
 
