@@ -129,7 +129,7 @@ namespace PELDEBEX.Client.Entity
                     break;
                 case EntityType.Project:
                     frm = ModuleInfoCollection.InstanceOf()["Entity.ProjectDetail.Modules.frmProject"].
-                        CreateModule();                                               
+                        CreateModule(this);
                     frm.PerformAction("Entity.ProjectDetail.SupportedKeys.LoadProject", this, args);
                     break;
             }
