@@ -206,12 +206,13 @@ namespace PELDEBEX.Client.Entity
         #region Public Methods
 
         /// <summary>
-        /// The explicit IDisposable implementation does nothing, so a call through the interface
-        /// releases nothing and does not remove the registered drop targets. Only Control.Dispose
-        /// reaches the override below.
+        /// The explicit IDisposable implementation forwards to Control.Dispose, so a call through
+        /// the interface also reaches the override below and removes the registered drop targets.
         /// </summary>
         void IDisposable.Dispose()
-        {}
+        {
+            this.Dispose();
+        }
 
         #endregion
 
