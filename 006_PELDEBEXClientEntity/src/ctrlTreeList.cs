@@ -115,9 +115,10 @@ namespace PELDEBEX.Client.Entity
                 // Set before anything touches the nodes, and cleared in finally even on the early
                 // return, so programmatic checks are never counted as user changes.
                 m_ifLoadingList = true;
-                // Only the pre-checked set is reset; added and removed entries from an earlier
-                // load carry over.
+                // All three sets are reset, so nothing from an earlier load carries over.
                 m_preCheckedNodes = new Dictionary<IEntityItem, IEntityItem>();
+                m_addedCheckedNodes = new Dictionary<IEntityItem, IEntityItem>();
+                m_removedCheckedNodes = new Dictionary<IEntityItem, IEntityItem>();
                 ParentEntity = rootEntity;
                 this.Nodes.Clear();
 
@@ -202,6 +203,7 @@ namespace PELDEBEX.Client.Entity
                 foreach (IEntityItem item in entities)
                 {
                     if (!m_preCheckedNodes.ContainsKey(item) && !m_addedCheckedNodes.ContainsKey(item)) m_addedCheckedNodes.Add(item, item);
+                    if (m_removedCheckedNodes.ContainsKey(item)) m_removedCheckedNodes.Remove(item);
                 }
 
                 if (itemTreeList.Length > 0)
