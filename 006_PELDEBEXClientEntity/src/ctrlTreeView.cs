@@ -758,8 +758,10 @@ namespace PELDEBEX.Client.Entity
 
         #region OnPaint, OnGotFocus
         private bool m_needToPaint = false;
+        private bool m_ifRedrawing = false;
         /// <summary>
-        /// A drawing error does not reach the message loop. It is logged and the tree is rebuilt.
+        /// A drawing error does not reach the message loop. It is logged and, unless Redraw is
+        /// painting, the tree is rebuilt.
         /// m_needToPaint makes loadItems end with Redraw.
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
@@ -772,6 +774,7 @@ namespace PELDEBEX.Client.Entity
             catch (Exception ex)
             {
                 m_logger.Error(ex);
+                if (m_ifRedrawing) return;
                 m_needToPaint = true;
                 this.loadItems(this.ParentEntity, this.ParentRelation);
             }
@@ -803,6 +806,7 @@ namespace PELDEBEX.Client.Entity
         {
             try
             {
+                m_ifRedrawing = true;
                 this.Refresh();
                 this.CollapseAll();
                 this.ExpandAll();
@@ -817,6 +821,7 @@ namespace PELDEBEX.Client.Entity
             }
             finally
             {
+                m_ifRedrawing = false;
                 m_needToPaint = false;
             }
         }
