@@ -343,6 +343,7 @@ namespace PELDEBEX.Client.Entity
         {
             if (disposing)
             {
+                LanguageService.OnLanguageChanged -= LanguageService_OnLanguageChanged;
                 if (components != null)
                 {
                     components.Dispose();
