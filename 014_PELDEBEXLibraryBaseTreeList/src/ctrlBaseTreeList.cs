@@ -175,6 +175,8 @@ namespace PELDEBEX.Library.BaseTreeList
             DragEnter += new DragEventHandler(ctrlBaseTreeList_DragEnter);
             FilterNode += new FilterNodeEventHandler(ctrlBaseTreeList_FilterNode);
             CustomDrawColumnHeader += new CustomDrawColumnHeaderEventHandler(ctrlBaseTreeList_CustomDrawColumnHeader);
+            if (m_ifEnableHighlight)
+                CustomDrawNodeCell += new CustomDrawNodeCellEventHandler(ctrlBaseTreeList_CustomDrawNodeCell);
 
             this.KeyDown += new KeyEventHandler(ctrlBaseTreeList_KeyDown);
             this.KeyUp += new KeyEventHandler(ctrlBaseTreeList_KeyUp);
@@ -1736,9 +1738,11 @@ namespace PELDEBEX.Library.BaseTreeList
             e.Graphics.FillRectangle(e.Appearance.GetBackBrush(e.Cache), bounds);
             bounds.Inflate(-2, 0);
             // A new bold Font is made on every highlighted cell paint.
-            Font font = new Font(e.Appearance.Font, FontStyle.Bold);
-            e.Graphics.DrawString(e.CellText, font, 
-                e.Appearance.GetForeBrush(e.Cache), bounds, e.Appearance.GetStringFormat());
+            using (Font font = new Font(e.Appearance.Font, FontStyle.Bold))
+            {
+                e.Graphics.DrawString(e.CellText, font, 
+                    e.Appearance.GetForeBrush(e.Cache), bounds, e.Appearance.GetStringFormat());
+            }
             e.Handled = true;
         }
         #endregion
