@@ -95,9 +95,9 @@ namespace PELDEBEX.ServerCluster.Index
                                                                    IndexFieldType.Int, IndexType.NotAnalyzed, true));
                             faxIndexInfo.Fields.Add(new IndexField("Date", acdForSearchItem.FaxDate,
                                                                    IndexFieldType.DateTime, IndexType.NotAnalyzed, true));
-                            // The comment text is declared with the DateTime field type, unlike
+                            // The comment text is declared with the String field type, like
                             // the other text fields.
-                            faxIndexInfo.Fields.Add(new IndexField("Comment", comments, IndexFieldType.DateTime,
+                            faxIndexInfo.Fields.Add(new IndexField("Comment", comments, IndexFieldType.String,
                                                                    IndexType.Analyzed, true));
                             // Relations and Permission are searchable but not stored, so they can
                             // filter results without being returned with them.
