@@ -93,8 +93,10 @@ namespace PELDEBEX.ServerCluster.Index {
             // writer has closed.
             IList<Guid> allIndexDeleteIds = indexDao.LoadAllDeleteIds();
             IndexWriter idxWriter = null;
+            bool deletesApplied = false;
             try {
                 DeleteIfExists(entityType, allIndexDeleteIds);
+                deletesApplied = true;
                 idxWriter = OpenIndex(entityType, create);
                 foreach ( IndexInfo indexInfo in allIndexInfosUsingNormal ) {
                     var document = new Document();
@@ -127,8 +129,10 @@ namespace PELDEBEX.ServerCluster.Index {
                     idxWriter.Close();
             }
             // Update delete
-            foreach ( Guid deleteId in allIndexDeleteIds ) {
-                indexDao.UpdateIndexFields(deleteId);
+            if ( deletesApplied ) {
+                foreach ( Guid deleteId in allIndexDeleteIds ) {
+                    indexDao.UpdateIndexFields(deleteId);
+                }
             }
         }
 
