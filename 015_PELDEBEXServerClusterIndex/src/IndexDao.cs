@@ -49,20 +49,23 @@ namespace PELDEBEX.ServerCluster.Index
             // path is relative to the process working directory.
             if (System.IO.Directory.Exists(indexPath))
             {
-                var fsDirectory = Lucene.Net.Store.FSDirectory.Open(new DirectoryInfo(indexPath));
-                var reader = IndexReader.Open(fsDirectory, true);
-                // NumDocs does not count deleted documents, but Document(i) is indexed by maxDoc.
-                // If the index has deletions, this loop can hit a deleted slot and never reach the
-                // last documents.
-                int docNumber = reader.NumDocs();
-                for (int i = 0; i < docNumber; i++)
+                using (var fsDirectory = Lucene.Net.Store.FSDirectory.Open(new DirectoryInfo(indexPath)))
+                using (var reader = IndexReader.Open(fsDirectory, true))
                 {
-                    Document doc = reader.Document(i);
-                    // Every document must hold a valid Guid in the Id field, or Guid.Parse throws
-                    // and the whole scan stops.
-                    var id = Guid.Parse(doc.Get(IndexField.Id));
-                    if (!dictAllIDs.ContainsKey(id))
-                        deleteIds.Add(id);
+                    // Document(i) is indexed by maxDoc, so deleted slots are skipped while scanning
+                    // up to MaxDoc.
+                    int docNumber = reader.MaxDoc();
+                    for (int i = 0; i < docNumber; i++)
+                    {
+                        if (reader.IsDeleted(i))
+                            continue;
+                        Document doc = reader.Document(i);
+                        // Every document must hold a valid Guid in the Id field, or Guid.Parse throws
+                        // and the whole scan stops.
+                        var id = Guid.Parse(doc.Get(IndexField.Id));
+                        if (!dictAllIDs.ContainsKey(id))
+                            deleteIds.Add(id);
+                    }
                 }
             }
             return deleteIds;

@@ -71,9 +71,13 @@ namespace Lucene.Net.Analysis.Standard
 
 namespace Lucene.Net.Store
 {
-    public abstract class Directory
+    public abstract class Directory : IDisposable
     {
         internal LT.Directory Real;
+
+        public void Close() { Real.Dispose(); }
+
+        public void Dispose() { Close(); }
     }
 
     public class FSDirectory : Directory
@@ -96,7 +100,7 @@ namespace Lucene.Net.Index
     }
 
     /// <summary>A reader; one opened for writing deletes through a 4.8 writer, committed on Close.</summary>
-    public class IndexReader
+    public class IndexReader : IDisposable
     {
         private Directory directory;
         private LI.DirectoryReader reader;
@@ -113,6 +117,12 @@ namespace Lucene.Net.Index
 
         public int MaxDoc() { return reader.MaxDoc; }
 
+        public bool IsDeleted(int n)
+        {
+            LU.IBits liveDocs = LI.MultiFields.GetLiveDocs(reader);
+            return liveDocs != null && !liveDocs.Get(n);
+        }
+
         public Documents.Document Document(int n) { return new Documents.Document(reader.Document(n)); }
 
         public void DeleteDocuments(Term term)
@@ -127,6 +137,8 @@ namespace Lucene.Net.Index
             reader.Dispose();
             if (deleter != null) deleter.Dispose();
         }
+
+        public void Dispose() { Close(); }
     }
 
     public class IndexWriter
@@ -342,6 +354,7 @@ namespace Lucene.Net.Search
         public abstract TopDocs Search(Query query, Filter filter, int n, Sort sort);
         public abstract TopDocs Search(Query query, int n);
         public abstract Documents.Document Doc(int i);
+        public abstract void Close();
     }
 
     public class IndexSearcher : Searcher
@@ -358,6 +371,9 @@ namespace Lucene.Net.Search
         public override TopDocs Search(Query query, int n) { return new TopDocs(searcher.Search(query.Real, n)); }
 
         public override Documents.Document Doc(int i) { return new Documents.Document(searcher.Doc(i)); }
+
+        /// <summary>The 4.8 searcher holds nothing of its own; its reader is closed by whoever opened it.</summary>
+        public override void Close() { }
     }
 }
 
