@@ -395,8 +395,9 @@ namespace PELDEBEX.ServerCluster.Index
                 valueStr = value.ToString().ToLower();
             }
         
-            // A value that has spaces becomes one MUST term per word, so "new york" needs both
-            // "new" and "york" in the field. Repeated spaces are dropped by RemoveEmptyEntries.
+            // A value that has spaces matches either the whole value as one term, or one MUST term
+            // per word, so "new york" can also match with both "new" and "york" in the field.
+            // Repeated spaces are dropped by RemoveEmptyEntries.
             if (valueStr.IndexOf(' ') > -1)
             {
                 var subStr = valueStr.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -405,7 +406,10 @@ namespace PELDEBEX.ServerCluster.Index
                 {
                   query.Add(new TermQuery(new Term(field, str)), BooleanClause.Occur.MUST);
                 }
-                return query;
+                var either = new BooleanQuery();
+                either.Add(new TermQuery(new Term(field, valueStr)), BooleanClause.Occur.SHOULD);
+                either.Add(query, BooleanClause.Occur.SHOULD);
+                return either;
             }
             return new TermQuery(new Term(field, valueStr));
         }
@@ -442,12 +446,11 @@ namespace PELDEBEX.ServerCluster.Index
             {
                 //need exact match
                 valueStr = value.ToString().ToLower();
-                // Unlike the equality query, a spaced value here stays one term wrapped in quotes.
-                // A TermQuery does not parse quotes, so this matches only a term that holds those
-                // literal quote characters.
+                // A spaced value also excludes whatever the equality query for it would match,
+                // whether the field holds it as one term or as separate words.
                 if (valueStr.IndexOf(' ') > -1)
                 {
-                    valueStr = String.Format("\"{0}\"", valueStr);
+                    query.Add(CreateEqualQuery(field, valueStr), BooleanClause.Occur.MUST_NOT);
                 }
 
             }
