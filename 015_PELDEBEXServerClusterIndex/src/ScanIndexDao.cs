@@ -72,10 +72,9 @@ namespace PELDEBEX.ServerCluster.Index
                             indexInfo.Fields.Add(new IndexField("DateAdded", scanIndex.TransferTime, IndexFieldType.DateTime, IndexType.NotAnalyzed, true));
                             indexInfo.Fields.Add(new IndexField("Relations", relations, IndexFieldType.String, IndexType.Analyzed, false));
                             indexInfo.Fields.Add(new IndexField("Permission", permission, IndexFieldType.String, IndexType.Analyzed, false));
-                            // This field is named "Cotent", not "Content", so queries on Content
-                            // will not match scans. Renaming it changes which field name the index
-                            // holds for scans.
-                            indexInfo.Fields.Add(new IndexField("Cotent", content, IndexFieldType.String, IndexType.Analyzed, true));
+                            // This field is named "Content", so queries on Content match scans as
+                            // they do recordings.
+                            indexInfo.Fields.Add(new IndexField("Content", content, IndexFieldType.String, IndexType.Analyzed, true));
 
                             list.Add(indexInfo);
                         }
