@@ -246,14 +246,17 @@ namespace PELDEBEX.ServerCluster.Index
     /// </summary>
     private static SearchResult Search(Query query, SearchOptions searchOptions, ResultType resultType, Sort sort, GetResultDelegate getResult)
     {
+      FSDirectory indexDir = null;
+      IndexReader reader = null;
+      Searcher searcher = null;
       try
       {
         // Each result kind has its own index folder named after the ResultType value, such as
         // "Index/Contact", resolved against the process working directory.
-        FSDirectory indexDir = FSDirectory.Open(new DirectoryInfo(string.Format("Index/{0}", resultType)));
+        indexDir = FSDirectory.Open(new DirectoryInfo(string.Format("Index/{0}", resultType)));
         // A read-only reader is enough here because nothing is written or deleted through it.
-        IndexReader reader = IndexReader.Open(indexDir, true); // only searching, so read-only=true
-        Searcher searcher = new IndexSearcher(reader);
+        reader = IndexReader.Open(indexDir, true); // only searching, so read-only=true
+        searcher = new IndexSearcher(reader);
         // Any date restriction from the options is ANDed with the user query. Both clauses are
         // MUST, so a document has to match both.
         var dateRangeQuery = IndexUtils.GetDateRangeQuery(resultType, searchOptions);
@@ -300,6 +303,15 @@ namespace PELDEBEX.ServerCluster.Index
       {
         m_logger.Error(string.Format("Error on search {0}", resultType), ex);
         return new SearchResult { Type = resultType };
+      }
+      finally
+      {
+        if (searcher != null)
+          searcher.Close();
+        if (reader != null)
+          reader.Close();
+        if (indexDir != null)
+          indexDir.Close();
       }
     }
 
@@ -965,6 +977,8 @@ namespace PELDEBEX.ServerCluster.Index
     {
       // Splitting on both '\r' and '\n' with RemoveEmptyEntries accepts both "\r\n" and "\n"
       // separators, and it skips blank lines.
+      if (phoneNumberValue == null)
+        return null;
       string[] phoneNumbers = phoneNumberValue.Split(new [] { '\r', '\n'}, 
         StringSplitOptions.RemoveEmptyEntries);
       var sb = new StringBuilder();
