@@ -157,6 +157,12 @@ namespace PELDEBEX.Client.Fax.Detail
 
 				IfCompleted = true;
 			}
+			catch (Exception ex)
+			{
+				m_logger.Error("Failed to download fax.", ex);
+				previewReset();
+				IfCompleted = true;
+			}
 			finally
 			{				
 				faxDB.OnProgress -= new ProgressEventDlg(downloadFax_OnProgress);
