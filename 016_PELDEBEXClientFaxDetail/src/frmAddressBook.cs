@@ -240,9 +240,9 @@ namespace PELDEBEX.Client.Fax.Detail
         }
 
         /// <summary>
-        /// Warns about a contact already in the list (same LeftType and LeftId) and about a number
-        /// already in the list (same country code, area code and number), one message per matching
-        /// row, but always appends the new row afterwards. Only the warnings keep duplicates apart.
+        /// Warns about a contact already in the list (same LeftType and LeftId) or about a number
+        /// already in the list (same country code, area code and number), one message for the matching
+        /// row found first, and then returns without appending the new row.
         /// </summary>
         private void AddRecipient(FaxRecipient recipient)
         {
@@ -262,6 +262,7 @@ namespace PELDEBEX.Client.Fax.Detail
                             LanguageService.GetString("Message.Fax.4"),
                             MessageBoxButtons.OK,
                             MessageBoxIcon.Warning);
+                        return;
                     }
                 }
 
@@ -274,6 +275,7 @@ namespace PELDEBEX.Client.Fax.Detail
                         LanguageService.GetString("Message.Fax.4"),
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Warning);
+                    return;
                 }
             }
 
