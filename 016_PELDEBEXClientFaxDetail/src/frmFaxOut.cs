@@ -755,7 +755,8 @@ namespace PELDEBEX.Client.Fax.Detail
 				if(stream == null)
 					throw new ApplicationException(string.Format(@"{0} icon can't find.", iconName));
 
-				return new Bitmap(stream);
+				using(Bitmap source = new Bitmap(stream))
+					return new Bitmap(source);
 			}
 			finally
 			{
@@ -803,7 +804,8 @@ namespace PELDEBEX.Client.Fax.Detail
 								MemoryStream stream = new MemoryStream(cp.ThumbnailImage);
 								try
 								{
-									list.Add(new Thumbnail(cp.Name, Image.FromStream(stream)));
+									using(Image source = Image.FromStream(stream))
+										list.Add(new Thumbnail(cp.Name, new Bitmap(source)));
 								}
 								finally
 								{
