@@ -278,9 +278,10 @@ namespace PELDEBEX.Client.Framework
                 }
                 m_childList.Clear();
 
-                // Unlike BaseUserControl, ModuleInfo is not checked for null here; a null value
-                // throws and is caught below, which skips DisposeModule and base disposal.
-                ModuleInfo.RemoveModule(this);
+                // As in BaseUserControl, ModuleInfo is checked for null here, so a form without
+                // one still reaches DisposeModule and base disposal.
+                if (ModuleInfo != null)
+                    ModuleInfo.RemoveModule(this);
                 DisposeModule();
 
                 base.Dispose(disposing);
