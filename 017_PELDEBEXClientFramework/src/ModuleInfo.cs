@@ -291,6 +291,7 @@ namespace PELDEBEX.Client.Framework
         /// <returns></returns>
         public IModule CreateModule(IModule parent, object param, bool isPrimary)
         {
+            IModule module = null;
             using (TimedLock.Lock(m_moduleListLock))
             {
                 // The single-instance check is done under the lock, but the lock is released
@@ -331,7 +332,7 @@ namespace PELDEBEX.Client.Framework
 
                 // Throws InvalidCastException if the type does not implement IModule; the catch
                 // below logs it and returns null.
-                IModule module = (IModule)moduleObject;
+                module = (IModule)moduleObject;
 
                 // Initialize the module!
                 module.Initialize();
@@ -345,11 +346,11 @@ namespace PELDEBEX.Client.Framework
                 // Add the module to both the module list and the parent child module list.
                 using (TimedLock.Lock(m_moduleListLock))
                 {
-                    // AddItem throws on duplicates. If it or AddChildModule fails, the constructed
-                    // module is not disposed and null is returned.
+                    // AddItem throws on duplicates. If AddChildModule or the event fails after
+                    // AddItem, the module is removed and disposed and null is returned.
                     m_moduleList.AddItem(module);
-                    // A null parent throws here after the module is already in the list, leaving
-                    // it registered while the caller gets null.
+                    // A null parent throws here after the module is already in the list; the
+                    // catch below unregisters it.
                     parent.AddChildModule(module);
 
                 }
@@ -365,6 +366,18 @@ namespace PELDEBEX.Client.Framework
             catch (Exception ex)
             {
                 m_logger.Error("Failed to create a new module instance!", ex);
+                if (module != null && Contains(module))
+                {
+                    RemoveModule(module);
+                    try
+                    {
+                        module.Dispose();
+                    }
+                    catch (Exception disposeEx)
+                    {
+                        m_logger.Error("Failed to dispose module instance!", disposeEx);
+                    }
+                }
                 // Every failure, including the single-instance refusal, reaches the caller as
                 // null, not as an exception.
                 return null;
