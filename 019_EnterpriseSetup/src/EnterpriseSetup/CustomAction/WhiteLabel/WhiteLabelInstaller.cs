@@ -117,9 +117,8 @@ namespace EnterpriseSetup.CustomAction.WhiteLabel
 
             if (File.Exists(paramPath))
             {
-                // File.Copy without overwrite throws if the target already exists, and the
-                // exception reaches the catch in Install.
-                File.Copy(paramPath, Path.Combine(targetDir, Constants.MSIParamFilename));
+                // A parameter file left by an earlier install is replaced.
+                File.Copy(paramPath, Path.Combine(targetDir, Constants.MSIParamFilename), true);
                 Disk.SafeDelete(paramPath);
             }
         }
@@ -142,8 +141,8 @@ namespace EnterpriseSetup.CustomAction.WhiteLabel
         }
 
         /// <summary>
-        /// Rollback needs the parameter file in the install folder; if Install failed before it was
-        /// copied, loading throws and only the error is logged.
+        /// Rollback reads the parameter file in the install folder; if it is not there, the default
+        /// branding names are used.
         /// </summary>
         public override void Rollback(IDictionary savedState)
         {
@@ -159,14 +158,27 @@ namespace EnterpriseSetup.CustomAction.WhiteLabel
         }
 
         /// <summary>
-        /// Names are rebuilt from the copied parameter file, so they match the ones Install used.
+        /// Names are rebuilt from the copied parameter file, or from the default branding when none
+        /// was copied, so they match the ones Install used.
         /// Shortcuts are deleted before their folders because Directory.Delete without recursion
         /// fails on a folder that is not empty.
         /// </summary>
         private void DeleteAllShortcuts()
         {
             string installLocation = Context.Parameters["InstallLoc"];
-            ClientProductInfo pi = XmlDataClass.FromXmlFile<ClientProductInfo>(Path.Combine(installLocation, Constants.MSIParamFilename));
+            string paramPath = Path.Combine(installLocation, Constants.MSIParamFilename);
+            ClientProductInfo pi;
+            if (File.Exists(paramPath))
+            {
+                pi = XmlDataClass.FromXmlFile<ClientProductInfo>(paramPath);
+            }
+            else
+            {
+                pi = new ClientProductInfo();
+                pi.CompanyFolder = "Northwind Works";
+                pi.ProductFolder = "InfoFlo";
+                pi.ProductName = "InfoFlo Client";
+            }
 
             string companyFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Programs).Trim(), pi.CompanyFolder);
             string ProductFolder = Path.Combine(companyFolder, pi.ProductFolder);

@@ -210,7 +210,7 @@ namespace PELDEBEX.Deploy.PersonalSetup.CustomAction.WhiteLabel
     }
 
     /// <summary>
-    /// Runs base first; cleanup errors, including a missing parameter file, are logged only.
+    /// Runs base first; cleanup errors are logged only.
     /// </summary>
     public override void Uninstall(IDictionary savedState)
     {
@@ -245,8 +245,8 @@ namespace PELDEBEX.Deploy.PersonalSetup.CustomAction.WhiteLabel
     #region Helpers
 
     /// <summary>
-    /// Needs the parameter file moved there by Install; without it FromXmlFile is expected to throw
-    /// and nothing is removed.
+    /// Reads the parameter file moved there by Install; without it the default names that Install
+    /// used are taken.
     /// </summary>
     private void DeleteAllShortcuts()
     {
@@ -254,7 +254,11 @@ namespace PELDEBEX.Deploy.PersonalSetup.CustomAction.WhiteLabel
       // same file path.
       string targetDirectory = Context.Parameters["InstallLoc"];
       string tempTargetFile = System.IO.Path.Combine(targetDirectory, Constants.MSIParamFilename);
-      ServerProductInfo serverProductInfo = XmlDataClass.FromXmlFile<ServerProductInfo>(tempTargetFile);
+      ServerProductInfo serverProductInfo = (File.Exists(tempTargetFile))
+                                              ? XmlDataClass.FromXmlFile<ServerProductInfo>(tempTargetFile)
+                                              : new ServerProductInfo {CompanyFolder = "Welvifen Vision", ProductFolder="InfoFlo"
+                                                                        , ActivationProductName="Activation", BackupProductName="Backup & Restore"
+                                                                        , ConfigProductName="Configure InfoFlo Server"};
 
       // get the start menu programs dir
       string companyDirPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Programs).Trim(),  serverProductInfo.CompanyFolder);
