@@ -645,7 +645,7 @@ namespace PELDEBEX.Client.Fax.ListPanel
                     if (m_lastRequest == null || m_lastRequest.Entities.Length == 0) continue;
 
                     // search in item relations
-                    IList<ItemRelation> itemRelations = m_server.ItemRelationDB.ListAll(ItemType.Sms,
+                    IList<ItemRelation> itemRelations = m_server.ItemRelationDB.ListAll(ItemType.Fax,
                                                                                                newArgs.Fax.Id);
 
                     foreach (ItemRelation itemRelation in itemRelations)

@@ -98,6 +98,14 @@ namespace PELDEBEX.Tests.FaxJobs
 
         internal static void Close()
         {
+            // a refresh of the fax list (a fax linked to the entity shown starts one) ends before the window goes
+            ModuleInfo faxLists = ModuleInfoCollection.InstanceOf()["Fax.ListPanel.Modules.ctrlFaxList"];
+            for (int i = 0; i < faxLists.NumItems; i++)
+            {
+                var worker = (PELDEBEX.Library.FormLibrary.AsyncWorker<PELDEBEX.Library.BaseWorker.QueryParam, System.Collections.Generic.IList<NewFaxEventArgs>>)faxLists[i].GetType()
+                    .GetField("m_queryWorker", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(faxLists[i]);
+                Until(() => worker == null || !worker.InProgress);
+            }
             ModuleInfoCollection.CloseAllModules();
             PELDEBEX.Client.Global.Global.FrmMain = null;
         }

@@ -85,9 +85,12 @@ namespace PELDEBEX.Tests.FaxJobs
             using (Access access = Access.NewAccess("tests"))
                 contactId = EntityDao<Contact>.Insert(access, new Contact { FirstName = "Sue", LastName = "Sender", DateAdded = DateTime.Now, LastModifiedDate = DateTime.Now });
             var sue = CommonDB.GetEntityItem(new EntityBase(EntityType.Contact, contactId));
+            // the fax list shows Sue's faxes: the linked fax comes into it
+            Select(new EntityBase(EntityType.Contact, contactId));
             Answer(() => Actions.PerformAction("Fax.LogPanel.Modules.ctrlFaxLog", "Fax.LogPanel.SupportedKeys.Associate", null,
                 new AssociateEventArgs("test", Rows("Fax.LogPanel.Modules.ctrlFaxLog").SelectionArgs.ToArray(), EntityType.Contact, sue, EntityType.Contact, null)), DialogResult.Yes);
             Assert.True(ItemNewOf(unknown.Id).IsKnown);
+            Until(() => Rows("Fax.ListPanel.Modules.ctrlFaxList").FindArgs(NewFaxEventArgs.GetId(unknown.Id)) != null);
             Close();
         }
 
