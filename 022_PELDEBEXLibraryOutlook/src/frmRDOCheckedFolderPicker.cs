@@ -119,11 +119,10 @@ namespace PELDEBEX.Library.Outlook
 			}
 			else
 			{
-				// No null guard here: a null folder makes ContainsKey throw ArgumentNullException,
-				// and this branch has no catch.
+				// A node with no folder behind it has nothing to remove.
 				RDOFolder unCheckedFolder = m_picker.CheckedFolder;
 
-				if (m_checkedFolders.ContainsKey(unCheckedFolder))
+				if (unCheckedFolder != null && m_checkedFolders.ContainsKey(unCheckedFolder))
 					m_checkedFolders.Remove(unCheckedFolder);
 			}
 		}
