@@ -1,6 +1,7 @@
 namespace PELDEBEX.ServerCluster.Sync.Offline
 {
     using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
     using System.Data;
     using System.Reflection;
@@ -15,7 +16,7 @@ namespace PELDEBEX.ServerCluster.Sync.Offline
         /// Caches the user-specific query for each table, including a null for tables that have
         /// none, so reflection runs only once per table.
         /// </summary>
-        private static readonly IDictionary<string, string> m_queries = new Dictionary<string, string>();
+        private static readonly IDictionary<string, string> m_queries = new ConcurrentDictionary<string, string>();
 
         public static IList<ObjectSyncHeader> LoadAll(Access access, string tablename, DateTime from)
         {
@@ -67,13 +68,13 @@ namespace PELDEBEX.ServerCluster.Sync.Offline
             if (fieldInfo != null)
             {
                 queryString = (string)fieldInfo.GetValue(null);
-                // Two threads missing the cache at once can both reach Add, and the second Add
-                // throws on the duplicate key.
-                m_queries.Add(tablename, queryString);
+                // Two threads missing the cache at once can both store the entry, and both store
+                // the same value.
+                m_queries[tablename] = queryString;
             }
             else
             {
-                m_queries.Add(tablename, null);
+                m_queries[tablename] = null;
             }
 
             return queryString;
