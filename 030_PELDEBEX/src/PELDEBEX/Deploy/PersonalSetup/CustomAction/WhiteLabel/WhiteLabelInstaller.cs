@@ -84,8 +84,13 @@ namespace PELDEBEX.Deploy.PersonalSetup.CustomAction.WhiteLabel
         string tempTargetFile = System.IO.Path.Combine(appDatafolder, Constants.MSIParamFilename);
         // Moved, not copied, because uninstall and rollback read it from the install folder and
         // delete it there.
+        string paramTargetFile = System.IO.Path.Combine(targetDirectory, Constants.MSIParamFilename);
         if (File.Exists(tempTargetFile))
-          File.Move(tempTargetFile, System.IO.Path.Combine(targetDirectory, Constants.MSIParamFilename));
+        {
+          if (File.Exists(paramTargetFile))
+            File.Delete(paramTargetFile);
+          File.Move(tempTargetFile, paramTargetFile);
+        }
 
         #region move the resource folders
 
