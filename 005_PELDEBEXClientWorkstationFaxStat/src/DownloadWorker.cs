@@ -52,7 +52,9 @@ namespace PELDEBEX.Client.Workstation.FaxStation
 		/// </summary>
 		protected override void CancelDownload()
 		{
-			m_itemDB.CancelFileUpload();
+			// A cancel can arrive before the first Download has fetched the database.
+			if (m_itemDB != null)
+				m_itemDB.CancelFileUpload();
 		}
 	}
 }

@@ -62,12 +62,13 @@ namespace PELDEBEX.Client.Email.LogPanel
         }
 
         /// <summary>
-        /// Cancels through the database used by the last Download call, so it needs Download to
-        /// have run first.
+        /// Cancels through the database used by the last Download call; before any Download
+        /// there is nothing to cancel.
         /// </summary>
         protected override void CancelDownload()
         {
-            m_db.CancelFileUpload();
+            if (m_db != null)
+                m_db.CancelFileUpload();
         }
     }
 }

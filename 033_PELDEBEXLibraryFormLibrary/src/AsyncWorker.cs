@@ -340,9 +340,6 @@ namespace PELDEBEX.Library.FormLibrary
                     using (TimedLock.Lock(m_lockRun))
                     {
                         m_ifRunInProgress = true;
-                        // Cleared under the lock so a rerun requested after this point is not
-                        // lost.
-                        m_ifRunAgain = false;
                     }
 
                     this.m_exception = null;
@@ -368,6 +365,7 @@ namespace PELDEBEX.Library.FormLibrary
                             // Takes the queued parameter and clears the cancel that BeginRun
                             // raised to stop the previous pass.
                             m_param = m_paramAgain;
+                            m_ifRunAgain = false;
                             IfCancel = false;
                         }
                         else
@@ -433,7 +431,7 @@ namespace PELDEBEX.Library.FormLibrary
                 {
                     // A request with the same parameter as the queued one is ignored, so repeated
                     // identical calls do not cancel the running pass again.
-                    if (m_paramAgain == null || !m_paramAgain.Equals(param)) //2007-11-22加上这个判断是因为如果参数一样，就不需要发取消信号了
+                    if (!m_ifRunAgain || m_paramAgain == null || !m_paramAgain.Equals(param)) //2007-11-22加上这个判断是因为如果参数一样，就不需要发取消信号了
                     {
                         m_paramAgain = param;
                         m_ifRunAgain = true;
@@ -448,6 +446,7 @@ namespace PELDEBEX.Library.FormLibrary
 
             if (ifShowForm)
             {
+                if (!cancelInvoked && this.m_frmProgress != null && !this.m_frmProgress.IsDisposed) this.m_frmProgress.close();
                 this.m_frmProgress = new frmProgress();
                 this.m_frmProgress.setGui(ifShowCancel, ifShowProgress);
                 this.m_frmProgress.CancelButtonClicked += new EventHandler(m_frmProgress_CancelButtonClicked);
@@ -475,6 +474,7 @@ namespace PELDEBEX.Library.FormLibrary
             {
                 // The running thread picks up m_paramAgain itself, so no second thread is started.
                 if (m_ifRunInProgress) return;
+                m_ifRunInProgress = true;
             }
 
             m_param = param;

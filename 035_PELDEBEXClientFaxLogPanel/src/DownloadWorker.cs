@@ -17,8 +17,8 @@ namespace PELDEBEX.Client.Fax.LogPanel
 
 		protected override string Download(NewFaxEventArgs args, bool ifRaiseProgress)
 		{
-			// FaxDB is fetched again on each download; CancelDownload uses the last one stored, so
-			// cancelling before any download has no FaxDB to use.
+			// FaxDB is fetched again on each download; CancelDownload uses the last one stored, and
+			// a cancel before any download has nothing to stop.
 			m_itemDB = ServerProvider.Server.FaxDB;
 
 			// The handler is attached only for this call and always removed in finally, even when
@@ -45,7 +45,8 @@ namespace PELDEBEX.Client.Fax.LogPanel
 
 		protected override void CancelDownload()
 		{
-			m_itemDB.CancelFileUpload();
+			if (m_itemDB != null)
+				m_itemDB.CancelFileUpload();
 		}
 	}
 }

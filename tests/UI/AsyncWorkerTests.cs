@@ -50,6 +50,24 @@ namespace PELDEBEX.Tests.UI
             Assert.True(endless.CancelCalled);
             Assert.False(completed);
 
+            // a request while one runs cancels it and runs next, also with a parameter queued once before
+            int last = 0;
+            bool go = false;
+            ManualResetEvent running = new ManualResetEvent(false);
+            Job queued = new Job { Body = (j, n) => { running.Set(); while (!j.Cancelled && !go) Thread.Sleep(10); return n; } };
+            queued.WorkerCompleted += (s, ok, result) => last = result;
+            foreach (int first in new[] { 1, 3 })
+            {
+                go = false;
+                running.Reset();
+                queued.BeginRun(first, false, false, null);
+                Assert.True(running.WaitOne(5000));
+                queued.BeginRun(2, false, false, null);
+                go = true;
+                WaitIdle(queued);
+                Assert.Equal(2, last);
+            }
+
             // a failing job: the exception comes back from Run and through WorkerException
             Exception reported = null;
             Job failing = new Job { Body = (j, n) => { throw new InvalidOperationException("disk full"); } };
