@@ -291,8 +291,8 @@ namespace PELDEBEX.Library.FormLibrary
 			cbo.DisplayMember = "CompanyName";
 			cbo.ValueMember = "CompanyId";
 			// When the company id is not found the first company is selected; with an empty list
-			// index 0 is still set.
-			if (selectedIndex == -1)
+			// nothing is selected.
+			if (selectedIndex == -1 && l.Count > 0)
 				selectedIndex = 0;
 			cbo.SelectedIndex = selectedIndex;
 		}
