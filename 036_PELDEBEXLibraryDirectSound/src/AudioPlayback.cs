@@ -68,6 +68,10 @@ namespace PELDEBEX.Library.DirectSound
                         break;
                     }
                 }
+                if (m_device == null)
+                {
+                    m_device = new Device();
+                }
             }
 
             m_owner = new System.Windows.Forms.Form();
