@@ -32,6 +32,7 @@ namespace PELDEBEX.Library.LogList
         public IList<TValue> LoadList(bool ifCompactList, out bool ifSucceeded)
         {
 
+            lock (this.m_lock)
             using (var metric = new MeasureExecutionTime(string.Format("LogList.LoadList {0}", ifCompactList)))
             {
                 ifSucceeded = false;
@@ -106,9 +107,7 @@ namespace PELDEBEX.Library.LogList
                     }
                     catch
                     {
-                        File.SetAttributes(m_path, FileAttributes.Normal);
-                        File.Delete(m_path);
-                        return new List<TValue>();
+                        // The records were read; return them even if compaction did not complete.
                     }
                 }
 
