@@ -133,7 +133,8 @@ namespace PELDEBEX.Client.Recording
 
 		#region AudioCapture	
 		/// <summary>
-		/// Only detaches the handlers and drops the reference. Capture is not stopped here.
+		/// Detaches the handlers, stops any capture in progress and the duration timer, and drops
+		/// the reference.
 		/// </summary>
 		private void CloseDevice()
 		{
@@ -141,8 +142,10 @@ namespace PELDEBEX.Client.Recording
 			{
 				m_device.OnStatusChanged -= new AudioCapture.StatusChangedDlg(m_device_OnStatusChanged);
 				m_device.OnCaptureError -= new AudioCapture.CaptureErrorDlg(m_device_OnCaptureError);
+				if (m_device.IsCapturing) m_device.StopCapture();
                 m_device = null;
 			}
+			m_timerDuration.Stop();
 		}
 		private void SetButtons()
 		{
@@ -405,6 +408,10 @@ namespace PELDEBEX.Client.Recording
 				// Unsubscribes from the static language event so the service does not keep a
 				// disposed form alive.
 				LanguageService.OnLanguageChanged -= new LanguageChangedDlg(LanguageService_OnLanguageChanged); 
+				if (m_timerDuration != null)
+				{
+					m_timerDuration.Dispose();
+				}
                 if (components != null)
                 {
                     components.Dispose();
