@@ -16,11 +16,11 @@ namespace PELDEBEX.Client.Main.BusinessPanel.Modules
         /// <summary>The list panel modules, in tab order; those not registered are left out.</summary>
         public static readonly string[] PanelModules =
         {
-            "Entity.Panel.Modules.ctrlCompanyPanel",
-            "Fax.ListPanel.Modules.ctrlFaxList",
             "Fax.LogPanel.Modules.ctrlFaxLog",
-            "Email.LogPanel.Modules.ctrlEmailLog",
-            "Workstation.FaxStation.Modules.ctrlFaxList"
+            "Fax.ListPanel.Modules.ctrlFaxList",
+            "Workstation.FaxStation.Modules.ctrlFaxList",
+            "Entity.Panel.Modules.ctrlCompanyPanel",
+            "Email.LogPanel.Modules.ctrlEmailLog"
         };
 
         private readonly TabControl m_tabs = new TabControl { Dock = DockStyle.Fill };
@@ -57,10 +57,10 @@ namespace PELDEBEX.Client.Main.BusinessPanel.Modules
 
         public override void Initialize()
         {
-            foreach (ModuleInfo info in ModuleInfoCollection.InstanceOf().GetAllModuleInfos())
+            foreach (string name in PanelModules)
             {
-                string name = info.Name;
-                if (System.Array.IndexOf(PanelModules, name) < 0 || info.NumItems > 0)
+                ModuleInfo info = ModuleInfoCollection.InstanceOf()[name];
+                if (info.Name != name || info.NumItems > 0)
                     continue;
                 TabPage page = new TabPage(LanguageService.GetString(name));
                 m_tabs.TabPages.Add(page);
