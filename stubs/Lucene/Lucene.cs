@@ -1,5 +1,5 @@
 // Stand-in for Lucene.Net 2.9's API (outside code no registry serves in that version): the types and
-// members that the search index (015) calls, each handing on to the real Lucene.Net 4.8 (extern alias
+// members that the search index calls, each handing on to the real Lucene.Net 4.8 (extern alias
 // LuceneNet48). StandardAnalyzer(LUCENE_29) is 4.8's ClassicAnalyzer, the 2.9 StandardAnalyzer's
 // successor, so that ids and "type+id" relation terms stay one token as 2.9 indexed them.
 extern alias LuceneNet48;
@@ -250,7 +250,7 @@ namespace Lucene.Net.Search
         internal LS.Query Real;
     }
 
-    /// <summary>015 passes no filter (null); the type only completes Search's signature.</summary>
+    /// <summary>The search index passes no filter (null); the type only completes Search's signature.</summary>
     public abstract class Filter
     {
     }
@@ -379,7 +379,7 @@ namespace Lucene.Net.Search
 
 namespace Lucene.Net.QueryParsers
 {
-    /// <summary>015 imports this namespace but calls nothing in it.</summary>
+    /// <summary>The search index imports this namespace but calls nothing in it.</summary>
     public class QueryParser
     {
     }

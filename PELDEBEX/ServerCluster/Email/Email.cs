@@ -7,7 +7,7 @@ namespace PELDEBEX.ServerCluster.Email
 {
     public enum Importance { Low, Normal, High }
 
-    /// <summary>An e-mail account (015 only names the type).</summary>
+    /// <summary>An e-mail account (the search index only names the type).</summary>
     [Serializable]
     public partial class Account
     {

@@ -155,7 +155,7 @@ namespace PELDEBEX.ServerCluster.Entity
         }
     }
 
-    /// <summary>Users that an entity is shared to (table SharedEntity, which the offline sync (023) reads too).</summary>
+    /// <summary>Users that an entity is shared to (table SharedEntity, which the offline sync reads too).</summary>
     [Serializable]
     [Item("SharedEntity")]
     public class EntitySharing : ObjectBase<EntitySharing>

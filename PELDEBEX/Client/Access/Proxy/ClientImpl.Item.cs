@@ -38,7 +38,7 @@ namespace PELDEBEX.Client.Access.Proxy
         bool Contains(EntityType leftType, Guid leftId, ItemType rightType, Guid rightId, ItemDirection direction);
         void Insert(ItemRelation relation);
         void Delete(EntityType leftType, Guid leftId, ItemType rightType, Guid rightId);
-        /// <summary>Links the item to the relation's entity instead of the entity it comes from (013's BaseMoveWorker).</summary>
+        /// <summary>Links the item to the relation's entity instead of the entity it comes from (BaseMoveWorker).</summary>
         void Move(ItemRelation relation, EntityBase from);
     }
 

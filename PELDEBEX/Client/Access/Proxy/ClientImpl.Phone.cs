@@ -31,7 +31,7 @@ namespace PELDEBEX.Client.Access.Proxy
         public CommentDB CommentDB { get { return m_commentDB; } }
     }
 
-    /// <summary>The calls of the server cluster (024 PhoneOps and the Phone rows).</summary>
+    /// <summary>The calls of the server cluster (PhoneOps and the Phone rows).</summary>
     public class PhoneDB
     {
         /// <summary>Points the call at a new comment and returns the call as stored.</summary>

@@ -19,7 +19,7 @@ using PELDEBEX.ServerCluster.Common;
 namespace PELDEBEX.Client.Background.Modules
 {
     /// <summary>
-    /// The shell's background requests: one queue per item type (038's RequestQueue, which drops
+    /// The shell's background requests: one queue per item type (BackgroundQueue's RequestQueue, which drops
     /// repeated requests for an item), filled by Background.SupportedKeys.AddRequests and emptied by
     /// a background thread, which fetches the file of each item to load (New, Item) to where its
     /// viewer reads it and tells the lists (Default.EventKeys.ItemUpdated, BinaryFile).
