@@ -55,9 +55,9 @@ namespace PELDEBEX.Client.Entity
             // 
             this.m_tableLayoutPanel.ColumnCount = 1;
             this.m_tableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
-            this.m_tableLayoutPanel.Controls.Add((System.Windows.Forms.Control)this.m_cmdNew, 0, 2);
-            this.m_tableLayoutPanel.Controls.Add((System.Windows.Forms.Control)this.m_lblSeparator, 0, 1);
-            this.m_tableLayoutPanel.Controls.Add((System.Windows.Forms.Control)this.m_lblTitle, 0, 0);
+            this.m_tableLayoutPanel.Controls.Add(this.m_cmdNew, 0, 2);
+            this.m_tableLayoutPanel.Controls.Add(this.m_lblSeparator, 0, 1);
+            this.m_tableLayoutPanel.Controls.Add(this.m_lblTitle, 0, 0);
             this.m_tableLayoutPanel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.m_tableLayoutPanel.Location = new System.Drawing.Point(0, 0);
             this.m_tableLayoutPanel.Margin = new System.Windows.Forms.Padding(0);
