@@ -54,8 +54,7 @@ namespace PELDEBEX.Client.Framework
                 // Only the first instance with a matching id runs the action.
                 if (imodule.InstanceId == instanceId)
                 {
-                    EventArgs ret = PerformAction(imodule, key, sender, e);
-                    return ret;
+                    return PerformAction(imodule, key, sender, e);
                 }
             }
             return null;

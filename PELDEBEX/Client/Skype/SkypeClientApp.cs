@@ -121,8 +121,7 @@ namespace PELDEBEX.Client.Skype
         private EventArgs GetFriendList(object sender, object target, EventArgs e)
         {
             IList<string> friendList = SkypeIntegration.SkypeCallService.GetInstance().GetFriendHandles();
-            var args = new FriendListArgs(friendList);
-            return args;
+            return new FriendListArgs(friendList);
         }
 
         #endregion

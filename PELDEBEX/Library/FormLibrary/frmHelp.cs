@@ -173,9 +173,8 @@ namespace PELDEBEX.Library.FormLibrary
 				ic = SystemIcons.Error;
 			else if (icon == MessageBoxIcon.Exclamation)
 				ic = SystemIcons.Warning;
-			DialogResult resu = frm.ShowMessageBoxDialog(new DevExpress.XtraEditors.XtraMessageBoxArgs(owner, 
+			return frm.ShowMessageBoxDialog(new DevExpress.XtraEditors.XtraMessageBoxArgs(owner, 
 				text, caption, dr, ic, 0));
-			return resu;
 		}
 
 		public static DialogResult Show(IWin32Window owner, string text, string caption, 
@@ -213,9 +212,8 @@ namespace PELDEBEX.Library.FormLibrary
 				ic = SystemIcons.Error;
 			else if (icon == MessageBoxIcon.Exclamation)
 				ic = SystemIcons.Warning;
-			DialogResult resu = frm.ShowMessageBoxDialog(new DevExpress.XtraEditors.XtraMessageBoxArgs(owner, 
+			return frm.ShowMessageBoxDialog(new DevExpress.XtraEditors.XtraMessageBoxArgs(owner, 
 				text, caption, dr, ic, 0));
-			return resu;
 		}
 
 		#region Language Support

@@ -36,8 +36,7 @@ namespace PELDEBEX.Library.Outlook
 		{
 			get
 			{
-				List<RDOFolder> checkedFolders = new List<RDOFolder>(m_checkedFolders.Keys);
-				return checkedFolders;
+				return new List<RDOFolder>(m_checkedFolders.Keys);
 			}
 		}
 

@@ -48,8 +48,7 @@ namespace PELDEBEX.ServerCluster.Database
         public static Access NewAccess(string clientId, string name)
         {
             Connection connection = Connect.InstanceOf().Open(clientId, name);
-            Access access = new Access(connection);
-            return access;
+            return new Access(connection);
         }
         #endregion
 
@@ -121,8 +120,7 @@ namespace PELDEBEX.ServerCluster.Database
         {
             Parameters commandParams = new Parameters();
             ExecuteQuery(Utilities.DecodeBase64("UwBFAEwARQBDAFQAIABAAEAASQBEAEUATgBUAEkAVABZAA=="), commandParams, 30);
-            int result = (int)this._connection.ADOCommand.ExecuteScalar();
-            return result;
+            return (int)this._connection.ADOCommand.ExecuteScalar();
         }
         #endregion
         

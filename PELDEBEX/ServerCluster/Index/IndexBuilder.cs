@@ -49,8 +49,7 @@ namespace PELDEBEX.ServerCluster.Index {
             var analyzer = new StandardAnalyzer(Lucene.Net.Util.Version.LUCENE_29);
             // LIMITED truncates each field to Lucene's default term limit, so very long bodies are
             // only partly searchable.
-            var idxWriter = new IndexWriter(directory, analyzer, create, IndexWriter.MaxFieldLength.LIMITED);
-            return idxWriter;
+            return new IndexWriter(directory, analyzer, create, IndexWriter.MaxFieldLength.LIMITED);
         }
 
         public void Index(ResultType resultType) {

@@ -654,8 +654,7 @@ namespace PELDEBEX.ServerCluster.Index
             {
                 var user = UserOps.UserFromUserId(access, id, false);
                 // An unknown user id gives an empty creator name instead of an error.
-                var str = user != null ? String.Format("{0} {1}", user.FirstName, user.LastName) : String.Empty;
-                return str;
+                return user != null ? String.Format("{0} {1}", user.FirstName, user.LastName) : String.Empty;
             }
         }
     }

@@ -999,8 +999,7 @@ namespace PELDEBEX.ServerCluster.Index
       // Drops the line end that AppendLine adds after the last number ("\r\n" on Windows). For
       // example, "A\r\nB\r\n" becomes "A\r\nB". When no numbers were parsed, the
       // builder is empty and the result is an empty string rather than a negative-length call.
-      string result1 = (sb.Length > 0) ? sb.ToString(0, sb.Length - Environment.NewLine.Length) : string.Empty;
-      return result1;
+      return (sb.Length > 0) ? sb.ToString(0, sb.Length - Environment.NewLine.Length) : string.Empty;
     }
 
     /// <summary>

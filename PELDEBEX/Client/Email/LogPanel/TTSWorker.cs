@@ -40,8 +40,7 @@ namespace PELDEBEX.Client.Email.LogPanel
                 EmailLong email = m_db.Read(args.ItemId, true, false);
                 // Returns the path from Disk.MovePath rather than the downloaded file path
                 // directly.
-                string path = Disk.MovePath(ItemType.EMAIL, email.BinaryFilePath, email.Email.Id);
-                return path;
+                return Disk.MovePath(ItemType.EMAIL, email.BinaryFilePath, email.Email.Id);
             }
             finally
             {

@@ -163,8 +163,7 @@ namespace PELDEBEX.Client.Fax.ListPanel
 
         private NewFaxEventArgs GetArgs(Fax item, ItemDirection direction)
         {
-            NewFaxEventArgs args = new NewFaxEventArgs(direction, item);
-            return args;
+            return new NewFaxEventArgs(direction, item);
         }
     }
 }

@@ -43,8 +43,7 @@ namespace PELDEBEX.Client.Workstation.FaxStation
 		public NewFaxEventArgs GetArgs(Fax item, QueryParam param)
 		{
 			// Each result keeps the queried direction and uses the fax date as its date.
-			NewFaxEventArgs args = new NewFaxEventArgs(param.ItemDirection, true, item, item.FaxDate);
-			return args;
+			return new NewFaxEventArgs(param.ItemDirection, true, item, item.FaxDate);
 		}
 
 	}

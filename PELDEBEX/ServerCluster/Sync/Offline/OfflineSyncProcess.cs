@@ -740,8 +740,7 @@ namespace PELDEBEX.ServerCluster.Sync.Offline
                 destToSrc += binaryFileChangeList.AddToSrcList.Count(item => !item.IsRemoved);
             }
 
-            int resultCount = srcToDest + destToSrc;
-            return resultCount;
+            return srcToDest + destToSrc;
         }
         
         /// <summary>
