@@ -60,60 +60,60 @@ namespace PELDEBEX.ServerCluster.Index
         {
             var lEmailIndexInfos = new List<IndexInfo>();
 
-            foreach (var acdForSearchItem in m_bulkEmailSentOps.GetBulkEmailSentsForIndex(indexUpdate))
+            foreach (var bulkEmailSentIndex in m_bulkEmailSentOps.GetBulkEmailSentsForIndex(indexUpdate))
             {
                 try
                 {
                     var emailIndexInfo = new IndexInfo();
                     // The permission is looked up from the whole record rather than from a type
                     // and an id.
-                    var permission = m_permissionDao.GetPermission(acdForSearchItem);
+                    var permission = m_permissionDao.GetPermission(bulkEmailSentIndex);
 
                     if (!string.IsNullOrEmpty(permission))
                     {
-                        var relations = GetRelations(acdForSearchItem);
+                        var relations = GetRelations(bulkEmailSentIndex);
 
-                        emailIndexInfo.Fields.Add(new IndexField("Id", acdForSearchItem.Id,
+                        emailIndexInfo.Fields.Add(new IndexField("Id", bulkEmailSentIndex.Id,
                                                                  IndexFieldType.String, IndexType.NotAnalyzed, true));
 
                         emailIndexInfo.Fields.Add(new IndexField("BulkEmailLabel",
-                                                                 acdForSearchItem.BulkEmailLabel,
+                                                                 bulkEmailSentIndex.BulkEmailLabel,
                                                                  IndexFieldType.String, IndexType.Analyzed, true));
                         // A lower-cased copy of the label is kept unanalyzed and unstored, so it
                         // can be used for case-insensitive sorting. A null label gives a null
                         // value.
                         emailIndexInfo.Fields.Add(new IndexField("LabelSort",
-                                                                 acdForSearchItem.BulkEmailLabel == null ? null : acdForSearchItem.BulkEmailLabel.ToLower(),
+                                                                 bulkEmailSentIndex.BulkEmailLabel == null ? null : bulkEmailSentIndex.BulkEmailLabel.ToLower(),
                                                                  IndexFieldType.String, IndexType.NotAnalyzed, false));
                         emailIndexInfo.Fields.Add(new IndexField("BulkEmailEntityType",
-                                                                 acdForSearchItem.BulkEmailEntityType,
+                                                                 bulkEmailSentIndex.BulkEmailEntityType,
                                                                  IndexFieldType.String, IndexType.Analyzed, true));
                         emailIndexInfo.Fields.Add(new IndexField("BulkEmailEntityId",
-                                                                 acdForSearchItem.BulkEmailEntityId,
+                                                                 bulkEmailSentIndex.BulkEmailEntityId,
                                                                  IndexFieldType.String, IndexType.NotAnalyzed, true));
                         emailIndexInfo.Fields.Add(new IndexField("EntityType",
-                                                                 acdForSearchItem.EntityType,
+                                                                 bulkEmailSentIndex.EntityType,
                                                                  IndexFieldType.String, IndexType.Analyzed, true));
                         emailIndexInfo.Fields.Add(new IndexField("EntityId",
-                                                                 acdForSearchItem.EntityId,
+                                                                 bulkEmailSentIndex.EntityId,
                                                                  IndexFieldType.String, IndexType.NotAnalyzed, true));
                         emailIndexInfo.Fields.Add(new IndexField("IsSendOut",
-                                                                 acdForSearchItem.IsSendOut,
+                                                                 bulkEmailSentIndex.IsSendOut,
                                                                  IndexFieldType.String, IndexType.NotAnalyzed, true));
                         emailIndexInfo.Fields.Add(new IndexField("IsRead",
-                                                                 acdForSearchItem.IsRead,
+                                                                 bulkEmailSentIndex.IsRead,
                                                                  IndexFieldType.String, IndexType.NotAnalyzed, true));
                         emailIndexInfo.Fields.Add(new IndexField("IsReply",
-                                                                 acdForSearchItem.IsReply,
+                                                                 bulkEmailSentIndex.IsReply,
                                                                  IndexFieldType.String, IndexType.NotAnalyzed, true));
                         emailIndexInfo.Fields.Add(new IndexField("Timestamp",
-                                                                 acdForSearchItem.Timestamp,
+                                                                 bulkEmailSentIndex.Timestamp,
                                                                  IndexFieldType.DateTime, IndexType.NotAnalyzed, true));
                         emailIndexInfo.Fields.Add(new IndexField("EmailId",
-                                                                 acdForSearchItem.EmailId,
+                                                                 bulkEmailSentIndex.EmailId,
                                                                  IndexFieldType.String, IndexType.NotAnalyzed, true));
 
-                        var content = GetContent(acdForSearchItem);
+                        var content = GetContent(bulkEmailSentIndex);
 
                         emailIndexInfo.Fields.Add(new IndexField("Content", content, IndexFieldType.String,
                                                                  IndexType.Analyzed, true));
@@ -128,7 +128,7 @@ namespace PELDEBEX.ServerCluster.Index
                     {
                         // A record without a permission is only marked, so it is not fetched
                         // again.
-                        UpdateIndexFields(acdForSearchItem.Id);
+                        UpdateIndexFields(bulkEmailSentIndex.Id);
                     }
                 }
                 catch (Exception ex)

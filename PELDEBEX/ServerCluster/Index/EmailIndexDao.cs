@@ -60,48 +60,48 @@ namespace PELDEBEX.ServerCluster.Index
             {
                 var lEmailIndexInfos = new List<IndexInfo>();
 
-                foreach (var acdForSearchItem in EmailOps.GetEmailsForIndex(access, indexUpdate))
+                foreach (var emailIndex in EmailOps.GetEmailsForIndex(access, indexUpdate))
                 {
                     try
                     {
                         var emailIndexInfo = new IndexInfo();
-                        var permission = m_permissionDao.GetPermission(ItemType.Email, acdForSearchItem.Id);
+                        var permission = m_permissionDao.GetPermission(ItemType.Email, emailIndex.Id);
 
                         if (!string.IsNullOrEmpty(permission))
                         {
                             string recipientFriendlyString;
                             string attachmentFilenames;
 
-                            var relations = IndexUtils.GetRelations(ItemType.Email, acdForSearchItem.Id);
-                            var comments = GetComments(acdForSearchItem);
+                            var relations = IndexUtils.GetRelations(ItemType.Email, emailIndex.Id);
+                            var comments = GetComments(emailIndex);
                             // The message file is parsed here and again inside GetContent. The
                             // recipient string returned here is not used by this method.
-                            var body = GetBody(acdForSearchItem, out recipientFriendlyString, out attachmentFilenames);
-                            var content = GetContent(acdForSearchItem);
+                            var body = GetBody(emailIndex, out recipientFriendlyString, out attachmentFilenames);
+                            var content = GetContent(emailIndex);
 
-                            emailIndexInfo.Fields.Add(new IndexField("Id", acdForSearchItem.Id, IndexFieldType.String,
+                            emailIndexInfo.Fields.Add(new IndexField("Id", emailIndex.Id, IndexFieldType.String,
                                                                      IndexType.NotAnalyzed, true));
-                            emailIndexInfo.Fields.Add(new IndexField("Subject", acdForSearchItem.Subject,
+                            emailIndexInfo.Fields.Add(new IndexField("Subject", emailIndex.Subject,
                                                                      IndexFieldType.String, IndexType.Analyzed, true));
-                            emailIndexInfo.Fields.Add(new IndexField("From", acdForSearchItem.FromName,
+                            emailIndexInfo.Fields.Add(new IndexField("From", emailIndex.FromName,
                                                                      IndexFieldType.String, IndexType.Analyzed, true));
                             // The display name is stored as From. The address is indexed but not
                             // stored, so it can be searched without being returned.
-                            emailIndexInfo.Fields.Add(new IndexField("FromEmailAddress", acdForSearchItem.From,
+                            emailIndexInfo.Fields.Add(new IndexField("FromEmailAddress", emailIndex.From,
                                                                      IndexFieldType.String, IndexType.Analyzed, false));
-                            emailIndexInfo.Fields.Add(new IndexField("To", acdForSearchItem.ToName,
+                            emailIndexInfo.Fields.Add(new IndexField("To", emailIndex.ToName,
                                                                      IndexFieldType.String, IndexType.Analyzed, true));
-                            emailIndexInfo.Fields.Add(new IndexField("ToEmailAddress", acdForSearchItem.To,
+                            emailIndexInfo.Fields.Add(new IndexField("ToEmailAddress", emailIndex.To,
                                                                      IndexFieldType.String, IndexType.Analyzed, false));
-                            emailIndexInfo.Fields.Add(new IndexField("Date", acdForSearchItem.SentOn,
+                            emailIndexInfo.Fields.Add(new IndexField("Date", emailIndex.SentOn,
                                                                      IndexFieldType.DateTime, IndexType.NotAnalyzed, true));
                             // The field name "Importantce" is part of the index schema. Searches
                             // and readers must use the same spelling.
-                            emailIndexInfo.Fields.Add(new IndexField("Importantce", acdForSearchItem.Importance,
+                            emailIndexInfo.Fields.Add(new IndexField("Importantce", emailIndex.Importance,
                                                                      IndexFieldType.String, IndexType.Analyzed, true));
-                            emailIndexInfo.Fields.Add(new IndexField("Size", acdForSearchItem.Size,
+                            emailIndexInfo.Fields.Add(new IndexField("Size", emailIndex.Size,
                                                                      IndexFieldType.Long, IndexType.NotAnalyzed, true));
-                            emailIndexInfo.Fields.Add(new IndexField("HasAttachment", acdForSearchItem.HasAttachment,
+                            emailIndexInfo.Fields.Add(new IndexField("HasAttachment", emailIndex.HasAttachment,
                                                                      IndexFieldType.String, IndexType.NotAnalyzed, true));
                             emailIndexInfo.Fields.Add(new IndexField("Attachments", attachmentFilenames,
                                                                      IndexFieldType.String,
@@ -125,7 +125,7 @@ namespace PELDEBEX.ServerCluster.Index
                         {
                             // Marks the e-mail as handled without indexing it, so it is not
                             // fetched again.
-                            UpdateIndexFields(acdForSearchItem.Id);
+                            UpdateIndexFields(emailIndex.Id);
                         }
                     }
                     catch (Exception ex)
@@ -147,10 +147,10 @@ namespace PELDEBEX.ServerCluster.Index
         /// </summary>
         private string GetBody(EmailIndex emailIndex, out string recipientFriendlyString, out string attachmentFilenames)
         {
-            var binaryDpotId = emailIndex.BinaryFileDepotId;
+            var binaryDepotId = emailIndex.BinaryFileDepotId;
             // The depot is looked up before the path check, so the lookup and its "can't find" log
             // happen even when there is no file path.
-            var depotPath = GetDepotPath(binaryDpotId);
+            var depotPath = GetDepotPath(binaryDepotId);
             if (string.IsNullOrWhiteSpace(emailIndex.BinaryFilePath))
             {
                 recipientFriendlyString = string.Empty;
@@ -210,10 +210,10 @@ namespace PELDEBEX.ServerCluster.Index
         /// </summary>
         private string GetComments(EmailIndex emailIndex)
         {
-            var commentDpotId = emailIndex.CommentDepotId;
-            if (commentDpotId != Guid.Empty)
+            var commentDepotId = emailIndex.CommentDepotId;
+            if (commentDepotId != Guid.Empty)
             {
-                var depotPath = GetDepotPath(commentDpotId);
+                var depotPath = GetDepotPath(commentDepotId);
                 var commentFilePath = Path.Combine(depotPath,
                                                    emailIndex.CommentPath.TrimStart(new[] { '\\' }));
                 if (File.Exists(commentFilePath))

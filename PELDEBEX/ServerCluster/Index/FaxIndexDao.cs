@@ -65,35 +65,35 @@ namespace PELDEBEX.ServerCluster.Index
             {
                 var lFaxSearchItems = new List<IndexInfo>();
 
-                foreach (var acdForSearchItem in FaxOps.GetFaxesForIndex(access, indexUpdate))
+                foreach (var faxIndexItem in FaxOps.GetFaxesForIndex(access, indexUpdate))
                 {
                     try
                     {
                         var faxIndexInfo = new IndexInfo();
                         // An empty or null permission means nobody could see the entry, so nothing
                         // is indexed for it.
-                        var permission = m_permissionDao.GetPermission(ItemType.Fax, acdForSearchItem.Id);
+                        var permission = m_permissionDao.GetPermission(ItemType.Fax, faxIndexItem.Id);
                         if (!string.IsNullOrEmpty(permission))
                         {
-                            var relations = IndexUtils.GetRelations(ItemType.Fax, acdForSearchItem.Id);
-                            var comments = GetComments(acdForSearchItem);
+                            var relations = IndexUtils.GetRelations(ItemType.Fax, faxIndexItem.Id);
+                            var comments = GetComments(faxIndexItem);
                             // GetContent reads the comment file a second time, as it calls
                             // GetComments itself.
-                            var content = GetContent(acdForSearchItem);
+                            var content = GetContent(faxIndexItem);
 
-                            faxIndexInfo.Fields.Add(new IndexField("Id", acdForSearchItem.Id, IndexFieldType.String,
+                            faxIndexInfo.Fields.Add(new IndexField("Id", faxIndexItem.Id, IndexFieldType.String,
                                                                    IndexType.NotAnalyzed, true));
-                            faxIndexInfo.Fields.Add(new IndexField("Direction", acdForSearchItem.Direction,
+                            faxIndexInfo.Fields.Add(new IndexField("Direction", faxIndexItem.Direction,
                                                                    IndexFieldType.String, IndexType.Analyzed, true));
-                            faxIndexInfo.Fields.Add(new IndexField("Subject", acdForSearchItem.Subject,
+                            faxIndexInfo.Fields.Add(new IndexField("Subject", faxIndexItem.Subject,
                                                                    IndexFieldType.String, IndexType.Analyzed, true));
-                            faxIndexInfo.Fields.Add(new IndexField("From", acdForSearchItem.From, IndexFieldType.String,
+                            faxIndexInfo.Fields.Add(new IndexField("From", faxIndexItem.From, IndexFieldType.String,
                                                                    IndexType.Analyzed, true));
-                            faxIndexInfo.Fields.Add(new IndexField("To", acdForSearchItem.To, IndexFieldType.String,
+                            faxIndexInfo.Fields.Add(new IndexField("To", faxIndexItem.To, IndexFieldType.String,
                                                                    IndexType.Analyzed, true));
-                            faxIndexInfo.Fields.Add(new IndexField("Pages", acdForSearchItem.Pages,
+                            faxIndexInfo.Fields.Add(new IndexField("Pages", faxIndexItem.Pages,
                                                                    IndexFieldType.Int, IndexType.NotAnalyzed, true));
-                            faxIndexInfo.Fields.Add(new IndexField("Date", acdForSearchItem.FaxDate,
+                            faxIndexInfo.Fields.Add(new IndexField("Date", faxIndexItem.FaxDate,
                                                                    IndexFieldType.DateTime, IndexType.NotAnalyzed, true));
                             // The comment text is declared with the String field type, like
                             // the other text fields.
@@ -114,7 +114,7 @@ namespace PELDEBEX.ServerCluster.Index
                         {
                             // Marks the fax as handled even though no entry is built, which keeps
                             // it from being fetched again.
-                            UpdateIndexFields(acdForSearchItem.Id);
+                            UpdateIndexFields(faxIndexItem.Id);
                         }
                     }
                     catch (Exception ex)
@@ -144,9 +144,9 @@ namespace PELDEBEX.ServerCluster.Index
         /// Returns the plain text of the comment document, or null when there is no comment depot,
         /// the file is missing or the depot is unknown.
         /// </summary>
-        private string GetComments(FaxIndexItem emailIndexItem)
+        private string GetComments(FaxIndexItem faxIndexItem)
         {
-            var commentDepotId = emailIndexItem.CommentDepotId;
+            var commentDepotId = faxIndexItem.CommentDepotId;
             if (commentDepotId != System.Guid.Empty)
             {
                 var depotPath = GetDepotPath(commentDepotId);
@@ -154,7 +154,7 @@ namespace PELDEBEX.ServerCluster.Index
                 // unchanged when it is rooted. For example, "\c\1.mht" would otherwise discard the
                 // depot path.
                 var commentFilePath = Path.Combine(depotPath,
-                                                   emailIndexItem.CommentPath.TrimStart(new[] { '\\' }));
+                                                   faxIndexItem.CommentPath.TrimStart(new[] { '\\' }));
                 if (File.Exists(commentFilePath))
                     return MhtLib.GetTextBody(commentFilePath);
             }

@@ -463,8 +463,8 @@ namespace PELDEBEX.ServerCluster.Index
             var query = new BooleanQuery();
             if (string.IsNullOrEmpty(value) || string.IsNullOrEmpty(value.Trim()))
                 return null;
-            var seperators = new[] { ' ', '~', '`', '!', '@', '#', '$', '%', '^', '&', '*', '(', ')', '-', '_', '+', '=', '{', '}', '[', ']', '|', '\\', ':', ';', '\'', '"', ',', '.', '<', '>', '/', '?' };
-            var words = new List<string>(value.Split(seperators));
+            var separators = new[] { ' ', '~', '`', '!', '@', '#', '$', '%', '^', '&', '*', '(', ')', '-', '_', '+', '=', '{', '}', '[', ']', '|', '\\', ':', ';', '\'', '"', ',', '.', '<', '>', '/', '?' };
+            var words = new List<string>(value.Split(separators));
             bool isAvailable = false;
             foreach (var word in words)
             {
@@ -488,8 +488,8 @@ namespace PELDEBEX.ServerCluster.Index
             // query was already built.
             if (string.IsNullOrEmpty(value) || string.IsNullOrEmpty(value.Trim()))
                 return null;
-            var seperators = new[] { ' ', '~', '`', '!', '@', '#', '$', '%', '^', '&', '*', '(', ')', '-', '_', '+', '=', '{', '}', '[', ']', '|', '\\', ':', ';', '\'', '"', ',', '.', '<', '>', '/', '?' };
-            var words = new List<string>(value.Split(seperators));
+            var separators = new[] { ' ', '~', '`', '!', '@', '#', '$', '%', '^', '&', '*', '(', ')', '-', '_', '+', '=', '{', '}', '[', ']', '|', '\\', ':', ';', '\'', '"', ',', '.', '<', '>', '/', '?' };
+            var words = new List<string>(value.Split(separators));
             bool isAvailable = false;
             foreach (var word in words)
             {

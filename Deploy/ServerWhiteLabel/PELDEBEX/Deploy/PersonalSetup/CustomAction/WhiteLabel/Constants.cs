@@ -16,7 +16,7 @@ namespace PELDEBEX.Deploy.PersonalSetup.CustomAction.WhiteLabel
     public const string TargetBackupApp = "Personal.Backup.App.exe";
     public const string TargetActivationApp = "Personal.Activation.exe";
     public const string TargetConfigApp = "Personal.StartConfig.exe";
-    public const string TargetAutoUppdateApp = "AutoUpdate.exe";
+    public const string TargetAutoUpdateApp = "AutoUpdate.exe";
 
     public const string BackupIcon = "backup.ico";
     public const string ActivationIcon = "activation.ico";

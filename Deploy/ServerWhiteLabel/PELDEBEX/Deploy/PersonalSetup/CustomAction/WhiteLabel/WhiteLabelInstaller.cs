@@ -130,7 +130,7 @@ namespace PELDEBEX.Deploy.PersonalSetup.CustomAction.WhiteLabel
         // configure InfoFlo executable
         string configEXEPath = (System.IO.Path.Combine(serverConfigAppDir , Constants.TargetConfigApp));
         // auto updater executable
-        string autoUpdateEXEPath = (System.IO.Path.Combine(autoUpdaterDir, Constants.TargetAutoUppdateApp));
+        string autoUpdateEXEPath = (System.IO.Path.Combine(autoUpdaterDir, Constants.TargetAutoUpdateApp));
         //logo files
         string activationIconPath = (System.IO.Path.Combine(serverActivationAppDir, Constants.ActivationIcon));
         string backupIconPath = (System.IO.Path.Combine(serverBackupAppDir, Constants.BackupIcon));
