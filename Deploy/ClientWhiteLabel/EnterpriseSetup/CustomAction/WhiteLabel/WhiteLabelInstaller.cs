@@ -48,21 +48,9 @@ namespace EnterpriseSetup.CustomAction.WhiteLabel
                 string appDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
                 string paramPath = Path.Combine(appDataPath, Constants.MSIParamFilename);
 
-                ClientProductInfo pi;
-
                 // Without a parameter file the default branding is used and ResourcesPath stays
                 // null, so no resources are moved.
-                if (File.Exists(paramPath))
-                {
-                    pi = XmlDataClass.FromXmlFile<ClientProductInfo>(paramPath);
-                }
-                else
-                {
-                    pi = new ClientProductInfo();
-                    pi.CompanyFolder = "Northwind Works";
-                    pi.ProductFolder = "InfoFlo";
-                    pi.ProductName = "InfoFlo Client";
-                }
+                ClientProductInfo pi = LoadProductInfo(paramPath);
                 
                 string companyFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Programs).Trim(), pi.CompanyFolder);
                 string ProductFolder = Path.Combine(companyFolder, pi.ProductFolder);
@@ -166,19 +154,7 @@ namespace EnterpriseSetup.CustomAction.WhiteLabel
         private void DeleteAllShortcuts()
         {
             string installLocation = Context.Parameters["InstallLoc"];
-            string paramPath = Path.Combine(installLocation, Constants.MSIParamFilename);
-            ClientProductInfo pi;
-            if (File.Exists(paramPath))
-            {
-                pi = XmlDataClass.FromXmlFile<ClientProductInfo>(paramPath);
-            }
-            else
-            {
-                pi = new ClientProductInfo();
-                pi.CompanyFolder = "Northwind Works";
-                pi.ProductFolder = "InfoFlo";
-                pi.ProductName = "InfoFlo Client";
-            }
+            ClientProductInfo pi = LoadProductInfo(Path.Combine(installLocation, Constants.MSIParamFilename));
 
             string companyFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Programs).Trim(), pi.CompanyFolder);
             string ProductFolder = Path.Combine(companyFolder, pi.ProductFolder);
@@ -207,6 +183,21 @@ namespace EnterpriseSetup.CustomAction.WhiteLabel
 
             //delete installation path
             InstallHelper.DeleteDirectory(installLocation.Remove(installLocation.Length - 1, 1));
+        }
+
+        /// <summary>
+        /// The branding of the parameter file, or the default branding when there is none.
+        /// </summary>
+        private static ClientProductInfo LoadProductInfo(string paramPath)
+        {
+            if (File.Exists(paramPath))
+                return XmlDataClass.FromXmlFile<ClientProductInfo>(paramPath);
+
+            ClientProductInfo pi = new ClientProductInfo();
+            pi.CompanyFolder = "Northwind Works";
+            pi.ProductFolder = "InfoFlo";
+            pi.ProductName = "InfoFlo Client";
+            return pi;
         }
 
         protected override void Dispose(bool disposing)

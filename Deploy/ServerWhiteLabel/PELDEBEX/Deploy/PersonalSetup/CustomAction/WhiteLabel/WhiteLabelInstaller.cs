@@ -59,11 +59,7 @@ namespace PELDEBEX.Deploy.PersonalSetup.CustomAction.WhiteLabel
 
         // Without the parameter file the defaults below are used; their resource and installer
         // paths stay null, so the move steps are skipped.
-        ServerProductInfo serverProductInfo = (File.Exists(tempSourceFile)) 
-                                                ? XmlDataClass.FromXmlFile<ServerProductInfo>(tempSourceFile) 
-                                                : new ServerProductInfo {CompanyFolder = "Welvifen Vision", ProductFolder="InfoFlo"
-                                                                          , ActivationProductName="Activation", BackupProductName="Backup & Restore"
-                                                                          , ConfigProductName="Configure InfoFlo Server"};
+        ServerProductInfo serverProductInfo = LoadProductInfo(tempSourceFile);
 
         string serverActivationAppDir = GetInstallDirectory(targetDirectory, DirectoryName.Activation);
         string serverBackupAppDir = GetInstallDirectory(targetDirectory, DirectoryName.Backup);
@@ -259,11 +255,7 @@ namespace PELDEBEX.Deploy.PersonalSetup.CustomAction.WhiteLabel
       // same file path.
       string targetDirectory = Context.Parameters["InstallLoc"];
       string tempTargetFile = System.IO.Path.Combine(targetDirectory, Constants.MSIParamFilename);
-      ServerProductInfo serverProductInfo = (File.Exists(tempTargetFile))
-                                              ? XmlDataClass.FromXmlFile<ServerProductInfo>(tempTargetFile)
-                                              : new ServerProductInfo {CompanyFolder = "Welvifen Vision", ProductFolder="InfoFlo"
-                                                                        , ActivationProductName="Activation", BackupProductName="Backup & Restore"
-                                                                        , ConfigProductName="Configure InfoFlo Server"};
+      ServerProductInfo serverProductInfo = LoadProductInfo(tempTargetFile);
 
       // get the start menu programs dir
       string companyDirPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Programs).Trim(),  serverProductInfo.CompanyFolder);
@@ -291,6 +283,18 @@ namespace PELDEBEX.Deploy.PersonalSetup.CustomAction.WhiteLabel
 
       //delete these files
       EnterpriseSetup.CustomAction.WhiteLabel.InstallHelper.DeleteFile(System.IO.Path.Combine(targetDirectory, Constants.MSIParamFilename));
+    }
+
+    /// <summary>
+    /// The branding of the parameter file, or the default branding when there is none.
+    /// </summary>
+    private static ServerProductInfo LoadProductInfo(string paramFile)
+    {
+      return (File.Exists(paramFile)) 
+               ? XmlDataClass.FromXmlFile<ServerProductInfo>(paramFile) 
+               : new ServerProductInfo {CompanyFolder = "Welvifen Vision", ProductFolder="InfoFlo"
+                                         , ActivationProductName="Activation", BackupProductName="Backup & Restore"
+                                         , ConfigProductName="Configure InfoFlo Server"};
     }
 
     /// <summary>
