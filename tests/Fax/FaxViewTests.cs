@@ -114,6 +114,9 @@ namespace PELDEBEX.Tests.FaxJobs
         {
             Control station = (Control)ModuleInfoCollection.InstanceOf()["Workstation.FaxStation.Modules.ctrlFaxList"][0];
             var list = station.Controls.OfType<PELDEBEX.Client.Workstation.FaxStation.ctrlFaxList>().Single();
+            // the preview of the focused fax, which focusing may have asked for again, ends before the menu acts
+            Until(() => !(list.GetType().GetField("m_previewWorker", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(list)
+                is PELDEBEX.Library.FormLibrary.AsyncWorker<System.Collections.Generic.IList<NewFaxEventArgs>, System.Collections.Generic.IList<NewFaxEventArgs>> preview) || !preview.InProgress);
             PELDEBEX.Tests.UI.Ui.Click((DevExpress.XtraBars.BarItem)list.GetType().GetField(item, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(list));
         }
     }
