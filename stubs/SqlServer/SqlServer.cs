@@ -283,7 +283,8 @@ namespace SqlServerStandIn
             if (msg.Length > 4000) msg = msg.Substring(0, 4000);
             const string srv = "SqlServerStandIn";
             w.Write((byte)0xAA); w.Write((ushort)(4 + 1 + 1 + 2 + msg.Length * 2 + 1 + srv.Length * 2 + 1 + 4));
-            w.Write(50000); w.Write((byte)1); w.Write((byte)16);
+            // SQL Server's number for a broken unique or primary key, else that of a user error
+            w.Write(msg.Contains("UNIQUE constraint failed") ? 2627 : 50000); w.Write((byte)1); w.Write((byte)16);
             w.Write((ushort)msg.Length); w.Write(Encoding.Unicode.GetBytes(msg)); BVar(srv); w.Write((byte)0); w.Write(1);
         }
 

@@ -31,6 +31,20 @@ namespace PELDEBEX.Tests.Database
                 Assert.Equal(2, byIds.Count);
                 Assert.Contains(EntityDao<FaxUser>.LoadAll(access), u => u.Id == other.Id);
 
+                // a page of one row still counts every row of the query; each property is loaded once
+                int total;
+                access.Query("SELECT * FROM FaxUser");
+                Assert.Single(DataBroker.LoadList<FaxUser>(access, true, 0, 1, out total));
+                Assert.Equal(EntityDao<FaxUser>.LoadAll(access, "SELECT * FROM FaxUser").Count, total);
+                IList<System.Reflection.PropertyInfo> properties = Helper.GetProperties(typeof(FaxUser));
+                Assert.Equal(properties.Count, properties.Select(p => p.DeclaringType + p.Name).Distinct().Count());
+
+                // the same id again breaks the primary key
+                Parameters parameters = new Parameters();
+                parameters.Add("@id", id);
+                var duplicate = Assert.Throws<DatabaseException>(() => access.ExecuteCommand("INSERT INTO FaxUser (CVid) VALUES (@id)", parameters));
+                Assert.Equal(ErrorCode.UniqueKeyViolation, duplicate.ErrorCode);
+
                 read.City = "Oslo";
                 EntityDao<FaxUser>.Update(access, read);
                 Assert.Equal(2, EntityDao<FaxUser>.Read(access, id).Version);

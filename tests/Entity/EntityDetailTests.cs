@@ -71,6 +71,20 @@ namespace PELDEBEX.Tests.Entity
         }
 
         [Fact]
+        public void ADecimalCustomFieldKeepsItsFraction()
+        {
+            var extension = new PELDEBEX.ServerCluster.Extension.ContactExtension();
+            extension.Extensions["Rate"] = 12.5m;
+            using (var fields = new CtrlCustomFields())
+            {
+                fields.Data = new CustomFieldsData { Extension = extension,
+                    Metadatas = new System.Collections.Generic.List<IEntityMeta> { new ContactMeta { Name = "Rate", DataType = DataType.Decimal, Description = "Rate" } } };
+                Assert.Equal(12.5m.ToString("N2"), Ui.All(fields).OfType<DevExpress.XtraEditors.SpinEdit>().Single().Text);
+                Assert.Equal(12.5m, fields.Data.Extension.Extensions["Rate"]);
+            }
+        }
+
+        [Fact]
         public void OpensASavedContactChangesItAndSavesIt()
         {
             InClient(() =>

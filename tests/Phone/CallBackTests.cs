@@ -28,17 +28,25 @@ namespace PELDEBEX.Tests.PhoneLog
             PhoneRecord missed = new PhoneRecord { Direction = ItemDirection.Incoming, CallerName = "Ann", CallerNumber = "+1 555 0100177",
                 StartTime = DateTime.UtcNow.AddMinutes(-5), EndTime = DateTime.UtcNow.AddMinutes(-5), CallState = CallState.Missed };
             using (Access access = Access.NewAccess("tests"))
+            {
                 EntityDao<PhoneRecord>.Insert(access, missed);
+                // a depot for the comment's file
+                string depot = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "depot-" + Guid.NewGuid().ToString("N"))).FullName;
+                EntityDao<PELDEBEX.ServerCluster.Depot.Depot>.Insert(access, new PELDEBEX.ServerCluster.Depot.Depot { PrimaryPath = depot });
+            }
             IModule viewer = ModuleInfoCollection.InstanceOf()["Phone.Viewer.Modules.frmPhoneLineViewer"].CreateModule();
-            viewer.PerformAction("Phone.Viewer.SupportedKeys.Load", null, new NewPhoneEventArgs(missed));
             viewer.ShowUI(false, null);
             Form form = (Form)viewer;
-            ctrlPhoneLineViewer shown = Ui.All(form).OfType<ctrlPhoneLineViewer>().Single();
             Control callBack = Ui.Get<Control>(form, "m_cmdCallBack");
+            // with no call shown, a free line leaves nothing to call back
+            BaseClass manager = (BaseClass)ModuleInfoCollection.InstanceOf()["Phone.LineManager.Modules.LineManager"][0];
+            manager.RaiseSupportedEvent("Phone.LineManager.EventKeys.LineStatusChanged", manager, new LineStatusArgs(true));
+            Assert.False(callBack.Enabled);
+            viewer.PerformAction("Phone.Viewer.SupportedKeys.Load", null, new NewPhoneEventArgs(missed));
+            ctrlPhoneLineViewer shown = Ui.All(form).OfType<ctrlPhoneLineViewer>().Single();
             Assert.True(callBack.Enabled);
 
             // what the line manager runs for Call Back once the Line licence allows it
-            object manager = ModuleInfoCollection.InstanceOf()["Phone.LineManager.Modules.LineManager"][0];
             manager.GetType().GetMethod("Dial", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(manager, new object[] { shown, new DialerLoadArgs(null, new PhoneNumber { Number = missed.CallerNumber, Label = "Call back" }) });
             Until(() => !callBack.Enabled);
@@ -48,8 +56,20 @@ namespace PELDEBEX.Tests.PhoneLog
             Assert.Equal("0:00:02", Ui.Get<Control>(form, "m_txtDuration").Text);
             Parameters parameters = new Parameters();
             parameters.Add("@number", missed.CallerNumber);
+            PhoneRecord dialled;
             using (Access access = Access.NewAccess("tests"))
-                Assert.Equal(2, EntityDao<PhoneRecord>.LoadAll(access, "SELECT * FROM Phone WHERE CVdialNumber=@number", parameters).Single().Duration);
+                dialled = EntityDao<PhoneRecord>.LoadAll(access, "SELECT * FROM Phone WHERE CVdialNumber=@number", parameters).Single();
+            Assert.Equal(2, dialled.Duration);
+
+            // a comment typed while the call is shown is offered for saving before an update of the call replaces it
+            Control typed = Ui.All(Ui.Get<Control>(form, "m_edtComment")).OfType<RichTextBox>().Single();
+            typed.Text = "No answer";
+            typed.Text = "No answer, try later";
+            Assert.True(Ui.Get<Control>(form, "m_cmdSaveChanges").Enabled);
+            Ui.Drive(() => { manager.RaiseSupportedEvent("Phone.Action.EventKeys.CallUpdated", manager, new NewPhoneEventArgs(dialled)); return 0; },
+                () => Ui.Click(Ui.Top<DevExpress.XtraEditors.XtraMessageBoxForm>(), DialogResult.Yes));
+            using (Access access = Access.NewAccess("tests"))
+                Assert.NotEqual(Guid.Empty, EntityDao<PhoneRecord>.Read(access, dialled.Id).CommentId);
             form.Close();
             Close();
         }

@@ -140,6 +140,24 @@ namespace PELDEBEX.Tests.Sync
         }
 
         [Fact]
+        public void ClientsWaitingForARunAreAdmittedInTurn()
+        {
+            using (OfflineSyncService service = new OfflineSyncService())
+            {
+                Guid active, second, third;
+                Assert.True(service.BeginSync(Guid.NewGuid(), out active));
+                Assert.False(service.BeginSync(Guid.NewGuid(), out second));
+                Assert.False(service.BeginSync(Guid.NewGuid(), out third));
+                Assert.False(service.IsReady(second));
+                service.EndSync(active);
+                Assert.True(service.IsReady(second));
+                Assert.False(service.IsReady(third));
+                service.EndSync(second);
+                Assert.True(service.IsReady(third));
+            }
+        }
+
+        [Fact]
         public void TheServerProgramSyncsWithASecondServerAndASecondRunFindsNothing()
         {
             using (new SntpServer(12323))

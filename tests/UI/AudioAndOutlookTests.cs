@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -44,6 +45,12 @@ namespace PELDEBEX.Tests.UI
                 Assert.Equal(dataSize + 36, riffSize);
                 Assert.Equal(44 + dataSize, wav.BaseStream.Length);
             }
+
+            // a format that no buffer can be made for: the start fails and lets go of the file
+            AudioCapture broken = new AudioCapture(AudioCapture.GetDefaultCaptureDevice()) { BlockAlign = 0 };
+            Assert.Throws<DivideByZeroException>(() => broken.StartCapture(file));
+            Assert.False(broken.IsCapturing);
+            using (File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
         }
 
         [Fact]

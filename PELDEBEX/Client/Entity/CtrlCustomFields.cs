@@ -155,8 +155,8 @@ namespace PELDEBEX.Client.Entity
                             break;
                         case PELDEBEX.ServerCluster.MetaData.DataType.Decimal:
                             SpinEdit seDecimal = (SpinEdit)ctrl;
-                            // Decimal fields use an integer-only editor in the setter, so only
-                            // whole numbers reach this line.
+                            // Decimal fields share the float editor of Single and Double in the
+                            // setter, so their fractions reach this line.
                             if (seDecimal.EditValue != null)
                                 m_data.Extension.Extensions[meta.Name] = seDecimal.Value;
                             break;
@@ -254,10 +254,9 @@ namespace PELDEBEX.Client.Entity
                         case PELDEBEX.ServerCluster.MetaData.DataType.Int16:
                         case PELDEBEX.ServerCluster.MetaData.DataType.Int32:
                         case PELDEBEX.ServerCluster.MetaData.DataType.Int64:
-                        case PELDEBEX.ServerCluster.MetaData.DataType.Decimal:
                             SpinEdit seInt = new SpinEdit();
-                            // Int16, Int32, Int64 and Decimal share an integer-only editor, so
-                            // decimal fractions cannot be typed.
+                            // Int16, Int32 and Int64 share an integer-only editor, so fractions
+                            // cannot be typed.
                             seInt.Properties.IsFloatValue = false;
                             seInt.Tag = meta;
                             if (obj != null)
@@ -267,6 +266,7 @@ namespace PELDEBEX.Client.Entity
                             break;
                         case PELDEBEX.ServerCluster.MetaData.DataType.Single:
                         case PELDEBEX.ServerCluster.MetaData.DataType.Double:
+                        case PELDEBEX.ServerCluster.MetaData.DataType.Decimal:
                             SpinEdit seDouble = new SpinEdit();
                             seDouble.Properties.IsFloatValue = true;
                             seDouble.Tag = meta;

@@ -404,9 +404,10 @@ namespace PELDEBEX.Client.Entity
             {
                 if (ParentRelation == EntityRelationType.ProjectHistory) return DragDropEffects.None;
 
-                // The same array cast as for email applies here, so a PhoneDragItem drop throws.
-                Framework.Phone.Action.EventArgs.NewPhoneEventArgs[] args = (Framework.Phone.Action.EventArgs.NewPhoneEventArgs[])dropObj;
-                if (args[0].IsKnown && destItem != null)
+                // A PhoneDragItem carries no calls to check, so it is linked; a known call dropped
+                // on a company is refused.
+                Framework.Phone.Action.EventArgs.NewPhoneEventArgs[] args = dropObj as Framework.Phone.Action.EventArgs.NewPhoneEventArgs[];
+                if (args != null && args[0].IsKnown && destItem != null)
                     return DragDropEffects.None;
                 return DragDropEffects.Link;
             }

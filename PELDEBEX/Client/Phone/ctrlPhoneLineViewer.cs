@@ -240,9 +240,17 @@ namespace PELDEBEX.Client.Phone
             NewPhoneEventArgs args = (NewPhoneEventArgs)e;
             // Only an update for the call currently shown is applied; updates for other calls and
             // updates raised by this control itself are ignored. Navigate replaces the displayed
-            // data and discards any unsaved comment edit without asking.
+            // data, so an unsaved comment edit is offered for saving first, as on the other paths.
             if (m_targetUrl != null && m_targetUrl.Phone.Id == args.Phone.Id)
             {
+                if (m_ifModified && PELDEBEXMessageBox.Show(this, LanguageService.GetString("Message.Phone.11"),
+                    LanguageService.GetString("Common.Message.30"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                {
+                    //Then save the changes.
+                    if (!SaveChanges()) //Stay if failed to save.
+                        return null;
+                }
+
                 Navigate(args);
                 m_targetUrl = args;
             }
@@ -256,9 +264,9 @@ namespace PELDEBEX.Client.Phone
         private EventArgs OnLineStatus(object key, object sender, EventArgs e)
         {
             LineStatusArgs args = (LineStatusArgs)e;
-            // The line manager can enable or disable Call Back at any time, even when no number is
-            // shown.
-            m_cmdCallBack.Enabled = args.IfEnabled;
+            // The line manager can enable or disable Call Back at any time, but with no call shown
+            // there is nothing to call back.
+            m_cmdCallBack.Enabled = args.IfEnabled && m_targetUrl != null;
 
             return null;
         }

@@ -126,14 +126,17 @@ namespace PELDEBEX.Library.DirectSound
             }
             catch (Exception ex)
             {
+                // As for a failed file, the writer is closed and the error reported or thrown.
                 m_logger.Error(ex);
+                if (m_writer != null)
+                    m_writer.Close();
+                m_writer = null;
+                m_waveFile = null;
 
-                if (OnCaptureError != null)
-                    OnCaptureError(this, ex);
+                this.NotifyOrThrowException(ex);
+                return;
             }
 
-            // If buffer creation failed, capture simply does not start. The WAV header has already
-            // been written to the file.
             if (m_captureBuffer != null)
             {
                 m_captureBuffer.Start(true);
@@ -152,6 +155,15 @@ namespace PELDEBEX.Library.DirectSound
                 return;
 
             m_captureBuffer.Stop();
+            // The notify thread is stopped first, so that only this thread reads the buffer and
+            // writes the file from here on. The flag is cleared before the event is set, so the
+            // woken thread leaves its loop after one last RecordCapturedData call.
+            m_isCapturing = false;
+            m_notificationEvent.Set();
+            while (m_notifyThread.IsAlive)
+            {
+                Thread.Sleep(100);
+            }
             // Leftover data is flushed before the header is patched, so the sizes include the last
             // blocks.
             RecordCapturedData();
@@ -165,17 +177,8 @@ namespace PELDEBEX.Library.DirectSound
             m_writer.Close();
             m_writer = null;
             m_waveFile = null;
-            // The flag is cleared before the event is set, so the woken thread leaves its loop.
-            // The extra RecordCapturedData call it makes on the way out finds an offset already
-            // flushed.
-            m_isCapturing = false;
-            m_notificationEvent.Set();
             // Resources are released only after the thread has exited, so the thread never touches
             // a disposed buffer.
-            while (m_notifyThread.IsAlive)
-            {
-                Thread.Sleep(100);
-            }
             ReleaseResource();
 
             if (OnStatusChanged != null)

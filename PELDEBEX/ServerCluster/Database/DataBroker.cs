@@ -103,18 +103,21 @@ namespace PELDEBEX.ServerCluster.Database
                 {
                     // Paging skips the first startIndex rows, counting them in total, then takes
                     // at most size rows. For example, startIndex 10 and size 5 over 40 rows
-                    // returns rows 10 to 14, and total is 15, not 40, because reading stops at the
-                    // page end.
+                    // returns rows 10 to 14, and total is 40, because the rows past the page are
+                    // counted too.
                     if (restrictSize && total2 < startIndex)
                     {
                         total2++;
                         continue;
                     }
 
-                    // Reading stops here, so total never counts rows past the page. With
-                    // restrictSize false, every row is read and total equals the row count.
+                    // Rows past the page are only counted. With restrictSize false, every row is
+                    // read and total equals the row count.
                     if (restrictSize && size2 >= size)
-                        break;
+                    {
+                        total2++;
+                        continue;
+                    }
 
                     // For primitive result types only the first column is used. A null or a
                     // missing column yields default(T), which is 0 for numbers, not the -1 used by
@@ -257,7 +260,10 @@ namespace PELDEBEX.ServerCluster.Database
                     }
 
                     if (restrictSize && size2 >= size)
-                        break;
+                    {
+                        total2++;
+                        continue;
+                    }
 
                     // Primitive results are matched by CLR type name, such as "Int32" and not
                     // "int". Double has no branch here, so it falls into the mapped-type path,

@@ -104,7 +104,8 @@ namespace PELDEBEX.ServerCluster.Database
 
         public ErrorCode GetErrorCode(SqlException ex)
         {
-            if (ex.LineNumber == 11 || ex.LineNumber == 17)
+            // 2627: a unique or primary key constraint; 2601: a unique index.
+            if (ex.Number == 2627 || ex.Number == 2601)
                 return ErrorCode.UniqueKeyViolation;
             return ErrorCode.Default;
         }

@@ -17,7 +17,7 @@ namespace PELDEBEX.ServerCluster.Database
         {
             if (type == typeof(object))
                 return new List<FieldInfo>();
-            FieldInfo[] result = type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic);
+            FieldInfo[] result = type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
             if (type.BaseType == typeof(object))
                 return result;
             else
@@ -26,7 +26,7 @@ namespace PELDEBEX.ServerCluster.Database
                 resultBase.AddRange(result);
                 for (Type baseType = type.BaseType; baseType != null && baseType != typeof(object); baseType = baseType.BaseType)
                 {
-                    result = baseType.GetFields(BindingFlags.Instance|BindingFlags.Public | BindingFlags.NonPublic);
+                    result = baseType.GetFields(BindingFlags.Instance|BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
                     resultBase.AddRange(result);
                 }
                 if (resultBase.Count == 0)
@@ -44,7 +44,7 @@ namespace PELDEBEX.ServerCluster.Database
         {
             if (type == typeof(object))
                 return new List<PropertyInfo>();
-            PropertyInfo[] result = type.GetProperties(BindingFlags.Instance | BindingFlags.Public);
+            PropertyInfo[] result = type.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
             if (type.BaseType == typeof(object))
                 return result;
             else
@@ -53,7 +53,7 @@ namespace PELDEBEX.ServerCluster.Database
                 resultBase.AddRange(result);
                 for (Type baseType= type.BaseType; baseType != null && baseType!=typeof(object); baseType = baseType.BaseType)
                 {
-                    result = baseType.GetProperties(BindingFlags.Instance | BindingFlags.Public);
+                    result = baseType.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
                     resultBase.AddRange(result);
 
                 }

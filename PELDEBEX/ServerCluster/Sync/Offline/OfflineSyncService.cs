@@ -17,8 +17,8 @@ namespace PELDEBEX.ServerCluster.Sync.Offline
     using log4net;
 
     /// <summary>
-    /// Serves one client at a time: BeginSync queues a work id, IsReady admits it once it is alone
-    /// in the queue, and EndSync or the clean thread removes it. Batched writes wait in per-table
+    /// Serves one client at a time: BeginSync queues a work id, IsReady admits it once it is at the
+    /// head of the queue, and EndSync or the clean thread removes it. Batched writes wait in per-table
     /// queues until the batch size is reached or a Done call flushes them.
     /// </summary>
     public class OfflineSyncService : MarshalByRefObject, IOfflineSyncService, IDisposable
@@ -165,9 +165,9 @@ namespace PELDEBEX.ServerCluster.Sync.Offline
                 if (!this.m_workQueue.Contains(workId))
                     throw new ApplicationException(@"WorkId does not exist!");
 
-                // The queue holds the active session too, so a count above one means another id is
+                // The queue holds the active session too, so an id not at its head has another id
                 // ahead or still running. The caller is expected to poll again.
-                if (this.m_workQueue.Count > 1)
+                if (!this.m_workQueue.Peek().Equals(workId))
                 {
                     // Another sync is being proceed, client should wait
                     return false;
